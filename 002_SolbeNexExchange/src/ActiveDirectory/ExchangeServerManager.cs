@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.DirectoryServices.Protocols;
+
+using SolbeNex.Exchange.Properties;
+using SolbeNex.Threading;
+using SolbeNex.Data;
+using SolbeNex.DirectoryServices;
+
+namespace SolbeNex.Exchange.ActiveDirectory
+{
+	internal class ExchangeServerManager
+	{
+		private readonly SolbeNex.DirectoryServices.Connection _Connection;
+
+		public ExchangeServerManager(SolbeNex.DirectoryServices.Connection connection)
+		{
+			_Connection = connection;
+		}
+
+		public AsyncOperation<ExchangeServer> GetGetExchangeServerOperation(string ldapPath)
+		{
+			return new AsyncOperation<ExchangeServer>(GetExchangeServerInternal(ldapPath, _Connection), null);
+		}
+
+		private static IEnumerable<OperationAction> GetExchangeServerInternal(string ldapPath, SolbeNex.DirectoryServices.Connection connection)
+		{
+			Item item = new Item(ldapPath, connection);
+			item.PropertiesToLoad.Add(WellknownProperties.ExchangeServer.NetworkAddress);
+			item.PropertiesToLoad.Add(WellknownProperties.ExchangeServer.VersionNumber);
+			AsyncOperation operation = item.GetRefreshOperation();
+			yield return new NestedOperation(operation, typeof(DirectoryOperationException));
+			if(operation.OperationStatus == OperationStatus.Error)
+			{
+				DirectoryOperationException ex = (DirectoryOperationException)operation.Error;
+				if(ex.Response.ResultCode == ResultCode.NoSuchObject)
+				{
+					throw new MailboxAddressResolutionFailedException(Resources.MailboxAddressResolutionFailedException, ex);
+				}
+				throw ex;
+			}
+			yield return new OperationResult<ExchangeServer>(new ExchangeServer(item));
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace SolbeNex.Exchange
+{
+    public class DailyRecurrencePattern : IntervalRecurrencePattern
+    {
+        public DailyRecurrencePattern(int interval)
+            : base(interval)
+        {
+        }
+    }
+}

@@ -1,0 +1,89 @@
+namespace SolbeNex.Exchange
+{
+   /// <summary>
+   /// Determines wheater to use ssl secured protocol when connecting to the server.
+   /// </summary>
+   public enum ConnectionProtocol
+   {
+      /// <summary>
+      /// Use HTTP when connecting to the Exchange server
+      /// </summary>
+      Default,
+      /// <summary>
+      /// Use HTTPS when connecting to the Exchange server
+      /// </summary> 
+      Secure,
+   }
+
+   /// <summary>
+   /// Provides information about the error which occured while retrieving properties.
+   /// </summary>
+   public enum PropertyStatus
+   {
+      /// <summary>Indicates an empty status.</summary>
+      None = 0,
+      /// <summary>Indicates that the property was successfully retrieved.</summary>
+      Ok = 1,
+      /// <summary>Indicates that the requested resource couldn't be found.</summary>
+      NotFound = 2,
+      /// <summary>Indicates that the user doesn't have access to the resource.</summary>
+      NotAuthorized = 3,
+      /// <summary>Indicates an unknown error, which will not be further explained.</summary>
+      Unknown = -1,
+   }
+
+   /// <summary>
+   /// Specifies how to proceed when creating a copy at the destination if an item already exists with the specified name.
+   /// </summary>
+   public enum CopyOption
+   {
+      /// <summary>
+      /// Specifies that no special action should be taken.
+      /// </summary>
+      None,
+      /// <summary>
+      /// Specifies that the item should be overwrite by the new copy specified.
+      /// </summary>
+      Overwrite,
+      /// <summary>
+      /// Specifies that the new copy specified should be renamed.
+      /// </summary>
+      AllowRename,
+   }
+
+   public enum PhysicalAddressIndex
+   {
+      None,
+      Business,
+      Home,
+      Other,
+   }
+
+   public enum FreeBusyType
+   {
+      /// <summary>
+      /// Indicates the person is free.
+      /// </summary>
+      Free = 0,
+
+      /// <summary>
+      /// Indicates the person has put a tentative meeting on their calendar.
+      /// </summary>
+      Tentative = 1,
+
+      /// <summary>
+      /// Indicates the person is busy with some other work.
+      /// </summary>
+      Busy = 2,
+
+      /// <summary>
+      /// Indicates the person is out of the office.
+      /// </summary>
+      OutOfOffice = 3,
+
+      /// <summary>
+      /// Indicates that the person was unable to publish free/busy information.
+      /// </summary>
+      NoData = 4,
+   }
+}

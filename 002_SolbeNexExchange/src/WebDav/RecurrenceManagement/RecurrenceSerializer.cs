@@ -1,0 +1,9 @@
+namespace SolbeNex.Exchange.WebDav.RecurrenceManagement
+{
+    using Properties;
+    using SolbeNex.Exchange.WebDav.Object.Enumerations;
+
+    internal static class RecurrenceSerializer
+    {
+    }
+}

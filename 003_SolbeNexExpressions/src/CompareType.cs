@@ -1,0 +1,10 @@
+namespace SolbeNex.Expressions {
+    public enum CompareType {
+        Equals,
+        NotEquals,
+        Greater,
+        GreaterOrEqual,
+        Smaller,
+        SmallerOrEqual
+    }
+}

@@ -1,0 +1,5 @@
+namespace SolbeNex.Expressions {
+    public interface IExpressionFormatter {
+        string FormatExpression(Expression expression);
+    }
+}

@@ -1,0 +1,4 @@
+namespace SolbeNex.Expressions {
+    public class NullExpression : Expression {
+    }
+}
