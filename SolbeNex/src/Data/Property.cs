@@ -1,110 +1,119 @@
 /*
- * Base type for a named server property. The full name is split into namespace and local name at
- * the last slash, colon or hash, and the class tracks a change flag and a load status that starts
- * as Ok. Subclasses override Load, SaveTo and IsPropertyValueNull, and the static helpers write an
- * XML start element for a property name.
+ * Base type of a property: it holds the definition that names and types the property, and tracks
+ * a change flag and a load status that starts as Ok. Subclasses override PropertyValueIsNull.
+ * Property<T> holds a single value; setting it marks the property changed. The WebDAV XML form of
+ * properties is written and read by the WebDAV PropertyEncoder.
  */
-namespace SolbeNex.Exchange
+namespace SolbeNex.Data
 {
     using System;
-    using System.Xml;
-    using System.Xml.XPath;
+    using System.Diagnostics;
 
-    public class Property
+    public class Property : IPropertyDefinition
     {
-        string _Namespace;
+        IPropertyDefinition _PropertyDefinition;
         bool _HasChanged;
-        string _Name;
         PropertyStatus _Status;
 
-        public PropertyStatus Status { get { return _Status; } internal set { _Status = value; } }
+        public PropertyStatus Status { get { return _Status; } set { _Status = value; } }
 
         public override string ToString()
         {
-            return this.FullQualifiedName;
+            return this._PropertyDefinition.Name;
         }
 
         public bool HasChanged { get { return _HasChanged; } }
 
-        public string Namespace { get { return _Namespace; } }
-
-        public string Name { get { return _Name; } }
-
-        public string FullQualifiedName { get { return this._Namespace + this._Name; } }
+        public IPropertyDefinition PropertyDefinition { get { return _PropertyDefinition; } }
 
         Property()
         {
             _Status = PropertyStatus.Ok;
         }
 
-        protected internal Property(string ns, string localName)
+        protected Property(IPropertyDefinition propertyDefinition)
             : this()
         {
-            _Namespace = ns;
-            _Name = localName;
+            _PropertyDefinition = propertyDefinition;
         }
 
-        protected internal Property(string fullQualifiedName)
-            : this()
-        {
-            ParsePropertyName(fullQualifiedName, out _Namespace, out _Name);
-        }
-
-        public static void ParsePropertyName(string fullQualifiedName, out string ns, out string localName)
-        {
-            if (string.IsNullOrEmpty(fullQualifiedName))
-            {
-                throw new ArgumentNullException("fullQualifiedName");
-            }
-            // LastIndexOfAny gives -1 when no separator exists, so the split index becomes 0 and
-            // the whole name is the local name; for "DAV:displayname" the index is 4, giving
-            // "DAV:" and "displayname".
-            int num = Math.Max(fullQualifiedName.LastIndexOfAny(new Char[] { '/', ':', '#' }) + 1, 0);
-            ns = fullQualifiedName.Substring(0, num);
-            localName = fullQualifiedName.Substring(num);
-        }
-
-        internal virtual void Load(XPathNavigator navigator) { }
-
-        internal void SetChanged()
+        public void SetChanged()
         {
             _HasChanged = Convert.ToBoolean(true);
         }
 
-        internal void ResetChanged()
+        public void ResetChanged()
         {
             _HasChanged = Convert.ToBoolean(false);
         }
 
-        internal virtual void SaveTo(XmlWriter writer) { }
-
-        internal virtual bool IsPropertyValueNull()
+        /// <summary>
+        /// Gets a value indicating whether the property holds no value; a changed property without
+        /// a value is sent as a removal.
+        /// </summary>
+        public virtual bool PropertyValueIsNull
         {
-            return Convert.ToBoolean(false);
+            get { return Convert.ToBoolean(false); }
         }
 
-        internal static void WriteEncodedStartElementForPropertyName(XmlWriter writer, Property property)
-        {
-            WriteEncodedStartElementForPropertyName(writer, property.FullQualifiedName);
-        }
+        #region IPropertyDefinition Members
 
-        internal static void WriteEncodedStartElementForPropertyName(XmlWriter writer, string propertyName)
-        {
-            string local;
-            string ns;
-            Property.ParsePropertyName(propertyName, out ns, out local);
-            // A local name starting with the digit 0 is not a valid XML element name, so the
-            // leading 0 is dropped, the fixed text is prepended, and the element is written with
-            // prefix a in the same namespace.
-            if (local.StartsWith("0"))
-            {
-                writer.WriteStartElement("a", "null__________________" + local.Substring(1), ns);
-            }
-            else
-            {
-                writer.WriteStartElement(local, ns);
-            }
-        }
+        string IPropertyDefinition.Name { get { return this._PropertyDefinition.Name; } }
+
+        Type IPropertyDefinition.Type { get { return this._PropertyDefinition.Type; } }
+
+        bool IPropertyDefinition.IsMultivalued { get { return this._PropertyDefinition.IsMultivalued; } }
+
+        #endregion
     }
 
+    /// <summary>
+    /// Represents a property with a single value.
+    /// </summary>
+    /// <typeparam name="T">Data type of the value.</typeparam>
+    public class Property<T> : Property
+    {
+        private T _Value;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="Property{T}"/> class without a value.
+        /// </summary>
+        /// <param name="propertyDefinition">The definition of the property.</param>
+        public Property(PropertyDefinition<T> propertyDefinition)
+            : base(propertyDefinition)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="Property{T}"/> class with a value, which
+        /// counts as a change.
+        /// </summary>
+        /// <param name="propertyDefinition">The definition of the property.</param>
+        /// <param name="value">The value of the property.</param>
+        public Property(PropertyDefinition<T> propertyDefinition, T value)
+            : base(propertyDefinition)
+        {
+            this._Value = value;
+            SetChanged();
+        }
+
+        /// <summary>
+        /// Gets or sets the value of the property; setting it marks the property changed.
+        /// </summary>
+        public T Value
+        {
+            [DebuggerStepThrough()]
+            get { return this._Value; }
+            set
+            {
+                this._Value = value;
+                SetChanged();
+            }
+        }
+
+        public override bool PropertyValueIsNull
+        {
+            get { return this._Value == null; }
+        }
+    }
 }

@@ -1,46 +1,59 @@
 /*
- * Stores an item's properties by full name, compared ordinally and case-insensitively, and keeps a
- * list of names that were removed or cleared. Entries whose load status is NotFound stay stored
- * but count as absent for Contains, the indexers and the TryGet methods, while Count and
+ * Stores an item's properties by definition name, compared ordinally and case-insensitively, and
+ * keeps a list of definitions that were removed or cleared. Entries whose load status is NotFound
+ * stay stored but count as absent for Contains, the indexer and the TryGet methods, while Count and
  * enumeration still include them. Typed getters cast the stored property, so asking for the wrong
- * value type throws InvalidCastException.
+ * value type throws InvalidCastException. A stored IPrototypeProperty is replaced by its typed
+ * copy the first time it is read with a typed definition.
  */
-namespace SolbeNex.Exchange
+namespace SolbeNex.Data
 {
     using System;
-    using System.Collections;
     using System.Collections.Generic;
+    using System.Collections.ObjectModel;
 
     using Properties;
 
-    public class PropertyCollection : ICollection<Property>
+    public class PropertyCollection : Collection<Property>
     {
-        Dictionary<string, Property> _Properties;
-
         /// <summary>
-        /// Names passed to Remove or Clear, in call order; a later Add of the same full name takes
-        /// the name out again.
+        /// Definitions passed to Remove or Clear, in call order; a later Add of the same name takes
+        /// the definition out again.
         /// </summary>
-        List<string> _RemovedProperties;
+        List<IPropertyDefinition> _RemovedProperties;
 
-        internal IList<string> RemovedProperties { get { return this._RemovedProperties; } }
+        public IList<IPropertyDefinition> RemovedProperties { get { return this._RemovedProperties; } }
 
         public PropertyCollection()
         {
-            _Properties = new Dictionary<string, Property>(StringComparer.OrdinalIgnoreCase);
-            _RemovedProperties = new List<String>();
+            _RemovedProperties = new List<IPropertyDefinition>();
         }
 
-        public void Add(Property item)
+        protected override void InsertItem(int index, Property item)
         {
-            // Adding under an existing full name replaces the old property instead of throwing;
-            // case differences count as the same key, so "DAV:DisplayName" replaces
-            // "DAV:displayname".
-            _Properties[item.FullQualifiedName] = item;
-            if (_RemovedProperties.Contains(item.FullQualifiedName))
+            if (item == null)
             {
-                _RemovedProperties.Remove(item.FullQualifiedName);
+                throw new ArgumentNullException("item");
             }
+            // Adding under an existing name replaces the old property instead of throwing; case
+            // differences count as the same name, so "DisplayName" replaces "displayname".
+            string name = item.PropertyDefinition.Name;
+            _RemovedProperties.RemoveAll(definition => string.Equals(definition.Name, name, StringComparison.OrdinalIgnoreCase));
+            int existing = FindIndex(item.PropertyDefinition);
+            if (existing < 0)
+            {
+                base.InsertItem(index, item);
+            }
+            else
+            {
+                base.SetItem(existing, item);
+            }
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            _RemovedProperties.Add(this[index].PropertyDefinition);
+            base.RemoveItem(index);
         }
 
         public void AddRange(IEnumerable<Property> properties)
@@ -56,93 +69,41 @@ namespace SolbeNex.Exchange
             }
         }
 
-        public void Add<T>(string ns, string name, T value)
+        public Boolean Contains(IPropertyDefinition propertyDefinition)
         {
-            // The typed value is wrapped in a Property<T> so it can later be fetched with
-            // GetProperty<T> of the same T.
-            Add(new Property<T>(ns, name, value));
-        }
-
-        public void Add<T>(string fullQualifiedName, T value)
-        {
-            Add(new Property<T>(fullQualifiedName, value));
-        }
-
-        public void AddMultiValued<T>(string ns, string name, T[] values)
-        {
-            Add(new MultiValuedProperty<T>(ns, name, values));
-        }
-
-        public void AddMultiValued<T>(string fullQualifiedName, T[] values)
-        {
-            Add(new MultiValuedProperty<T>(fullQualifiedName, values));
-        }
-        
-        public bool Contains(Property item)
-        {
-            if (item == null)
-            {
-                throw new ArgumentNullException("item");
-            }
-            return Contains(item.FullQualifiedName);
-        }
-
-        public Boolean Contains(string fullQualifiedName)
-        {
-            Property property;
-            if (!_Properties.TryGetValue(fullQualifiedName, out property))
+            int index = FindIndex(propertyDefinition);
+            if (index < 0)
             {
                 return Convert.ToBoolean(false);
             }
             // A stored property with status NotFound is reported as absent, while other non-Ok
             // statuses still count as contained.
-            return property.Status != PropertyStatus.NotFound;
+            return this[index].Status != PropertyStatus.NotFound;
         }
 
-        public Boolean Contains(string ns, string localName)
-        {
-            // The two-part forms join namespace and local name, so ("DAV:", "displayname") looks
-            // up "DAV:displayname", the same key FullQualifiedName produces.
-            return Contains(ns + localName);
-        }
-
-        public void CopyTo(Property[] array, int arrayIndex)
-        {
-            _Properties.Values.CopyTo(array, arrayIndex);
-        }
-
-        public Boolean Remove(Property item)
-        {
-            if (item == null)
-            {
-                throw new ArgumentNullException("item");
-            }
-            return Remove(item.FullQualifiedName);
-        }
-
-        public Property this[string fullQualifedName]
+        public Property this[IPropertyDefinition propertyDefinition]
         {
             get
             {
                 // Missing names and NotFound entries both fail here; any other non-Ok status is
                 // reported by the switch below, with NotAuthorized raised as
                 // UnauthorizedAccessException.
-                if (!Contains(fullQualifedName))
+                if (!Contains(propertyDefinition))
                 {
                     throw new PropertyNotFoundException("The requested property was not found");
                 }
-                Property property = _Properties[fullQualifedName];
+                Property property = this[FindIndex(propertyDefinition)];
 
                 if (property.Status != PropertyStatus.Ok)
                 {
                     switch (property.Status)
                     {
                         case PropertyStatus.NotAuthorized:
-                            throw new UnauthorizedAccessException(String.Format(Resources.UnauthorizedPropertyAcessException, fullQualifedName));
+                            throw new UnauthorizedAccessException(String.Format(Resources.UnauthorizedPropertyAcessException, propertyDefinition.Name));
                         case PropertyStatus.NotFound:
-                            throw new PropertyNotFoundException(String.Format(Resources.PropertyNotFound, fullQualifedName));
+                            throw new PropertyNotFoundException(String.Format(Resources.PropertyNotFound, propertyDefinition.Name));
                         default:
-                            throw new InvalidOperationException(String.Format(Resources.CannotAccessThePropertyDueToUnknownError, fullQualifedName));
+                            throw new InvalidOperationException(String.Format(Resources.CannotAccessThePropertyDueToUnknownError, propertyDefinition.Name));
                     }
                 }
 
@@ -150,46 +111,26 @@ namespace SolbeNex.Exchange
             }
         }
 
-        public Property this[string ns, string localName]
-        {
-            get { return this[ns + localName]; }
-        }
-
-        public Property<T> GetProperty<T>(string ns, string localName)
+        public Property<T> GetProperty<T>(PropertyDefinition<T> propertyDefinition)
         {
             // The cast throws InvalidCastException if the stored property is not a Property<T>.
-            return (Property<T>)this[ns, localName];
+            return ParseProperty<T>(this[propertyDefinition]);
         }
 
-        public Property<T> GetProperty<T>(string fullQualifedName)
+        public MultiValuedProperty<T> GetMultiValuedProperty<T>(PropertyDefinition<T> propertyDefinition)
         {
-            return (Property<T>)this[fullQualifedName];
+            return ParseMultiValuedProperty<T>(this[propertyDefinition]);
         }
 
-        public MultiValuedProperty<T> GetMultivaluedProperty<T>(string fullQualifedName)
-        {
-            return (MultiValuedProperty<T>)this[fullQualifedName];
-        }
-
-        public MultiValuedProperty<T> GetMultivaluedProperty<T>(string ns, string localName)
-        {
-            return (MultiValuedProperty<T>)this[ns, localName];
-        }
-
-        public Boolean TryGetProperty<T>(string ns, string localName, out Property<T> property)
-        {
-            return this.TryGetProperty<T>(ns + localName, out property);
-        }
-
-        public Boolean TryGetProperty<T>(string fullQualifiedName, out Property<T> property)
+        public Boolean TryGetProperty<T>(PropertyDefinition<T> propertyDefinition, out Property<T> property)
         {
             // Set to null first so every false return leaves the out value null.
             property = null;
-            if (!Contains(fullQualifiedName))
+            if (!Contains(propertyDefinition))
             {
                 return Convert.ToBoolean(false);
             }
-            Property tmp = _Properties[fullQualifiedName];
+            Property tmp = this[FindIndex(propertyDefinition)];
             // Unlike the indexer, a non-Ok status returns false instead of throwing; a type
             // mismatch still throws on the cast below.
             if (tmp.Status != PropertyStatus.Ok)
@@ -197,84 +138,159 @@ namespace SolbeNex.Exchange
                 return Convert.ToBoolean(false);
             }
             
-            property = (Property<T>)tmp;
+            property = ParseProperty<T>(tmp);
             return Convert.ToBoolean(true);
         }
 
-        public Boolean TryGetMultiValuedProperty<T>(string fullQualifiedName, out MultiValuedProperty<T> property)
+        public Boolean TryGetMultiValuedProperty<T>(PropertyDefinition<T> propertyDefinition, out MultiValuedProperty<T> property)
         {
             property = null;
-            if (!Contains(fullQualifiedName))
+            if (!Contains(propertyDefinition))
             {
                 return Convert.ToBoolean(false);
             }
-            Property tmp = _Properties[fullQualifiedName];
+            Property tmp = this[FindIndex(propertyDefinition)];
             if (tmp.Status != PropertyStatus.Ok)
             {
                 return Convert.ToBoolean(false);
             }
 
-            property = (MultiValuedProperty<T>)tmp;
+            property = ParseMultiValuedProperty<T>(tmp);
             return Convert.ToBoolean(true);
         }
 
         /// <summary>
-        /// This overload returns a multi-valued property; the out parameter type alone picks it
-        /// over the single-valued form.
+        /// Gets the value of the property, or the default value of <typeparamref name="T"/> when
+        /// the property is missing.
         /// </summary>
-        public Boolean TryGetProperty<T>(string ns, string localName, out MultiValuedProperty<T> property)
+        public T GetPropertyValue<T>(PropertyDefinition<T> propertyDefinition)
         {
-            return this.TryGetMultiValuedProperty<T>(ns + localName, out property);
+            Property<T> property;
+            return TryGetProperty(propertyDefinition, out property) ? property.Value : default(T);
         }
-
-        public Boolean Remove(string fullQualifiedName)
-        {
-            // The name is recorded even if nothing is stored under it, and repeated calls record
-            // it repeatedly.
-            _RemovedProperties.Add(fullQualifiedName);
-            return _Properties.Remove(fullQualifiedName);
-        }
-
-        public Boolean Remove(string ns, string localName)
-        {
-            return Remove(ns + localName);
-        }
-
-        #region IEnumerable<Property> Members
-        IEnumerator<Property> IEnumerable<Property>.GetEnumerator()
-        {
-            return _Properties.Values.GetEnumerator();
-        }
-
-        #endregion
-
-        #region ICollection<Property> Members
-
-        public void Clear()
-        {
-            // Every current name is recorded as removed before the store is emptied; names already
-            // recorded stay.
-            this._RemovedProperties.AddRange(this._Properties.Keys);
-            this._Properties.Clear();
-        }
-
-        public Int32 Count { get { return _Properties.Count; } }
-
-        public Boolean IsReadOnly { get { return Convert.ToBoolean(false); } }
-
-        #endregion
-
-        #region IEnumerable Members
 
         /// <summary>
-        /// Both enumerators yield all stored properties, including NotFound ones, in dictionary
-        /// order.
+        /// Gets the value of a nullable property, or null when the property is missing.
         /// </summary>
-        public IEnumerator GetEnumerator()
+        public T? GetPropertyValue<T>(PropertyDefinition<T?> propertyDefinition) where T : struct
         {
-            return _Properties.Values.GetEnumerator();
+            return GetPropertyValue<T?>(propertyDefinition);
         }
 
-        #endregion
+        /// <summary>
+        /// Gets the value of a nullable property, or <paramref name="defaultValue"/> when the
+        /// property is missing or holds no value.
+        /// </summary>
+        public T? GetPropertyValue<T>(PropertyDefinition<T?> propertyDefinition, T defaultValue) where T : struct
+        {
+            return GetPropertyValue<T?>(propertyDefinition) ?? defaultValue;
+        }
+
+        /// <summary>
+        /// Gets the live list of values of a multi-valued property, or null when the property is
+        /// missing.
+        /// </summary>
+        public IList<T> GetMultiValuedPropertyValue<T>(PropertyDefinition<T> propertyDefinition)
+        {
+            MultiValuedProperty<T> property;
+            return TryGetMultiValuedProperty(propertyDefinition, out property) ? property.Values : null;
+        }
+
+        /// <summary>
+        /// Sets the value of the property, adding the property when it is missing, and marks it
+        /// changed.
+        /// </summary>
+        public void SetPropertyValue<T>(PropertyDefinition<T> propertyDefinition, T value)
+        {
+            Property<T> property;
+            if (TryGetProperty(propertyDefinition, out property))
+            {
+                property.Value = value;
+            }
+            else
+            {
+                Add(new Property<T>(propertyDefinition, value));
+            }
+        }
+
+        /// <summary>
+        /// Adds an empty, unchanged property when none is stored under the definition's name.
+        /// </summary>
+        public void EnsurePropertyExists<T>(PropertyDefinition<T> propertyDefinition)
+        {
+            if (!Contains(propertyDefinition))
+            {
+                Property property = propertyDefinition.IsMultivalued ? new MultiValuedProperty<T>(propertyDefinition) : new Property<T>(propertyDefinition);
+                property.ResetChanged();
+                Add(property);
+            }
+        }
+
+        public Boolean Remove(IPropertyDefinition propertyDefinition)
+        {
+            // The definition is recorded even if nothing is stored under its name, and repeated
+            // calls record it repeatedly.
+            int index = FindIndex(propertyDefinition);
+            if (index < 0)
+            {
+                _RemovedProperties.Add(propertyDefinition);
+                return Convert.ToBoolean(false);
+            }
+            RemoveAt(index);
+            return Convert.ToBoolean(true);
+        }
+
+        /// <summary>
+        /// Records every current definition as removed before the store is emptied; definitions
+        /// already recorded stay. Clearing through the base <see cref="Collection{Property}"/>
+        /// records nothing.
+        /// </summary>
+        public new void Clear()
+        {
+            foreach (Property property in this)
+            {
+                this._RemovedProperties.Add(property.PropertyDefinition);
+            }
+            base.Clear();
+        }
+
+        private int FindIndex(IPropertyDefinition propertyDefinition)
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                if (string.Equals(this[i].PropertyDefinition.Name, propertyDefinition.Name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        private Property<T> ParseProperty<T>(Property property)
+        {
+            IPrototypeProperty prototype = property as IPrototypeProperty;
+            return (Property<T>)(prototype == null ? property : Replace(property, prototype.ParseProperty<T>()));
+        }
+
+        private MultiValuedProperty<T> ParseMultiValuedProperty<T>(Property property)
+        {
+            IPrototypeProperty prototype = property as IPrototypeProperty;
+            return (MultiValuedProperty<T>)(prototype == null ? property : Replace(property, prototype.ParseMultiValuedProperty<T>()));
+        }
+
+        /// <summary>
+        /// Stores the typed copy in place of the prototype, with the prototype's status and change
+        /// flag.
+        /// </summary>
+        private Property Replace(Property prototype, Property parsed)
+        {
+            parsed.Status = prototype.Status;
+            if (!prototype.HasChanged)
+            {
+                parsed.ResetChanged();
+            }
+            base.SetItem(FindIndex(prototype), parsed);
+            return parsed;
+        }
     }
 }

@@ -1,4 +1,4 @@
-namespace SolbeNex.Exchange {
+namespace SolbeNex.Data {
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
 
