@@ -71,7 +71,7 @@ namespace SolbeNex.Exchange.WebDav
 			resolver.ResolveTypes = SolbeNex.DirectoryServices.ResolveTypes.User | ResolveTypes.Group | ResolveTypes.Contact;
 			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.HomeMDB);
 			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.ProxyAddresses);
-			resolver.SearchMode = SearchMode.ImpersonateUser;
+			resolver.SearchMode = SolbeNex.DirectoryServices.SearchMode.ImpersonateUser;
 			yield return new NestedOperation(resolver.GetFindOperation());
 
 			if(resolver.SearchResult.Count == 0)

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using SolbeNex.Data;
 
 using IAttachmentInterface = SolbeNex.Exchange.EntityInterfaces.IAttachment;

@@ -6,6 +6,7 @@ using System.IO;
 
 using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 using IAttachmentCollectionInterface = SolbeNex.Exchange.EntityInterfaces.IAttachmentCollection;
 using IAttachmentInterface = SolbeNex.Exchange.EntityInterfaces.IAttachment;

@@ -1,7 +1,7 @@
 using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Exchange.Security;
-using SolbeNex.Exchange.WebDav.Methods;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,7 +10,6 @@ using System.Net;
 using System.Security;
 using System.Security.Principal;
 using System.Net.Mime;
-using SolbeNex.Exchange.Ews.Entities;
 using System.Resources;
 
 namespace SolbeNex.Exchange.WebDav
@@ -66,7 +65,7 @@ namespace SolbeNex.Exchange.WebDav
             AsyncOperation operation = this._FreeBusyFolder.GetRefreshOperation();
             yield return new NestedOperation(operation, typeof(Exception));
 
-            if (operation.OperationStatus == OperationStatus.Faulted)
+            if (operation.OperationStatus == OperationStatus.Failed)
             {
                 WebException ex = operation.Error as WebException;
                 if (operation.Error is RessourceNotFoundException || (ex != null && ex.Response is HttpWebResponse && ((HttpWebResponse)ex.Response).StatusCode == HttpStatusCode.NotFound))

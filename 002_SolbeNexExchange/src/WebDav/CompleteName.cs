@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using SolbeNex.Exchange.SchemaProperties;
 
 namespace SolbeNex.Exchange.WebDav
 {

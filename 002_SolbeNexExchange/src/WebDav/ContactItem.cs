@@ -6,7 +6,6 @@ using SolbeNex.Exchange.EntityInterfaces;
 using IItemInterface = SolbeNex.Exchange.EntityInterfaces.IItem;
 using IContactItemInterface = SolbeNex.Exchange.EntityInterfaces.IContactItem;
 
-using Convert = SolbeNex.Exchange.WebDav.Convert;
 
 
 namespace SolbeNex.Exchange.WebDav
@@ -115,7 +114,7 @@ namespace SolbeNex.Exchange.WebDav
 			set { this.Properties.SetPropertyValue(WellknownProperties.Contact.NickName, value); }
 		}
 
-		public CompleteName CompleteName
+		public SolbeNex.Exchange.CompleteName CompleteName
 		{
 			get { return _CompleteName; }
 		}
@@ -126,22 +125,22 @@ namespace SolbeNex.Exchange.WebDav
 			set { this.Properties.SetPropertyValue(WellknownProperties.Contact.CompanyName, value); }
 		}
 
-		public PhysicalAddress BusinessAddress
+		public SolbeNex.Exchange.PhysicalAddress BusinessAddress
 		{
 			get { return _BusinessAddress; }
 		}
 
-		public PhysicalAddress HomeAddress
+		public SolbeNex.Exchange.PhysicalAddress HomeAddress
 		{
 			get { return _HomeAddress; }
 		}
 
-		public PhysicalAddress OtherAddress
+		public SolbeNex.Exchange.PhysicalAddress OtherAddress
 		{
 			get { return _OtherAddress; }
 		}
 
-		public PhoneNumberDictionary PhoneNumbers
+		public SolbeNex.Exchange.PhoneNumberDictionary PhoneNumbers
 		{
 			get { return _TelephoneNumbers; }
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using SolbeNex.Data;
-using SolbeNex.Data.Permissions;
 using SolbeNex.Threading;
 using SolbeNex.Exchange.EntityInterfaces;
 

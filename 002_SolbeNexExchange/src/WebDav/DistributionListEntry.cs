@@ -1,12 +1,11 @@
 using SolbeNex.Exchange.Security;
-using SolbeNex.Exchange.WebDav.M2.Methods;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using System;
 using System.Collections.Generic;
 using System.Security.Principal;
 using System.ComponentModel;
 using SolbeNex.Data;
-using SolbeNex.Exchange.Interfaces;
 
 namespace SolbeNex.Exchange.WebDav
 {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using SolbeNex.Exchange.ActiveDirectory;
-using SolbeNex.Exchange.SchemaProperties;
 using SolbeNex.Threading;
 using DistributionList = SolbeNex.Exchange.WebDav.DistributionList;
 using Item = SolbeNex.Exchange.WebDav.Item;

@@ -18,6 +18,7 @@ using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Exchange.Properties;
 using SolbeNex.Exchange.Security;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange.WebDav
 {

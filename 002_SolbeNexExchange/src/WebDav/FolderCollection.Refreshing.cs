@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using SolbeNex.Data;
 using SolbeNex.Expressions;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange.WebDav
 {

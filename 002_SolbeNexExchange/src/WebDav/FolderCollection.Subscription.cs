@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using SolbeNex.Exchange.WebDav;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using System.Collections.Generic;
 
 namespace SolbeNex.Exchange.WebDav

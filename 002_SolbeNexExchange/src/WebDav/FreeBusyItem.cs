@@ -1,17 +1,13 @@
 using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Exchange.Security;
-using SolbeNex.Resources;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using SolbeNex.Exchange.Interfaces;
-using SolbeNex.ComponentModel;
 using System.ComponentModel;
 using SolbeNex.Exchange;
-using SolbeNex.Exchange.Ews.Methods;
-using SolbeNex.Exchange.Ews.Entities;
 
 namespace SolbeNex.Exchange.WebDav
 {
@@ -41,7 +37,7 @@ namespace SolbeNex.Exchange.WebDav
         {
             Initialize();
 
-            _BaseItem = new SimpleItem(address, connection);
+            _BaseItem = new SimpleItem(address, connection, (IEnumerable<SolbeNex.Data.Property>)null);
         }
         #endregion
 

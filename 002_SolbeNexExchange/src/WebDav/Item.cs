@@ -24,7 +24,6 @@ using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Exchange.Properties;
 using SolbeNex.Exchange.Security;
 using SolbeNex.Threading;
-using SolbeNex.Utility;
 using SolbeNex.Expressions;
 
 using AsyncOperation = SolbeNex.Threading.AsyncOperation;

@@ -6,6 +6,7 @@ using System.Linq;
 using SolbeNex.Data;
 using SolbeNex.Expressions;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using Expression = SolbeNex.Expressions.Expression;
 using IItemCollection = SolbeNex.Exchange.EntityInterfaces.IItemCollection;
 using IItem = SolbeNex.Exchange.EntityInterfaces.IItem;

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using SolbeNex.Data;
 using SolbeNex.Expressions;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using Expression = SolbeNex.Expressions.Expression;
 using IItemCollection = SolbeNex.Exchange.EntityInterfaces.IItemCollection;
 using IItem = SolbeNex.Exchange.EntityInterfaces.IItem;

@@ -4,14 +4,14 @@ namespace SolbeNex.Exchange.WebDav
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
-    using System.Diagnostics.CodeAnalysis;
+    using JetBrains.Annotations;
     using System.Linq;
 
     using SolbeNex.Data;
     using SolbeNex.Exchange.EntityInterfaces;
-    using SolbeNex.Exchange.WebDav.WellknownProperties;
     using SolbeNex.Exchange.Properties;
     using SolbeNex.Threading;
+    using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
     /// <summary>
     /// Represents a WebDav mailbox.

@@ -8,8 +8,8 @@
  */
 using SolbeNex.Data;
 using SolbeNex.Exchange.EntityInterfaces;
-using SolbeNex.Exchange.OleProperty;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -54,7 +54,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         /// <param name="path">The path of the file.</param>
         /// <param name="connection">An connection associated with the object.</param>
-        public MessageItem( string path, WebDav.Connection connection ) : base( path, connection )
+        public MessageItem( string path, Connection connection ) : base( path, connection )
         {
         }
 

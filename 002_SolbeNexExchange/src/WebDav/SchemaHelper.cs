@@ -2,20 +2,38 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using SolbeNex.Data;
 
-namespace SolbeNex.Exchange.WebDav
+namespace SolbeNex.Exchange
 {
    static class SchemaHelper
    {
-      public static string[] ExtractFieldValues(Type t)
+      public static IPropertyDefinition[] ExtractFieldValues(Type t)
       {
-         List<string> fieldValues = new List<string>();
+         List<IPropertyDefinition> fieldValues = new List<IPropertyDefinition>();
          foreach(FieldInfo fieldInfo in t.GetFields(BindingFlags.Public | BindingFlags.Static))
          {
-            fieldValues.Add((string)fieldInfo.GetValue(null));
+            fieldValues.Add((IPropertyDefinition)fieldInfo.GetValue(null));
          }
          return fieldValues.ToArray();
       }
 
+      /// <summary>
+      /// Gets the property definitions of the schema of an item or folder class: the fields of the
+      /// property definition classes of all its Schema attributes, inherited ones included.
+      /// </summary>
+      public static IEnumerable<IPropertyDefinition> GetSchema(Type t)
+      {
+         List<IPropertyDefinition> definitions = new List<IPropertyDefinition>();
+         foreach(SchemaAttribute attribute in SchemaAttribute.GetAttributes(t, true))
+         {
+            definitions.AddRange(ExtractFieldValues(attribute.PropertyDefinitionClass));
+            foreach(Type definitionClass in attribute.AdditionalPropertyDefinitionClasses ?? Type.EmptyTypes)
+            {
+               definitions.AddRange(ExtractFieldValues(definitionClass));
+            }
+         }
+         return definitions.Distinct().ToArray();
+      }
    }
 }

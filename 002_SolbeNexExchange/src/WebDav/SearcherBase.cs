@@ -6,8 +6,8 @@ using System.ComponentModel;
 using System.Diagnostics;
 using SolbeNex.Data;
 using SolbeNex.Expressions;
-using SolbeNex.Net;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using Properties = SolbeNex.Exchange.Properties;
 
 #endregion

@@ -17,7 +17,7 @@ namespace SolbeNex.Exchange.WebDav
     public class Methods
     {
         private static readonly Regex _TotalItemCountFinder = new Regex("total=(?<count>\\d*)", RegexOptions.ExplicitCapture | RegexOptions.Compiled | RegexOptions.Singleline);
-        private readonly global::SolbeNex.Exchange.WebDav.Connection _Connection;
+        private readonly Connection _Connection;
         private global::System.Uri _Address;
         private global::System.Collections.Generic.IList<global::System.Uri> _AlternateAddresses;
 
@@ -26,7 +26,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         /// <param name="address">The initial address to work on.</param>
         /// <param name="connection">The connection to use for all operations.</param>
-        public Methods(global::System.Uri address, global::SolbeNex.Exchange.WebDav.Connection connection)
+        public Methods(global::System.Uri address, Connection connection)
         {
             if (connection == null)
             {
@@ -74,7 +74,7 @@ namespace SolbeNex.Exchange.WebDav
         /// Retrieves the connection used to executed all operations.
         /// </summary>
         /// <value>The connection object.</value>
-        public global::SolbeNex.Exchange.WebDav.Connection Connection
+        public Connection Connection
         {
             get
             {
@@ -82,12 +82,12 @@ namespace SolbeNex.Exchange.WebDav
             }
         }
 
-        public global::SolbeNex.Threading.AsyncOperation<global::SolbeNex.Data.PropertyCollection> PropFind(global::System.Collections.Generic.IEnumerable<global::SolbeNex.Data.IPropertyDefinition> propertiesToLoad, object userState)
+        public global::SolbeNex.Threading.AsyncOperation<global::SolbeNex.Data.PropertyCollection> PropFind(global::System.Collections.Generic.IEnumerable<global::SolbeNex.Data.IPropertyDefinition> propertiesToLoad, object userState = null)
         {
             return new AsyncOperation<PropertyCollection>(PropFindInternal(propertiesToLoad), userState);
         }
 
-        public AsyncOperation<global::SolbeNex.Exchange.WebDav.PropPatchResult> PropPatch(global::SolbeNex.Data.PropertyCollection properties, object userState)
+        public AsyncOperation<global::SolbeNex.Exchange.WebDav.PropPatchResult> PropPatch(global::SolbeNex.Data.PropertyCollection properties, object userState = null)
         {
             return new AsyncOperation<global::SolbeNex.Exchange.WebDav.PropPatchResult>(PropPatchInternal(properties), userState);
         }
@@ -112,7 +112,7 @@ namespace SolbeNex.Exchange.WebDav
             }
         }
 
-        public AsyncOperation BatchPropPatch(PropertyCollection properties, string[] targets, object userState)
+        public AsyncOperation BatchPropPatch(PropertyCollection properties, string[] targets, object userState = null)
         {
             return new AsyncOperation(BatchPropPatchInternal(properties, targets), userState);
         }
@@ -139,7 +139,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         /// <param name="userState">User state.</param>
         /// <returns>An aync operation handle.</returns>
-        public AsyncOperation Delete(global::System.Object userState)
+        public AsyncOperation Delete(global::System.Object userState = null)
         {
             return new AsyncOperation(DeleteInternal(), userState);
         }
@@ -154,7 +154,7 @@ namespace SolbeNex.Exchange.WebDav
             Address = action.Result.Address;
         }
 
-        public AsyncOperation MKCol(global::SolbeNex.Data.PropertyCollection properties, object userState)
+        public AsyncOperation MKCol(global::SolbeNex.Data.PropertyCollection properties, object userState = null)
         {
             return new AsyncOperation(MKColInternal(properties), userState);
         }
@@ -354,7 +354,7 @@ namespace SolbeNex.Exchange.WebDav
             return result;
         }
 
-        public AsyncOperation<SearchResult> Search(SearchSettings settings, object userState)
+        public AsyncOperation<SearchResult> Search(SearchSettings settings, object userState = null)
         {
             return new AsyncOperation<SearchResult>(SearchInternal(settings), userState);
         }
@@ -536,7 +536,7 @@ namespace SolbeNex.Exchange.WebDav
         /// <param name="scope">The scope indicates whether the item is copied alone or together with all childs.</param>
         /// <param name="userState">User state.</param>
         /// <returns>An async operation handle.</returns>
-        public AsyncOperation Copy(Uri destination, OverwriteOption option, Depth scope, object userState)
+        public AsyncOperation Copy(Uri destination, OverwriteOption option, Depth scope, object userState = null)
         {
             return new AsyncOperation(CopyInternal(destination, option, scope), userState);
         }
@@ -575,7 +575,7 @@ namespace SolbeNex.Exchange.WebDav
         /// <param name="option">The overwrite options.</param>
         /// <param name="userState">User state.</param>
         /// <returns>An async operation handle.</returns>
-        public AsyncOperation Move(Uri destination, OverwriteOption option, object userState)
+        public AsyncOperation Move(Uri destination, OverwriteOption option, object userState = null)
         {
             return Move(destination, option, null, userState);
         }
@@ -588,7 +588,7 @@ namespace SolbeNex.Exchange.WebDav
         /// <param name="additionalHeaders">Additional headers to send.</param>
         /// <param name="userState">User state.</param>
         /// <returns>An async operation handle.</returns>
-        public AsyncOperation Move(Uri destination, OverwriteOption option, IEnumerable<KeyValuePair<string, string>> additionalHeaders, object userState)
+        public AsyncOperation Move(Uri destination, OverwriteOption option, IEnumerable<KeyValuePair<string, string>> additionalHeaders, object userState = null)
         {
             return new AsyncOperation(MoveInternal(destination, option, additionalHeaders), userState);
         }
@@ -631,7 +631,7 @@ namespace SolbeNex.Exchange.WebDav
         /// <param name="contentType">The stream's content type.</param>
         /// <param name="userState">User state.</param>
         /// <returns>An async operation handle.</returns>
-        public AsyncOperation Put(Stream stream, string contentType, object userState)
+        public AsyncOperation Put(Stream stream, string contentType, object userState = null)
         {
             return new AsyncOperation(PutInternal(stream, contentType), userState);
         }
@@ -655,7 +655,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         /// <param name="userState">User state.</param>
         /// <returns>An async operation handle.</returns>
-        public AsyncOperation<PropertyContainer[]> EnumerateAttachments(object userState)
+        public AsyncOperation<PropertyContainer[]> EnumerateAttachments(object userState = null)
         {
             return new AsyncOperation<PropertyContainer[]>(EnumerateAttachmentsInternal(), userState);
         }
@@ -688,7 +688,7 @@ namespace SolbeNex.Exchange.WebDav
         /// <param name="outputStream">The stream to copy the item to.</param>
         /// <param name="userState">User state.</param>
         /// <returns>An async operation handle.</returns>
-        public AsyncOperation Get(Stream outputStream, object userState)
+        public AsyncOperation Get(Stream outputStream, object userState = null)
         {
             return new AsyncOperation(GetInternal(outputStream), userState);
         }
@@ -705,7 +705,7 @@ namespace SolbeNex.Exchange.WebDav
             Address = action.Result.Address;
         }
 
-        public AsyncOperation ResetSecurityDescriptor(object userState)
+        public AsyncOperation ResetSecurityDescriptor(object userState = null)
         {
             return new AsyncOperation(ResetSecurityDescriptorInternal(), userState);
         }
@@ -719,7 +719,7 @@ namespace SolbeNex.Exchange.WebDav
             yield return new NestedOperation(patchAction);
         }
 
-        public AsyncOperation<long> Subscribe(SubscriptionType type, Depth depth, string callbackUrl, TimeSpan lifetime, object userState)
+        public AsyncOperation<long> Subscribe(SubscriptionType type, Depth depth, string callbackUrl, TimeSpan lifetime, object userState = null)
         {
             if (depth == Depth.Deep || depth == Depth.DeepNoRoot || depth == Depth.OneLevelNoRoot)
             {
@@ -758,12 +758,12 @@ namespace SolbeNex.Exchange.WebDav
             }
         }
 
-        public AsyncOperation Unsubscribe(long[] subscriptionIds, object userState)
+        public AsyncOperation Unsubscribe(long[] subscriptionIds, object userState = null)
         {
             return new AsyncOperation(UnsubscribeInternal(subscriptionIds), userState);
         }
 
-        public AsyncOperation Unsubscribe(IEnumerable<long> subscriptionIds, object userState)
+        public AsyncOperation Unsubscribe(IEnumerable<long> subscriptionIds, object userState = null)
         {
             return new AsyncOperation(UnsubscribeInternal(subscriptionIds), userState);
         }
@@ -779,7 +779,7 @@ namespace SolbeNex.Exchange.WebDav
             Address = action.Result.Address;
         }
 
-        public AsyncOperation<IList<long>> Poll(IEnumerable<long> subscriptionIds, object userState)
+        public AsyncOperation<IList<long>> Poll(IEnumerable<long> subscriptionIds, object userState = null)
         {
             if (subscriptionIds == null)
             {

@@ -1,5 +1,6 @@
 using SolbeNex.Exchange.Properties;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

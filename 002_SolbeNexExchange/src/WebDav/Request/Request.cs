@@ -228,7 +228,7 @@ namespace SolbeNex.Exchange.WebDav.Request
         /// <param name="connection">The <see cref="Connection"/> this object will be sent on.</param>
         internal static HttpWebRequest GetRequestObject(RequestSettings info, Connection connection)
         {
-            return GetRequestObject(info, -1, connection.ConnectionSecurity != ConnectionSecurity.SecureIfAvailable, connection);
+            return GetRequestObject(info, -1, connection.ConnectionSecurity != ConnectionSecurity.None, connection);
         }
 
         internal static HttpWebRequest GetRequestObject(RequestSettings info, int replicaIndex, bool secureConnection, Connection connection)
@@ -310,7 +310,7 @@ namespace SolbeNex.Exchange.WebDav.Request
                 }
                 else
                 {
-                    secureConnection = connection.ConnectionSecurity != ConnectionSecurity.SecureIfAvailable;
+                    secureConnection = connection.ConnectionSecurity != ConnectionSecurity.None;
                     if (secureConnection)
                     {
                         _Trace.Verbose(@"Connection to the host {0} will be encrypted.", info.Address.Host);
@@ -396,7 +396,7 @@ namespace SolbeNex.Exchange.WebDav.Request
                         }
 
                         // Add ranges.
-                        foreach (Range range in info.Ranges)
+                        foreach (WebDav.Range range in info.Ranges)
                         {
                             _Trace.Verbose(@"Adding range header. Value: {0}-{1}", range.From, range.To);
                             webrequest.AddRange(@"rows", range.From, range.To);
@@ -432,7 +432,7 @@ namespace SolbeNex.Exchange.WebDav.Request
                                 _Trace.Error(@"The request stream could not be retrieved. Exception: {0}", ex.Message);
                                 if (((ex.Status != WebExceptionStatus.ConnectFailure && ex.Status != WebExceptionStatus.SendFailure)
                                         || connection.ConnectionSecurity == ConnectionSecurity.RequireSecure
-                                        || (((int)connection.ConnectionSecurity == (int)ConnectionSecurity.SecureIfAvailable) && secureConnection == false)))
+                                        || (((int)connection.ConnectionSecurity == (int)ConnectionSecurity.None) && secureConnection == false)))
                                 {
                                     _Trace.Error(@"The exception could not be handled. Rethrowing it.");
                                     EnrichException(connection, usedAddress, ex);
@@ -479,7 +479,7 @@ namespace SolbeNex.Exchange.WebDav.Request
 
                             if (ex.Status != WebExceptionStatus.ConnectFailure
                                 || connection.ConnectionSecurity == ConnectionSecurity.RequireSecure
-                                || ((int)connection.ConnectionSecurity == (int)ConnectionSecurity.SecureIfAvailable) && secureConnection == false)
+                                || ((int)connection.ConnectionSecurity == (int)ConnectionSecurity.None) && secureConnection == false)
                             {
                                 _Trace.Error(@"Cannot handle exception at this point. Rethrowing it.");
                                 EnrichException(connection, usedAddress, ex);
