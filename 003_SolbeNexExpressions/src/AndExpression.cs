@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SolbeNex.Data;
 
 namespace SolbeNex.Expressions {
     public class AndExpression : OperatorExpression {
@@ -8,6 +9,15 @@ namespace SolbeNex.Expressions {
 
         public AndExpression(IEnumerable<Expression> expressions)
             : base(expressions) {
+        }
+
+        public override bool Evaluate(PropertyCollection properties) {
+            foreach (Expression expression in Expressions) {
+                if (!expression.Evaluate(properties)) {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 }

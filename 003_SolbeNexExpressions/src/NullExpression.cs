@@ -1,4 +1,9 @@
+using SolbeNex.Data;
+
 namespace SolbeNex.Expressions {
     public class NullExpression : Expression {
+        public override bool Evaluate(PropertyCollection properties) {
+            return true;
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SolbeNex.Data;
 
 namespace SolbeNex.Expressions {
     internal class OrExpression : OperatorExpression {
@@ -8,6 +9,15 @@ namespace SolbeNex.Expressions {
 
         public OrExpression(IEnumerable<Expression> expressions)
             : base(expressions) {
+        }
+
+        public override bool Evaluate(PropertyCollection properties) {
+            foreach (Expression expression in Expressions) {
+                if (expression.Evaluate(properties)) {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }

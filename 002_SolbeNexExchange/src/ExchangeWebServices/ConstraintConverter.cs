@@ -50,27 +50,27 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 			switch (expression.CompareType)
 			{
-				case CompareType.Equal:
+				case CompareType.Equals:
 					item = new IsEqualToType();
 					break;
 
-				case CompareType.GreaterThan:
+				case CompareType.Greater:
 					item = new IsGreaterThanType();
 					break;
 
-				case CompareType.GreaterThanOrEqual:
+				case CompareType.GreaterOrEqual:
 					item = new IsGreaterThanOrEqualToType();
 					break;
 
-				case CompareType.LessThan:
+				case CompareType.Smaller:
 					item = new IsLessThanType();
 					break;
 
-				case CompareType.LessThanOrEqual:
+				case CompareType.SmallerOrEqual:
 					item = new IsLessThanOrEqualToType();
 					break;
 
-				case CompareType.NotEqual:
+				case CompareType.NotEquals:
 					item = new IsEqualToType();
 					needsNot = true;
 					break;

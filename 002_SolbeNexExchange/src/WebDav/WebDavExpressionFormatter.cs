@@ -173,9 +173,9 @@ namespace SolbeNex.Exchange.WebDav
 		/// <param name="propertyDefinition">The <see cref="PropertyDefinition"/> that was to be compared to NULL.</param>
 		private static void AppendNullComparison<T>(StringBuilder sb, CompareType compareType, PropertyDefinition<T> propertyDefinition)
 		{
-			if (compareType == CompareType.Equal)
+			if (compareType == CompareType.Equals)
 				sb.AppendFormat("(\"{0}\" IS NULL)", propertyDefinition.Name);
-			else if (compareType == CompareType.NotEqual)
+			else if (compareType == CompareType.NotEquals)
 				sb.AppendFormat("(\"{0}\" IS NOT NULL)", propertyDefinition.Name);
 			else
 				throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "The comparison operator {0} is not valid when comparing with NULL", compareType));
@@ -259,9 +259,9 @@ namespace SolbeNex.Exchange.WebDav
 		{
 			switch (op)
 			{
-				case CompareType.Equal:
+				case CompareType.Equals:
 					return "=";
-				case CompareType.NotEqual:
+				case CompareType.NotEquals:
 					return "<>";
 				case CompareType.Greater:
 					return ">";
