@@ -4,6 +4,7 @@ using System.ComponentModel;
 using SolbeNex.Data;
 using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange
 {

@@ -6,6 +6,7 @@ using System.IO;
 using SolbeNex.Data;
 using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange
 {

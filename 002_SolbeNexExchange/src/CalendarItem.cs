@@ -9,6 +9,7 @@
 using SolbeNex.DirectoryServices;
 using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using System;
 using System.ComponentModel;
 using System.Collections;

@@ -6,6 +6,7 @@ using SolbeNex.DirectoryServices;
 using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Exchange.Extensibility;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange {
 

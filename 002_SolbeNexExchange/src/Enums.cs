@@ -336,7 +336,8 @@ namespace SolbeNex.Exchange
         August = 7,
         September = 8,
         October = 9,
-        December = 10
+        November = 10,
+        December = 11
     }
 
     public static class Namespaces

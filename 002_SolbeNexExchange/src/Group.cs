@@ -1,6 +1,5 @@
 using SolbeNex.DirectoryServices;
 using SolbeNex.Exchange.Extensibility;
-using SolbeNex.Logging;
 using SolbeNex.Threading;
 using System;
 using System.Collections.Generic;

@@ -7,6 +7,7 @@ using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Exchange.Extensibility;
 using SolbeNex.Exchange.Security;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange
 {

@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using SolbeNex.Threading;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using SolbeNex.Exchange.EntityInterfaces;
 using System.ComponentModel;
 

@@ -367,7 +367,7 @@ namespace Microsoft.Exchange.WebServices
     /// <summary>Indexed (dictionary) fields of a contact.</summary>
     public enum DictionaryURIType
     {
-        contactsPhoneNumber, contactsPhysicalAddressCity, contactsPhysicalAddressCountryOrRegion, contactsPhysicalAddressPostalCode, contactsPhysicalAddressState, contactsPhysicalAddressStreet,
+        contactsEmailAddress, contactsPhoneNumber, contactsPhysicalAddressCity, contactsPhysicalAddressCountryOrRegion, contactsPhysicalAddressPostalCode, contactsPhysicalAddressState, contactsPhysicalAddressStreet,
     }
 
     /// <summary>How an item or folder is deleted.</summary>

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange.EntityInterfaces
 {
@@ -280,11 +281,11 @@ namespace SolbeNex.Exchange.EntityInterfaces
     {
         #region Tasks Common
         
-        EntityInterfaces.EmailAddress Email1 { get; set; }
+        EmailAddress Email1 { get; set; }
         
-        EntityInterfaces.EmailAddress Email2 { get; set; }
+        EmailAddress Email2 { get; set; }
         
-        EntityInterfaces.EmailAddress Email3 { get; set; }
+        EmailAddress Email3 { get; set; }
        
         string FileAs { get; set; }
         

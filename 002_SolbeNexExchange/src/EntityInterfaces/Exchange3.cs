@@ -158,6 +158,10 @@ namespace SolbeNex.Exchange.EntityInterfaces
         string NetShowUrl { get; set; }
     }
 
+    public interface IMeetingCancellationItem : SolbeNex.Exchange.EntityInterfaces.IMeetingMessageItem
+    {
+    }
+
     public interface IMeetingRequestItem : SolbeNex.Exchange.EntityInterfaces.IMeetingMessageItem, SolbeNex.Exchange.EntityInterfaces.IMessageItem, SolbeNex.Exchange.EntityInterfaces.IItem
     {
         System.Nullable<SolbeNex.Exchange.FreeBusyStatus> IntendedFreeBusyStatus { get; set; }
@@ -189,8 +193,8 @@ namespace SolbeNex.Exchange.EntityInterfaces
     public interface ISearcher
     {
         System.Collections.Generic.IList<SolbeNex.Exchange.EntityInterfaces.IItem> SearchResult { get; }
-        SolbeNex.Threading.AsyncOperation<SolbeNex.Exchange.EntityInterfaces.FindProgress> GetFindPageOperation();
-        SolbeNex.Threading.AsyncOperation<SolbeNex.Exchange.EntityInterfaces.FindProgress> GetFindAllOperation();
+        SolbeNex.Threading.AsyncOperation<SolbeNex.Exchange.FindProgress> GetFindPageOperation();
+        SolbeNex.Threading.AsyncOperation<SolbeNex.Exchange.FindProgress> GetFindAllOperation();
         SolbeNex.Exchange.PropertyScope PropertyScope { get; set; }
         event System.ComponentModel.AsyncCompletedEventHandler FindCompleted;
         event EventHandler<SolbeNex.Exchange.FindProgressChangedEventArgs> FindProgressChanged;
@@ -217,7 +221,7 @@ namespace SolbeNex.Exchange.EntityInterfaces
         string Role { get; set; }
         System.Nullable<int> ActualWork { get; set; }
         System.Nullable<DateTime> AssignedTime { get; set; }
-        SolbeNex.Exchange.WebDav.RecurrenceManagement.Recurrence Recurrence { get; set; }
+        SolbeNex.Exchange.Recurrence Recurrence { get; set; }
         string BillingInformation { get; set; }
         System.Nullable<int> ChangeCount { get; set; }
         System.Collections.Generic.IList<string> Companies { get; }
@@ -240,7 +244,7 @@ namespace SolbeNex.Exchange.EntityInterfaces
         void SetComplete(DateTime dateCompleted);
     }
 
-    public interface IUser : SolbeNex.Exchange.EntityInterfaces.IAddressListEntry
+    public interface IUser : SolbeNex.Exchange.IAddressListEntry
     {
         event System.ComponentModel.AsyncCompletedEventHandler RefreshCompleted;
         System.Collections.Generic.IList<string> ProxyAddresses { get; }
