@@ -216,7 +216,7 @@ namespace SolbeNex.DirectoryServices
 			};
 
 			var result = new List<TranslationResult>(translator.Translate(new[] { _Name }));
-			if (result[0].Status == LookupStatus.Success)
+			if (result[0].Status == TranslationStatus.Success)
 			{
 				return new Guid(result[0].TranslatedName);
 			}

@@ -167,12 +167,13 @@ namespace SolbeNex.DirectoryServices
 					throw new ArgumentException("The specified directory identifier type is invalid.", nameof(type));
 				}
 
+				this.Credential = credential ?? CredentialCache.DefaultNetworkCredentials;
 				int port = useTls ? 636 : 389;
 				this._Connection = new LdapConnection(new LdapDirectoryIdentifier(domainBinding, port, type == DirectoryIdentifierType.DnsDomain, false))
 				{
 					// we use Negotiate for bind, because it supports both, Kerberos and NTLM (and PKU2U), and not Simple bind, because it provides only cleartext, which is quite insecure.
 					AutoBind = true,
-					Credential = credential ?? CredentialCache.DefaultNetworkCredentials,
+					Credential = this.Credential,
 					AuthType = AuthType.Negotiate
 				};
 				this.UseTls = useTls;
@@ -268,7 +269,7 @@ namespace SolbeNex.DirectoryServices
 			/// <param name="request">The directory request.</param>
 			/// <param name="userState">A user state object passed to the operation. The caller can specify whatever it needs to distinguish the requests.</param>
 			/// <returns>An <see cref = "AsyncOperation{DirectoryResponse}"/> instance that has all the proper callbacks populated for the operation.</returns>
-			public AsyncOperation<DirectoryResponse> GetSendRequestOperation(DirectoryRequest request, object userState)
+			public AsyncOperation<DirectoryResponse> GetSendRequestOperation(DirectoryRequest request, object userState = null)
 			{
 				return new AsyncOperation<DirectoryResponse>(this.SendRequestInternal<object>(request, enablePartialResults: false, null), userState);
 			}
@@ -281,7 +282,7 @@ namespace SolbeNex.DirectoryServices
 			/// <param name="partialResultConverter">A delegate that can be used to create the <typeparamref name = "TPartialResult"/> value from the partial result object. May be null.</param>
 			/// <param name="userState">A user state object passed to the operation. The caller can specify whatever it needs to distinguish the requests.</param>
 			/// <returns>An <see cref = "AsyncOperation{DirectoryResponse}"/> instance that has all the proper callbacks populated for the operation.</returns>
-			public AsyncOperation<DirectoryResponse> GetSendRequestOperation<TPartialResult>(DirectoryRequest request, Converter<object, TPartialResult> partialResultConverter, object userState) where TPartialResult : class
+			public AsyncOperation<DirectoryResponse> GetSendRequestOperation<TPartialResult>(DirectoryRequest request, Converter<object, TPartialResult> partialResultConverter, object userState = null) where TPartialResult : class
 			{
 				return new AsyncOperation<DirectoryResponse>(this.SendRequestInternal(request, enablePartialResults: true, partialResultConverter), userState);
 			}
@@ -379,11 +380,17 @@ namespace SolbeNex.DirectoryServices
 			/// </summary>
 			private void Initialize()
 			{
-				this._Connection.Bind(this.Credential);
+				try
+				{
+					this._Connection.Bind(this.Credential);
 
-				this._Initialized = true;
-				this._Initializing = 0;
-				this._InitializationWaitHandle.Set();
+					this._Initialized = true;
+				}
+				finally
+				{
+					this._Initializing = 0;
+					this._InitializationWaitHandle.Set();
+				}
 			}
 		#endregion
 

@@ -251,7 +251,7 @@ namespace SolbeNex.DirectoryServices
         /// until the modifications have been committed to disk, they store it in memory and then commit it to disk.</remarks>
         public AsyncOperation GetSaveOperation(bool lazyCommit)
         {
-            return new AsyncOperation<RequestProgress>("Save", SaveInternal(lazyCommit), _OperationTracker);
+            return new AsyncOperation("Save", SaveInternal(lazyCommit), _OperationTracker);
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace SolbeNex.DirectoryServices
 
             if (lazyCommit)
             {
-                modifyRequest.Controls.Add(new LazyCommitControl());
+                modifyRequest.Controls.Add(new LazyCommitControl { IsCritical = false });
             }
 
             if (modifyRequest.Modifications.Count == 0)

@@ -254,10 +254,11 @@ namespace SolbeNex.DirectoryServices
                 {
                     request = new SearchRequest(this.SearchRoot, this.Constraints,
                              this.Scope, this._PropertiesToLoad.ToStringArray());
+                    this.SearchToken.Request = request;
                 }
                 else
                 {
-                    request = new SearchRequest();
+                    request = this.SearchToken.CreateRequest();
                 }
 
                 // If the search result is paged
