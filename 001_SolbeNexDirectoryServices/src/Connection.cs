@@ -176,6 +176,7 @@ namespace SolbeNex.DirectoryServices
 					Credential = this.Credential,
 					AuthType = AuthType.Negotiate
 				};
+				this._Connection.SessionOptions.ProtocolVersion = 3; // controls need LDAPv3, libldap defaults to version 2
 				this.UseTls = useTls;
 
 				if (useTls)

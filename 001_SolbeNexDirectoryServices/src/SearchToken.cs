@@ -9,7 +9,7 @@ namespace SolbeNex.DirectoryServices
     /// </summary>
     /// <remarks>
     /// The token keeps the request of the first page, because every later page must be asked for
-    /// with the same base, filter, scope, attributes and controls.
+    /// with the same base, filter, scope and attributes.
     /// </remarks>
     public class SearchToken
     {
@@ -63,21 +63,13 @@ namespace SolbeNex.DirectoryServices
         }
 
         /// <summary>
-        /// Creates the request of the next page: a copy of the first page's request without its
-        /// paging control.
+        /// Creates the request of the next page: the base, filter, scope and attributes of the first
+        /// page's request; the searcher adds the controls.
         /// </summary>
         internal SearchRequest CreateRequest()
         {
-            SearchRequest request = new SearchRequest(this._Request.DistinguishedName, (string)this._Request.Filter,
+            return new SearchRequest(this._Request.DistinguishedName, (string)this._Request.Filter,
                 this._Request.Scope, this._Request.Attributes.Cast<string>().ToArray());
-            foreach (DirectoryControl control in this._Request.Controls)
-            {
-                if (!(control is PageResultRequestControl))
-                {
-                    request.Controls.Add(control);
-                }
-            }
-            return request;
         }
     }
 }

@@ -337,7 +337,7 @@ namespace SolbeNex.DirectoryServices
                     {
                         items.Add(new Item(entry.DistinguishedName, entry.Attributes, this.Connection));
                     }
-                    this._Result.AddRange(items);
+                    this._Result.AddRange(this.SizeLimit > 0 ? items.Take(this.SizeLimit - this._Result.Count) : items);
                 }
                 // check for controls
                 this.SearchToken.Token = null;
