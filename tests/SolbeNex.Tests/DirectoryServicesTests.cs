@@ -202,5 +202,43 @@ namespace SolbeNex.Tests {
                 carol.BaseItem.Save(false);
             }
         }
+
+        [Fact]
+        public void TranslatorTranslatesSeveralNt4NamesToDistinguishedNamesAndGuids() {
+            using var connection = Connect();
+            string domain = Setting("SOLBENEX_LDAP_DOMAIN");
+            var translator = new Translator(connection) { InputFormat = NameFormat.Nt4AccountName, OutputFormat = NameFormat.Fqdn1779Name };
+            var results = translator.Translate(domain + "\\alice", domain + "\\nobody", domain + "\\bob").ToList();
+            Assert.Equal(new[] { TranslationStatus.Success, TranslationStatus.NotFound, TranslationStatus.Success }, results.Select(r => r.Status));
+            Assert.Equal(new[] { Dn("Alice Able"), null, Dn("Bob Baker") }, results.Select(r => r.TranslatedName));
+            Assert.Equal(domain + "\\nobody", results[1].OriginalName);
+            Assert.Equal(Setting("SOLBENEX_LDAP_DNSDOMAIN"), results[0].Domain, ignoreCase: true);
+
+            translator.OutputFormat = NameFormat.UniqueId;
+            var ids = translator.Translate(new List<string> { domain + "\\alice", domain + "\\nobody" }).ToList();
+            var alice = new Item(Dn("Alice Able"), connection);
+            alice.Refresh();
+            Assert.Equal(alice.Properties.GetPropertyValue(new PropertyDefinition<Guid>("objectGUID", false)), new Guid(ids[0].TranslatedName));
+            Assert.Equal(TranslationStatus.NotFound, ids[1].Status);
+        }
+
+        [Fact]
+        public void PrincipalResolvesNt4NamesAndSecurityIdentifierStrings() {
+            using var connection = Connect();
+            var alice = new Item(Dn("Alice Able"), connection);
+            alice.Refresh();
+            byte[] sid = alice.Properties.GetPropertyValue(Constants.Common.ObjectSid);
+            long authority = 0;
+            for (int i = 2; i < 8; i++) {
+                authority = authority << 8 | sid[i];
+            }
+            string sidText = "S-" + sid[0] + "-" + authority + string.Concat(Enumerable.Range(0, sid[1]).Select(i => "-" + BitConverter.ToUInt32(sid, 8 + 4 * i)));
+            foreach (string name in new[] { Setting("SOLBENEX_LDAP_DOMAIN") + "\\alice", sidText }) {
+                var principal = new ActiveDirectoryPrincipal(name, connection);
+                principal.Refresh(TimeSpan.FromSeconds(30));
+                Assert.Equal("alice", principal.NT4AccountName);
+                Assert.Equal(Dn("Sales"), Assert.Single(principal.DirectGroupMemberShip));
+            }
+        }
     }
 }
