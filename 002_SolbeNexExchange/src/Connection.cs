@@ -165,9 +165,9 @@ namespace SolbeNex.Exchange
 			if (_ActiveDirectoryConnection != null)
 				return;
 
-			// The third argument is true for every security level except RequireSecure, so the
-			// default PreferSecure passes true.
-			_ActiveDirectoryConnection = new AD.Connection(ActiveDirectoryServer, DirectoryIdentifierType.LdapServer, ConnectionSecurity != ConnectionSecurity.RequireSecure, null)
+			// The third argument turns on TLS (LDAPS), which only RequireSecure demands; the
+			// default PreferSecure uses plain LDAP.
+			_ActiveDirectoryConnection = new AD.Connection(ActiveDirectoryServer, DirectoryIdentifierType.DomainController, ConnectionSecurity == ConnectionSecurity.RequireSecure, null)
 			{
 				DomainController = _ActiveDirectoryServer,
 			};

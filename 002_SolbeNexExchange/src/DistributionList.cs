@@ -9,7 +9,7 @@ namespace SolbeNex.Exchange {
   /// </summary>
   public partial class DistributionList : Item, IAddressListEntry {
 
-    private readonly IDistributionList _Implementation;
+    private IDistributionList _Implementation;
     private readonly Connection _Connection;
 
     /// <summary>
@@ -50,6 +50,15 @@ namespace SolbeNex.Exchange {
       : base(id, connection) {
 
       _Connection = connection;
+    }
+
+    protected override void SetImplementation(IItem implementation) {
+      _Implementation = (IDistributionList)implementation;
+      base.SetImplementation(implementation);
+    }
+
+    protected override IItem CreateImplementation(string id, Connection connection) {
+      return EntityProvider.GetEntityImplementation<IDistributionList>(id, connection);
     }
     #endregion
 

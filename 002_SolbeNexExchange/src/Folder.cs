@@ -74,8 +74,8 @@ namespace SolbeNex.Exchange
 		/// </summary>
         public Mailbox AssociatedMailbox
         {
-            get { return (Mailbox)EntityProvider.GetWrapperForImplementation(_Implementation.AssociatedMailbox); }
-            set { _Implementation.AssociatedMailbox = value != null ? value.Implementation : null; }
+            get { return (Mailbox)EntityProvider.GetWrapperForImplementation(Implementation.AssociatedMailbox); }
+            set { Implementation.AssociatedMailbox = value != null ? value.Implementation : null; }
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace SolbeNex.Exchange
         /// </summary>
         public void EnableServersideNotifications()
         {
-            _Implementation.EnableServersideNotifications();
+            Implementation.EnableServersideNotifications();
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace SolbeNex.Exchange
         /// </summary>
         public void EnableServersideNotificationsAsync()
         {
-            _Implementation.EnableServersideNotificationsAsync();
+            Implementation.EnableServersideNotificationsAsync();
         }
 
 		/// <summary>
@@ -116,7 +116,7 @@ namespace SolbeNex.Exchange
         /// <returns>The asynchronous operation object that performs the task</returns>
         public AsyncOperation GetEnableServersideNotificationsOperation()
         {
-            return _Implementation.GetEnableServersideNotificationsOperation();
+            return Implementation.GetEnableServersideNotificationsOperation();
         }
 
         /// <summary>
@@ -124,8 +124,8 @@ namespace SolbeNex.Exchange
         /// </summary>
         public event AsyncCompletedEventHandler EnableServersideNotificationsCompleted
         {
-            add { _Implementation.EnableServersideNotificationsCompleted += value; }
-            remove { _Implementation.EnableServersideNotificationsCompleted -= value; }
+            add { Implementation.EnableServersideNotificationsCompleted += value; }
+            remove { Implementation.EnableServersideNotificationsCompleted -= value; }
         }
         #endregion
 
@@ -134,8 +134,8 @@ namespace SolbeNex.Exchange
         /// </summary>
         public event EventHandler PropertiesChanged
         {
-            add { _Implementation.PropertiesChanged += value; }
-            remove { _Implementation.PropertiesChanged -= value; }
+            add { Implementation.PropertiesChanged += value; }
+            remove { Implementation.PropertiesChanged -= value; }
         }
 
         /// <summary>
@@ -155,8 +155,8 @@ namespace SolbeNex.Exchange
         /// </summary>
         public string FolderClass
         {
-            get { return _Implementation.FolderClass; }
-            set { _Implementation.FolderClass = value; }
+            get { return Implementation.FolderClass; }
+            set { Implementation.FolderClass = value; }
         }
 
         /// <summary>
@@ -200,8 +200,8 @@ namespace SolbeNex.Exchange
         /// </summary>
         public FolderType FolderType
         {
-            get { return _Implementation.FolderType; }
-            set { _Implementation.FolderType = value; }
+            get { return Implementation.FolderType; }
+            set { Implementation.FolderType = value; }
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace SolbeNex.Exchange
 		/// </summary>
         public string Name
         {
-            get { return _Implementation.Name; }
+            get { return Implementation.Name; }
         }
 
         /// <summary>

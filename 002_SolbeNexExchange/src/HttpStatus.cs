@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Globalization;
+using SolbeNex.Data;
 
 namespace SolbeNex.Exchange
 {

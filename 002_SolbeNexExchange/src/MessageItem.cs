@@ -80,7 +80,7 @@ namespace SolbeNex.Exchange
 		{
 			// Passes saveInSentItems unchanged to the stored implementation; any exception comes
 			// from that call.
-			_Implementation.Send(saveInSentItems);
+			Implementation.Send(saveInSentItems);
 
 		} //Send
 		
@@ -99,7 +99,7 @@ namespace SolbeNex.Exchange
 		{
 			// Passes the flag to the implementation; handlers on this object's SendCompleted
 			// receive the implementation's SendCompleted events, relayed by WireEvents.
-			_Implementation.SendAsync(saveInSentItems);
+			Implementation.SendAsync(saveInSentItems);
 		}
 
 
@@ -118,7 +118,7 @@ namespace SolbeNex.Exchange
 		{
 			// Returns the implementation's AsyncOperation as it is; this class neither wraps it
 			// nor attaches anything to it.
-			return _Implementation.GetSendOperation(saveInSentItems);
+			return Implementation.GetSendOperation(saveInSentItems);
 		}
 
 
@@ -165,14 +165,14 @@ namespace SolbeNex.Exchange
 			// The cast throws InvalidCastException for an IItem that does not implement
 			// IMessageItem, before the field or the base changes.
 			_Implementation = (IMessageItem)implementation;
-			WireEvents();
-			
 			base.SetImplementation(implementation);
+			WireEvents();
 		}
 
 
 		protected override void WireEvents()
 		{
+			base.WireEvents();
 			// Relays each SendCompleted of the implementation through OnSendCompleted, so
 			// subscribers see this MessageItem as sender and not the implementation.
 			_Implementation.SendCompleted += delegate( object sender, AsyncCompletedEventArgs e ) 

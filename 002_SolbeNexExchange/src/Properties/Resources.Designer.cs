@@ -293,7 +293,7 @@ namespace SolbeNex.Exchange.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The property {0} was not found.
+        ///   Looks up a localized string similar to The requested property was not found.
         /// </summary>
         internal static string PropertyNotFound {
             get {
