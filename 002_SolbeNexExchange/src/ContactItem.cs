@@ -17,7 +17,7 @@ namespace SolbeNex.Exchange
 	/// <summary>
 	/// Represents a contact item.
 	/// </summary>
-	public class ContactItem : Item
+	public class ContactItem : Item, IAddressListEntry
 	{
 		/// <summary>
 		/// Private, so only the constructor taking an implementation and SetImplementation assign
@@ -279,5 +279,11 @@ namespace SolbeNex.Exchange
 			get { return Implementation.WeddingAnniversary; }
 			set { Implementation.WeddingAnniversary = value; }
 		}
+
+		string IAddressListEntry.Name { get { return Implementation.Name; } }
+
+		AddressListEntryType IAddressListEntry.Type { get { return Implementation.Type; } }
+
+		AddressListEntrySource IAddressListEntry.Source { get { return Implementation.Source; } }
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using SolbeNex.Data;
 using SolbeNex.Expressions;
 using Xunit;
 
@@ -14,6 +15,26 @@ namespace SolbeNex.Tests {
             Assert.Equal(expected, new LdapFormatter().FormatExpression(expression));
             Assert.Equal(expected, expression.ToString(new LdapFormatter()));
             Assert.Throws<ArgumentNullException>(() => expression.ToString(null));
+        }
+
+        [Fact]
+        public void EvaluateComparesPropertyValues() {
+            PropertyDefinition<string> messageClass = new PropertyDefinition<string>("messageclass", false);
+            PropertyDefinition<int?> size = new PropertyDefinition<int?>("size", false);
+            PropertyDefinition<string> categories = new PropertyDefinition<string>("categories", true);
+            PropertyCollection properties = new PropertyCollection();
+            properties.Add(new Property<string>(messageClass, "IPM.Note"));
+            properties.Add(new Property<int?>(size, 10));
+            properties.Add(new MultiValuedProperty<string>(categories, new[] { "a", "b" }));
+
+            Assert.True(Expression.And(Expression.Equals(messageClass, "ipm.note"), Expression.Greater(size, 5), Expression.Equals(categories, "b")).Evaluate(properties));
+            Assert.False(Expression.Or(Expression.NotEquals(messageClass, "IPM.Note"), Expression.Not(Expression.SmallerOrEqual(size, 10))).Evaluate(properties));
+            Assert.True(Expression.Equals(new PropertyDefinition<string>("missing", false), null).Evaluate(properties));
+            Assert.False(Expression.Greater(new PropertyDefinition<int?>("missing", false), 0).Evaluate(properties));
+            Assert.True(new BetweenExpression<int?>(size, 10, 20, BoundaryInclusion.IncludeLower).Evaluate(properties));
+            Assert.False(new BetweenExpression<int?>(size, 10, 20, BoundaryInclusion.IncludeUpper).Evaluate(properties));
+            Assert.True(new LikeExpression(messageClass, "ipm.%").Evaluate(properties));
+            Assert.False(new LikeExpression(messageClass, "IPM._").Evaluate(properties));
         }
     }
 }
