@@ -91,7 +91,7 @@ namespace SolbeNex.Exchange
             [SuppressMessage("Style", "IDE1006:Benennungsstile", Justification = "Not useful.")]
             public static readonly ExchangePropertyDefinition<int> Size = new ExchangePropertyDefinition<int>(
                 tag: PropertyTags.PR_ATTACH_SIZE,
-                isMultiValued: true);
+                isMultiValued: false);
 
             /// <summary>The stored filename of the attachment.</summary>
             [SuppressMessage("Style", "IDE1006:Benennungsstile", Justification = "Not useful.")]
@@ -1121,7 +1121,7 @@ namespace SolbeNex.Exchange
                 ps: PropertySet.Common,
                 lid: PropertyTags.PidLid.Companies,
                 uft: UnindexedFieldURIType.contactsCompanies,
-                isMultiValued: false);
+                isMultiValued: true);
 
             /// <summary>Stores the department within a company the contact works in.</summary>
             [SuppressMessage("Style", "IDE1006:Benennungsstile", Justification = "Not useful.")]
