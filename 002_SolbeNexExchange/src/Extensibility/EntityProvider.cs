@@ -7,16 +7,16 @@
  * Services its root folder, with WebDAV the first URL the directory resolves for the user, read
  * at once so that its default folders are known.
  */
+using System;
+using System.Collections.Generic;
+using System.Net;
+
+using SolbeNex.DirectoryServices;
+using SolbeNex.Exchange.EntityInterfaces;
+using SolbeNex.Threading;
+
 namespace SolbeNex.Exchange.Extensibility
 {
-	using System;
-	using System.Collections.Generic;
-	using System.Net;
-
-	using SolbeNex.DirectoryServices;
-	using SolbeNex.Exchange.EntityInterfaces;
-	using SolbeNex.Threading;
-
 	public static class EntityProvider
 	{
 		private static readonly Dictionary<AccessMethod, Dictionary<Type, ImplementationCreationStrategy>> _CreationStrategies = new Dictionary<AccessMethod, Dictionary<Type, ImplementationCreationStrategy>>();
