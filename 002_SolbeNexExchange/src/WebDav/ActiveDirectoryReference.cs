@@ -67,11 +67,11 @@ namespace SolbeNex.Exchange.WebDav
 		{
 			PrincipalResolver resolver = new PrincipalResolver("", connection.ActiveDirectoryConnection);
 			resolver.Filter = string.Format("{0}={1}", ActiveDirectory.WellknownProperties.User.LegacyExchangeDN, EscapeFilterValue(_LegacyExchangeDN));
-			resolver.FilterType = FilterType.And;
-			resolver.ResolveTypes = SolbeNex.DirectoryServices.ResolveTypes.User | ResolveTypes.Group | ResolveTypes.Contact;
+			resolver.FilterType = FilterType.SimpleLdapFilter;
+			resolver.ResolveTypes = SolbeNex.DirectoryServices.ResolveTypes.User | ResolveTypes.Group | ResolveTypes.Contacts;
 			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.HomeMDB);
 			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.ProxyAddresses);
-			resolver.SearchMode = SolbeNex.DirectoryServices.SearchMode.ImpersonateUser;
+			resolver.SearchMode = SolbeNex.DirectoryServices.SearchMode.FindAll;
 			yield return new NestedOperation(resolver.GetFindOperation());
 
 			if(resolver.SearchResult.Count == 0)

@@ -5,6 +5,7 @@
  * meeting is saved or cancelled, a meeting request or cancellation is sent to its attendees through
  * the associated mailbox, as SendMeetingUpdatesAndCancellations says.
  */
+using SolbeNex.Data;
 using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Exchange.WebDav.RecurrenceManagement;
 using SolbeNex.Threading;
@@ -186,8 +187,8 @@ namespace SolbeNex.Exchange.WebDav
             base.PreSave();
 
             // An appointment with attendees is a meeting.
-            if ( EnableSaveChecksAndDefaultValues && HasAttendees() )
-                PropertyHelper.SetFlagValue( WellknownProperties.CalendarItem.AppointmentState, AppointmentState.Meeting, true, Properties );
+            if ( EnableSaveChecksAndDefaultValues && HasAttendees() && IsMeeting != true )
+                State = State.GetValueOrDefault() | AppointmentState.Meeting;
 
             CommitAttendees( _RequiredAttendees, WellknownProperties.CalendarItem.RequiredAttendees );
             CommitAttendees( _OptionalAttendees, WellknownProperties.CalendarItem.OptionalAttendees );

@@ -1021,7 +1021,7 @@ namespace SolbeNex.Exchange.WebDav
 			// Rebuilds the category list from the freshly loaded multi-valued property, replacing
 			// any unsaved edits.
 			_Categories.Clear();
-			_Categories.AddRange(Properties.GetMultiValuedPropertyValue<string>(WellknownProperties.Item.Categories));
+			_Categories.AddRange(Properties.GetMultiValuedPropertyValue<string>(WellknownProperties.Item.Categories) ?? new string[0]);
 			// Clears the change flag so loaded categories are not treated as edits, and the next
 			// PreSave skips writing them.
 			_Categories.ResetChanged();

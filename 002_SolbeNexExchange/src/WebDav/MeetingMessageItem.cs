@@ -77,7 +77,7 @@ namespace SolbeNex.Exchange.WebDav
         public bool? IsMeeting
         {
             get { return PropertyHelper.CheckFlagValue( State, AppointmentState.Meeting ); }
-            set { PropertyHelper.SetFlagValue( WellknownProperties.CalendarItem.AppointmentState, AppointmentState.Meeting, value.GetValueOrDefault(), Properties ); }
+            set { State = value.GetValueOrDefault() ? State.GetValueOrDefault() | AppointmentState.Meeting : State.GetValueOrDefault() & ~AppointmentState.Meeting; }
         }
 
         /// <summary>

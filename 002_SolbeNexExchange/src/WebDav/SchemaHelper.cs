@@ -11,7 +11,8 @@ namespace SolbeNex.Exchange
       public static IPropertyDefinition[] ExtractFieldValues(Type t)
       {
          List<IPropertyDefinition> fieldValues = new List<IPropertyDefinition>();
-         foreach(FieldInfo fieldInfo in t.GetFields(BindingFlags.Public | BindingFlags.Static))
+         // Internal definitions are read by the item classes too, so they are loaded as well.
+         foreach(FieldInfo fieldInfo in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
          {
             fieldValues.Add((IPropertyDefinition)fieldInfo.GetValue(null));
          }
