@@ -426,6 +426,12 @@ namespace Microsoft.Exchange.WebServices
         SystemTimeArray, String, StringArray,
     }
 
+    /// <summary>Free/busy status of an appointment (same order as SolbeNex.Exchange.FreeBusyStatus).</summary>
+    public enum LegacyFreeBusyType
+    {
+        Free, Tentative, Busy, OOF, NoData,
+    }
+
     /// <summary>Whether CreateItem saves a message, sends it, or both.</summary>
     public enum MessageDispositionType
     {
@@ -479,6 +485,18 @@ namespace Microsoft.Exchange.WebServices
         Normal, Personal, Private, Confidential,
     }
 
+    /// <summary>Delegation state of a task (same order as SolbeNex.Exchange.TaskDelegationState).</summary>
+    public enum TaskDelegateStateType
+    {
+        NoMatch, OwnNew, Owned, Accepted, Declined, Max,
+    }
+
+    /// <summary>Status of a task (same order as SolbeNex.Exchange.TaskStatus).</summary>
+    public enum TaskStatusType
+    {
+        NotStarted, InProgress, Completed, WaitingOnOthers, Deferred,
+    }
+
     /// <summary>Paths of the plain (unindexed) fields; the part after the lower-case prefix names the member of the item or folder class.</summary>
     public enum UnindexedFieldURIType
     {
@@ -502,7 +520,7 @@ namespace Microsoft.Exchange.WebServices
         itemReminderIsSet, itemReminderMinutesBeforeStart, itemSensitivity, itemSize,
         itemSubject, messageBccRecipients, messageCcRecipients, messageConversationIndex,
         messageConversationTopic, messageFrom, messageInternetMessageId, messageIsDeliveryReceiptRequested,
-        messageIsReadReceiptRequested, messageIsResponseRequested, messageReceivedBy, messageReceivedRepresenting,
+        messageIsRead, messageIsReadReceiptRequested, messageIsResponseRequested, messageReceivedBy, messageReceivedRepresenting,
         messageReferences, messageReplyTo, messageSender, messageToRecipients,
         taskActualWork, taskAssignedTime, taskBillingInformation, taskChangeCount,
         taskCompanies, taskCompleteDate, taskContacts, taskDelegationState,

@@ -1,7 +1,8 @@
 // Stand-in for the Exchange server that Exchange Web Services talks to, which cannot be had here: one
 // in-memory mailbox per service Url and mailbox name, shared by every ExchangeServiceBinding that names
 // them. It keeps the well-known folders and the folders created under them, items of every type with
-// ids and change keys, soft deletes, extended fields and file attachments, and answers the operations
+// ids and change keys, soft deletes, extended fields and file attachments, delivers sent messages and the
+// meeting requests and cancellations of appointments to the attendees, and answers the operations
 // the project's code calls with the response messages its code evaluates. Fields are reached by their
 // paths: an unindexed path names the member after its lower-case prefix (itemSubject -> Subject), an
 // indexed path an entry of a contact's dictionary, an extended path an ExtendedProperty entry.
@@ -149,6 +150,10 @@ namespace Microsoft.Exchange.WebServices
                 if (disposition == MessageDispositionType.SaveOnly)
                 {
                     message.Items = Items(IdOnly(Add(data, Target(request.SavedItemFolderId, DistinguishedFolderIdNameType.drafts))));
+                    if (data is CalendarItemType appointment && request.SendMeetingInvitationsSpecified && request.SendMeetingInvitations != CalendarItemCreateOrDeleteOperationType.SendToNone)
+                    {
+                        SendMeetingMessage(appointment, "IPM.Schedule.Meeting.Request", null, Attendees(appointment), request.SendMeetingInvitations == CalendarItemCreateOrDeleteOperationType.SendToAllAndSaveCopy);
+                    }
                     return;
                 }
                 StoreFolder saveTo = disposition == MessageDispositionType.SendAndSaveCopy ? Target(request.SavedItemFolderId, DistinguishedFolderIdNameType.sentitems) : null;
@@ -165,19 +170,39 @@ namespace Microsoft.Exchange.WebServices
             Respond<UpdateItemResponseType, ItemChangeType, ItemInfoResponseMessageType>(request.ItemChanges, (change, message) =>
             {
                 StoreItem item = Item(change.Item);
-                ItemType data = Copy(item.Data);
+                ItemType old = item.Data, data = Copy(old);
                 foreach (ItemChangeDescriptionType update in change.Updates ?? new ItemChangeDescriptionType[0])
                 {
                     Apply(data, update, (update as SetItemFieldType)?.Item1);
                 }
                 Changed(data);
                 item.Data = data;
+                if (data is CalendarItemType appointment && request.SendMeetingInvitationsOrCancellationsSpecified
+                    && request.SendMeetingInvitationsOrCancellations != CalendarItemUpdateOperationType.SendToNone)
+                {
+                    CalendarItemUpdateOperationType send = request.SendMeetingInvitationsOrCancellations;
+                    bool changedOnly = send == CalendarItemUpdateOperationType.SendOnlyToChanged || send == CalendarItemUpdateOperationType.SendToChangedAndSaveCopy;
+                    List<string> before = Attendees((CalendarItemType)old).Select(a => a.Mailbox?.EmailAddress).ToList();
+                    appointment.AppointmentSequenceNumber++;
+                    SendMeetingMessage(appointment, "IPM.Schedule.Meeting.Request", null,
+                        Attendees(appointment).Where(a => !changedOnly || !before.Contains(a.Mailbox?.EmailAddress, StringComparer.OrdinalIgnoreCase)),
+                        send == CalendarItemUpdateOperationType.SendToAllAndSaveCopy || send == CalendarItemUpdateOperationType.SendToChangedAndSaveCopy);
+                }
                 message.Items = Items(IdOnly(data));
             });
 
         /// <summary>Soft-deletes: the item leaves its folder's normal view and is found only by a SoftDeleted traversal.</summary>
         public DeleteItemResponseType DeleteItem(DeleteItemType request) =>
-            Respond<DeleteItemResponseType, BaseItemIdType, ResponseMessageType>(request.ItemIds, (id, message) => Item(id).Deleted = true);
+            Respond<DeleteItemResponseType, BaseItemIdType, ResponseMessageType>(request.ItemIds, (id, message) =>
+            {
+                StoreItem item = Item(id);
+                item.Deleted = true;
+                if (item.Data is CalendarItemType appointment && request.SendMeetingCancellationsSpecified && request.SendMeetingCancellations != CalendarItemCreateOrDeleteOperationType.SendToNone)
+                {
+                    appointment.IsCancelled = true;
+                    SendMeetingMessage(appointment, "IPM.Schedule.Meeting.Canceled", "Canceled: ", Attendees(appointment), request.SendMeetingCancellations == CalendarItemCreateOrDeleteOperationType.SendToAllAndSaveCopy);
+                }
+            });
 
         public CopyItemResponseType CopyItem(CopyItemType request) =>
             Respond<CopyItemResponseType, BaseItemIdType, ItemInfoResponseMessageType>(request.ItemIds, (id, message) =>
@@ -471,6 +496,47 @@ namespace Microsoft.Exchange.WebServices
                 + (data.Attachments ?? new AttachmentType[0]).Sum(a => (a as FileAttachmentType)?.Content?.Length ?? 0);
             data.HasAttachmentsSpecified = data.SizeSpecified = true;
             data.ItemId.ChangeKey = NewChangeKey();
+            if (data is CalendarItemType appointment)
+            {
+                appointment.IsMeeting = Attendees(appointment).Any();
+                appointment.IsRecurring = appointment.Recurrence != null;
+                appointment.CalendarItemType1 = appointment.IsRecurring ? CalendarItemTypeType.RecurringMaster : CalendarItemTypeType.Single;
+                appointment.UID = appointment.UID ?? NewId();
+                appointment.IsMeetingSpecified = appointment.IsRecurringSpecified = appointment.CalendarItemType1Specified = true;
+                appointment.IsCancelledSpecified = appointment.MeetingRequestWasSentSpecified = appointment.AppointmentSequenceNumberSpecified = true;
+            }
+            if (data is TaskType task)
+            {
+                task.IsComplete = task.StatusSpecified && task.Status == TaskStatusType.Completed;
+                task.IsCompleteSpecified = true;
+            }
+        }
+
+        private static IEnumerable<AttendeeType> Attendees(CalendarItemType appointment) =>
+            new[] { appointment.RequiredAttendees, appointment.OptionalAttendees, appointment.Resources }.SelectMany(list => list ?? new AttendeeType[0]);
+
+        /// <summary>
+        /// Sends a meeting message about the appointment (its subject, body and organizer) to the given
+        /// attendees, keeping a copy in Sent Items when asked; the appointment records that it was sent.
+        /// </summary>
+        private void SendMeetingMessage(CalendarItemType appointment, string itemClass, string subjectPrefix, IEnumerable<AttendeeType> attendees, bool saveCopy)
+        {
+            EmailAddressType[] to = attendees.Select(a => Copy(a.Mailbox)).Where(m => m != null).ToArray();
+            if (to.Length == 0)
+            {
+                return;
+            }
+            var message = new MessageType
+            {
+                ItemClass = itemClass, Subject = subjectPrefix + appointment.Subject, Body = Copy(appointment.Body),
+                From = Copy(appointment.Organizer), ToRecipients = to,
+            };
+            Send(message);
+            if (saveCopy)
+            {
+                Add(message, Target(null, DistinguishedFolderIdNameType.sentitems));
+            }
+            appointment.MeetingRequestWasSent = true;
         }
 
         /// <summary>

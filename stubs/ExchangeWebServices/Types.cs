@@ -235,19 +235,113 @@ namespace Microsoft.Exchange.WebServices
         public bool IsRead { get; set; }
         public bool IsReadSpecified { get; set; }
         public SingleRecipientType From { get; set; }
+        public bool IsReadReceiptRequested { get; set; }
+        public bool IsReadReceiptRequestedSpecified { get; set; }
+        public bool IsDeliveryReceiptRequested { get; set; }
+        public bool IsDeliveryReceiptRequestedSpecified { get; set; }
+        public bool IsResponseRequested { get; set; }
+        public bool IsResponseRequestedSpecified { get; set; }
+        public byte[] ConversationIndex { get; set; }
+        public string ConversationTopic { get; set; }
+        public string InternetMessageId { get; set; }
+        public string References { get; set; }
+        public EmailAddressType[] ReplyTo { get; set; }
     }
 
-    /// <summary>An appointment; Start and End are what a calendar view selects on.</summary>
+    /// <summary>
+    /// An appointment; Start and End are what a calendar view selects on. IsMeeting, IsRecurring,
+    /// CalendarItemType1, UID, MeetingRequestWasSent and IsCancelled are kept by the server.
+    /// </summary>
     public class CalendarItemType : ItemType
     {
         public DateTime Start { get; set; }
         public bool StartSpecified { get; set; }
         public DateTime End { get; set; }
         public bool EndSpecified { get; set; }
+        public bool IsAllDayEvent { get; set; }
+        public bool IsAllDayEventSpecified { get; set; }
+        public LegacyFreeBusyType LegacyFreeBusyStatus { get; set; }
+        public bool LegacyFreeBusyStatusSpecified { get; set; }
+        public string Location { get; set; }
+        public string When { get; set; }
+        public bool IsMeeting { get; set; }
+        public bool IsMeetingSpecified { get; set; }
+        public bool IsCancelled { get; set; }
+        public bool IsCancelledSpecified { get; set; }
+        public bool IsRecurring { get; set; }
+        public bool IsRecurringSpecified { get; set; }
+        public bool MeetingRequestWasSent { get; set; }
+        public bool MeetingRequestWasSentSpecified { get; set; }
+        public bool IsResponseRequested { get; set; }
+        public bool IsResponseRequestedSpecified { get; set; }
+        public CalendarItemTypeType CalendarItemType1 { get; set; }
+        public bool CalendarItemType1Specified { get; set; }
+        public string UID { get; set; }
+        public SingleRecipientType Organizer { get; set; }
+        public AttendeeType[] RequiredAttendees { get; set; }
+        public AttendeeType[] OptionalAttendees { get; set; }
+        public AttendeeType[] Resources { get; set; }
+        public string Duration { get; set; }
+        public string TimeZone { get; set; }
+        public DateTime AppointmentReplyTime { get; set; }
+        public bool AppointmentReplyTimeSpecified { get; set; }
+        public int AppointmentSequenceNumber { get; set; }
+        public bool AppointmentSequenceNumberSpecified { get; set; }
+        public RecurrenceType Recurrence { get; set; }
+        public int ConferenceType { get; set; }
+        public bool ConferenceTypeSpecified { get; set; }
+        public bool AllowNewTimeProposal { get; set; }
+        public bool AllowNewTimeProposalSpecified { get; set; }
+        public bool IsOnlineMeeting { get; set; }
+        public bool IsOnlineMeetingSpecified { get; set; }
+        public string MeetingWorkspaceUrl { get; set; }
+        public string NetShowUrl { get; set; }
     }
 
+    public class AttendeeType
+    {
+        public EmailAddressType Mailbox { get; set; }
+    }
+
+    /// <summary>A task; IsComplete and IsRecurring are kept by the server.</summary>
     public class TaskType : ItemType
     {
+        public int ActualWork { get; set; }
+        public bool ActualWorkSpecified { get; set; }
+        public DateTime AssignedTime { get; set; }
+        public bool AssignedTimeSpecified { get; set; }
+        public string BillingInformation { get; set; }
+        public int ChangeCount { get; set; }
+        public bool ChangeCountSpecified { get; set; }
+        public string[] Companies { get; set; }
+        public DateTime CompleteDate { get; set; }
+        public bool CompleteDateSpecified { get; set; }
+        public string[] Contacts { get; set; }
+        public TaskDelegateStateType DelegationState { get; set; }
+        public bool DelegationStateSpecified { get; set; }
+        public string Delegator { get; set; }
+        public DateTime DueDate { get; set; }
+        public bool DueDateSpecified { get; set; }
+        public int IsAssignmentEditable { get; set; }
+        public bool IsAssignmentEditableSpecified { get; set; }
+        public bool IsComplete { get; set; }
+        public bool IsCompleteSpecified { get; set; }
+        public bool IsRecurring { get; set; }
+        public bool IsRecurringSpecified { get; set; }
+        public bool IsTeamTask { get; set; }
+        public bool IsTeamTaskSpecified { get; set; }
+        public string Mileage { get; set; }
+        public string Owner { get; set; }
+        public double PercentComplete { get; set; }
+        public bool PercentCompleteSpecified { get; set; }
+        public TaskRecurrenceType Recurrence { get; set; }
+        public DateTime StartDate { get; set; }
+        public bool StartDateSpecified { get; set; }
+        public TaskStatusType Status { get; set; }
+        public bool StatusSpecified { get; set; }
+        public string StatusDescription { get; set; }
+        public int TotalWork { get; set; }
+        public bool TotalWorkSpecified { get; set; }
     }
 
     public class ContactItemType : ItemType
@@ -273,6 +367,7 @@ namespace Microsoft.Exchange.WebServices
         public string[] Companies { get; set; }
         public string Department { get; set; }
         public string Generation { get; set; }
+        public string ImAddresses { get; set; }
         public string JobTitle { get; set; }
         public string Manager { get; set; }
         public string Mileage { get; set; }
@@ -673,6 +768,8 @@ namespace Microsoft.Exchange.WebServices
         public NonEmptyArrayOfAllItemsType Items { get; set; }
         public MessageDispositionType MessageDisposition { get; set; }
         public bool MessageDispositionSpecified { get; set; }
+        public CalendarItemCreateOrDeleteOperationType SendMeetingInvitations { get; set; }
+        public bool SendMeetingInvitationsSpecified { get; set; }
     }
 
     public class NonEmptyArrayOfAllItemsType
@@ -683,12 +780,16 @@ namespace Microsoft.Exchange.WebServices
     public class UpdateItemType : BaseRequestType
     {
         public ItemChangeType[] ItemChanges { get; set; }
+        public CalendarItemUpdateOperationType SendMeetingInvitationsOrCancellations { get; set; }
+        public bool SendMeetingInvitationsOrCancellationsSpecified { get; set; }
     }
 
     public class DeleteItemType : BaseRequestType
     {
         public BaseItemIdType[] ItemIds { get; set; }
         public DisposalType DeleteType { get; set; }
+        public CalendarItemCreateOrDeleteOperationType SendMeetingCancellations { get; set; }
+        public bool SendMeetingCancellationsSpecified { get; set; }
     }
 
     public abstract class BaseMoveCopyItemType : BaseRequestType

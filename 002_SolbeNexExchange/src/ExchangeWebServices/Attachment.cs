@@ -7,6 +7,7 @@ using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Threading;
 using System.Web.Services.Protocols;
 using SolbeNex.Data;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange.ExchangeWebServices
 {

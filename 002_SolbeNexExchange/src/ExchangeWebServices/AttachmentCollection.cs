@@ -6,6 +6,7 @@ using SolbeNex.Threading;
 using Microsoft.Exchange.WebServices;
 using System.Web.Services.Protocols;
 using System.IO;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange.ExchangeWebServices
 {

@@ -466,6 +466,22 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 			}
 		}
 
+		public string IMAddresses
+		{
+			get { return PropertyBag.ImAddresses; }
+			set
+			{
+				if (IMAddresses == value)
+					return;
+				PropertyBag.ImAddresses = value;
+				Modifications.Set<ContactItemType>(
+					nameof(ContactItemType.ImAddresses),
+					value != null,
+					value,
+					WellknownProperties.Contact.IMAddress);
+			}
+		}
+
 		public string JobTitle
 		{
 			get { return PropertyBag.JobTitle; }

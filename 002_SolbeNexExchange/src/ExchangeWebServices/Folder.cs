@@ -26,6 +26,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
     using Microsoft.Exchange.WebServices;
 
+    using AsyncOperation = SolbeNex.Threading.AsyncOperation;
+    using FolderType = SolbeNex.Exchange.FolderType;
+
     [Schema(typeof(WellknownProperties.Folder))]
     public class Folder : IFolder
     {
@@ -125,7 +128,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
         {
             get
             {
-                FolderType asEws1 = _FolderProperties as FolderType;
+                Microsoft.Exchange.WebServices.FolderType asEws1 = _FolderProperties as Microsoft.Exchange.WebServices.FolderType;
                 if (asEws1 == null || !asEws1.UnreadCountSpecified)
                 {
                     return null;
@@ -155,11 +158,12 @@ namespace SolbeNex.Exchange.ExchangeWebServices
         }
 
         /// <summary>
-        /// Wraps a bare id string in a FolderIdType without a change key, so the first Save of such
-        /// a folder runs a refresh before it updates.
+        /// Wraps a bare id string in a FolderIdType without a change key (a distinguished folder name
+        /// such as "inbox" in a DistinguishedFolderIdType), so the first Save of such a folder runs a
+        /// refresh before it updates.
         /// </summary>
         public Folder(string id, Connection connection)
-            : this(new FolderIdType(id), connection)
+            : this(WebServiceHelper.GetFolderId(id), connection)
         {
         }
 
@@ -188,7 +192,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
         /// loaded. A refresh replaces it with the server's object, and the creating constructor
         /// replaces it with a typed one.
         /// </summary>
-        private BaseFolderType _FolderProperties = new FolderType();
+        private BaseFolderType _FolderProperties = new Microsoft.Exchange.WebServices.FolderType();
 
         /// <summary>
         /// Opens an existing folder by id with no parent; properties stay at their defaults until
@@ -286,7 +290,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
                     break;
 
                 default:
-                    _FolderProperties = new FolderType();
+                    _FolderProperties = new Microsoft.Exchange.WebServices.FolderType();
                     break;
             }
 
@@ -937,7 +941,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
                 // The path names the display-name field, and the FolderType below carries only the
                 // new value for it.
                 propertyUpdate.Item = new PathToUnindexedFieldType(UnindexedFieldURIType.folderDisplayName);
-                var updatedProperty = new FolderType();
+                var updatedProperty = new Microsoft.Exchange.WebServices.FolderType();
                 updatedProperty.DisplayName = newName;
                 propertyUpdate.Item1 = updatedProperty;
                 request.FolderChanges[0].Updates[0] = propertyUpdate;
@@ -991,6 +995,24 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
         public event AsyncCompletedEventHandler EnableServersideNotificationsCompleted;
 
+        /// <summary>
+        /// Server-side notifications are not offered by the web-service back end.
+        /// </summary>
+        public void EnableServersideNotifications()
+        {
+            throw new NotSupportedException();
+        }
+
+        public void EnableServersideNotificationsAsync()
+        {
+            throw new NotSupportedException();
+        }
+
+        public AsyncOperation GetEnableServersideNotificationsOperation()
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion
 
         #region FolderMessageSize
@@ -1041,6 +1063,34 @@ namespace SolbeNex.Exchange.ExchangeWebServices
         #region SetSecurity
 
         public event AsyncCompletedEventHandler ResetSecurityDescriptorCompleted;
+
+        /// <summary>
+        /// Folder security is not offered by the web-service back end.
+        /// </summary>
+        public FolderSecurity GetSecurity()
+        {
+            throw new NotSupportedException();
+        }
+
+        public void SetSecurity(FolderSecurity security)
+        {
+            throw new NotSupportedException();
+        }
+
+        public AsyncOperation GetResetSecurityDescriptorOperation()
+        {
+            throw new NotSupportedException();
+        }
+
+        public void ResetSecurityDescriptor()
+        {
+            throw new NotSupportedException();
+        }
+
+        public void ResetSecurityDescriptorAsync()
+        {
+            throw new NotSupportedException();
+        }
 
         #endregion
 

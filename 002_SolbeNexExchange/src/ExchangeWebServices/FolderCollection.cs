@@ -14,10 +14,8 @@ using System.ComponentModel;
 using Microsoft.Exchange.WebServices;
 
 using SolbeNex.Exchange.EntityInterfaces;
-using SolbeNex.Exchange.Expressions;
 using SolbeNex.Expressions;
 using SolbeNex.Threading;
-using SolbeNex.ExchangeWebServices;
 using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange.ExchangeWebServices
@@ -25,7 +23,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 	/// <summary>
 	/// Represents a collection of folders of type <see cref="Folder"/> on an Exchange server.
 	/// </summary>
-	public class FolderCollection : IFolderCollection
+	public class FolderCollection : IFolderCollection, IEnumerable<Folder>
 	{
 		/// <summary>
 		/// Every refresh operation this collection creates is handed this single tracker.
@@ -227,7 +225,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		public event EventHandler ContentChanged;
 		public event AsyncCompletedEventHandler EnableServersideNotificationsCompleted;
-		public event EventHandler<SolbeNex.Exchange.ExchangeWebServices.FindProgressChangedEventArgs> RefreshProgressChanged;
+		public event EventHandler<FindProgressChangedEventArgs> RefreshProgressChanged;
 
 		public void EnableServersideNotifications()
 		{

@@ -12,6 +12,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
   using SolbeNex.Exchange.Properties;
   using SolbeNex.Threading;
 
+  using AsyncOperation = SolbeNex.Threading.AsyncOperation;
   using EWS = Microsoft.Exchange.WebServices;
 
   [Schema(typeof(WellknownProperties.Item))]

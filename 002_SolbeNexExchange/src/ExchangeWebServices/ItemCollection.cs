@@ -29,6 +29,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 		private readonly Searcher _Searcher;
 		private readonly AsyncOperationTracker _OperationTracker = new AsyncOperationTracker();
 		private readonly List<Item> _Items = new List<Item>();
+		private readonly List<string> _MessageClasses = new List<string>();
 
 		public ItemCollection(
 			Folder folder)
@@ -108,6 +109,65 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 			get { return _Items[index]; }
 		}
 
+		/// <summary>
+		/// Gets the item with the given id, or null if the collection holds none.
+		/// </summary>
+		public Item this[string name]
+		{
+			get
+			{
+				if (string.IsNullOrEmpty(name))
+					throw new ArgumentNullException("name");
+				return _Items.Find(item => ((IItem)item).Id == name);
+			}
+		}
+
+		Exchange.EntityInterfaces.IItem IItemCollection.this[string name]
+		{
+			get { return this[name]; }
+		}
+
+		/// <summary>
+		/// Adds a message class that refreshes look for when <see cref="FilterOptions"/> has
+		/// <see cref="ItemFilterOptions.LimitToItemClasses"/>.
+		/// </summary>
+		public void AddItemClass(string outlookMessageClass)
+		{
+			_MessageClasses.Add(outlookMessageClass);
+		}
+
+		/// <summary>
+		/// Adds the message class of the item type (see <see cref="AddItemClass(string)"/>) and
+		/// lets the searcher load the properties of its schema.
+		/// </summary>
+		public void AddItemClass(Type itemType)
+		{
+			_Searcher.AddItemClass(itemType);
+			foreach (SchemaAttribute attribute in SchemaAttribute.GetAttributes(itemType))
+			{
+				if (attribute.OutlookMessageClass != null)
+				{
+					AddItemClass(attribute.OutlookMessageClass);
+					break;
+				}
+			}
+		}
+
+		public void EnableServersideNotifications()
+		{
+			throw new NotSupportedException();
+		}
+
+		public void EnableServersideNotificationsAsync()
+		{
+			throw new NotSupportedException();
+		}
+
+		public AsyncOperation GetEnableServersideNotificationsOperation()
+		{
+			throw new NotSupportedException();
+		}
+
 		public event AsyncCompletedEventHandler RefreshCompleted;
 
 		public void Refresh()
@@ -133,7 +193,20 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		private IEnumerable<OperationAction> RefreshInternal()
 		{
-			yield return new NestedOperation(_Searcher.GetFindAllOperation());
+			Expression constraints = _Searcher.Constraints;
+			if ((_FilterOptions & ItemFilterOptions.LimitToItemClasses) == ItemFilterOptions.LimitToItemClasses && _MessageClasses.Count > 0)
+			{
+				Expression limit = Expression.Or(_MessageClasses.ConvertAll(messageClass => Expression.Equals(WellknownProperties.Item.MessageClass, messageClass)).ToArray());
+				_Searcher.Constraints = (constraints == null) ? limit : Expression.And(constraints, limit);
+			}
+			try
+			{
+				yield return new NestedOperation(_Searcher.GetFindAllOperation());
+			}
+			finally
+			{
+				_Searcher.Constraints = constraints;
+			}
 			_Items.Clear();
 			foreach (Item item in _Searcher.SearchResult)
 				_Items.Add(item);

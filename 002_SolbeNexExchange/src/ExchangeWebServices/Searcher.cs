@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Web.Services.Protocols;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange.ExchangeWebServices
 {
@@ -113,6 +114,20 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 		{
 			get { return _PropertyScope; }
 			set { _PropertyScope = value; }
+		}
+
+		/// <summary>
+		/// Adds the properties of the item type's schema to <see cref="PropertiesToLoad"/>.
+		/// </summary>
+		public void AddItemClass(Type itemType)
+		{
+			foreach (Data.IPropertyDefinition property in SchemaHelper.GetSchema(itemType))
+			{
+				if (!_PropertiesToLoad.Contains(property))
+				{
+					_PropertiesToLoad.Add(property);
+				}
+			}
 		}
 
 		public event AsyncCompletedEventHandler FindCompleted;
