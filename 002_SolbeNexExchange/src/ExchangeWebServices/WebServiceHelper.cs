@@ -26,7 +26,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 			ExchangeServiceBinding binding = new ExchangeServiceBinding();
 			ImpersonationOptions impersonation = connection.ImpersonationOptions;
 
-			if (impersonation.SecurityIdentifier != null)
+			if (impersonation.SecurityIdentifier is not null)
 			{
 				binding.ExchangeImpersonation = new ExchangeImpersonationType();
 				binding.ExchangeImpersonation.ConnectingSID = new ConnectingSIDType();
