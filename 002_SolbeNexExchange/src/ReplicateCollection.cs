@@ -59,7 +59,7 @@ namespace SolbeNex.Exchange
 			_Addresses.Add(new KeyValuePair<string, HierarchyAddress>(serverDn, new HierarchyAddress(isFrontEndServer, address)));
 		}
 
-		internal void Sort() { _Addresses.Sort((a, b) => { return a.Value.IsOnFrontEndServer == b.Value.IsOnFrontEndServer ? 0 : !a.Value.IsOnFrontEndServer ? (ServerPreference == ServerPreference.UsePreferedFrontEndServers ? 1 : -1) : (ServerPreference == ServerPreference.UsePreferedFrontEndServers ? -1 : 1); }); }
+		internal void Sort() { _Addresses.Sort((a, b) => { return a.Value.IsOnFrontEndServer == b.Value.IsOnFrontEndServer ? 0 : !a.Value.IsOnFrontEndServer ? (ServerPreference == ServerPreference.PreferFrontendServer ? 1 : -1) : (ServerPreference == ServerPreference.PreferFrontendServer ? -1 : 1); }); }
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ReplicateCollection"/> class.

@@ -3,14 +3,14 @@ using System.ComponentModel;
 
 using SolbeNex.Exchange.Properties;
 using SolbeNex.Exchange.EntityInterfaces;
-using SolbeNex.Exchange.LdapFilterQuery;
-using SolbeNex.ObjectModel;
-using SolbeNex.Collections;
 using SolbeNex.Threading;
 using SolbeNex.DirectoryServices;
+using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 
 namespace SolbeNex.Exchange.ActiveDirectory
 {
+	using SearchMode = SolbeNex.DirectoryServices.SearchMode;
+
 	#region Address List
 	public class AddressList : IAddressList
 	{
@@ -101,7 +101,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
 		private IEnumerable<OperationAction> FindInternal()
 		{
 			PrincipalResolver resolver;
-			if (_SearchMode == SearchMode.Sets && _SearchToken != null)
+			if (_SearchMode == SearchMode.FindPage && _SearchToken != null)
 			{
 				resolver = new PrincipalResolver(_SearchToken, _Connection.ActiveDirectoryConnection);
 			}
@@ -110,8 +110,8 @@ namespace SolbeNex.Exchange.ActiveDirectory
 				resolver = new PrincipalResolver("", _Connection.ActiveDirectoryConnection);
 				resolver.Filter = string.Format("{0}={1}",
 					WellknownProperties.User.ShowInAddressBook.Name, _DistinguishedName);
-				resolver.FilterType = FilterType.Ldap;
-				resolver.ResolveTypes = ResolveTypes.Contacts | ResolveTypes.MailboxUsers | ResolveTypes.Users;
+				resolver.FilterType = FilterType.SimpleLdapFilter;
+				resolver.ResolveTypes = ResolveTypes.Contacts | ResolveTypes.User;
 				resolver.PropertiesToLoad.Add(WellknownProperties.User.HomeMDB);
 				resolver.PropertiesToLoad.Add(WellknownProperties.User.ProxyAddresses);
 				resolver.SearchMode = this.SearchMode;
@@ -119,7 +119,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
 
 			AsyncOperation findOperation = resolver.GetFindOperation();
 			yield return new NestedOperation(findOperation);
-			if(this.SearchMode == SearchMode.Sets)
+			if(this.SearchMode == SearchMode.FindPage)
 			{
 				_SearchToken = resolver.SearchToken;
 			}

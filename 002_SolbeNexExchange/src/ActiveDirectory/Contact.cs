@@ -24,7 +24,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
     {
     }
 
-    private Contact(string name, NameHint hint, Connection connection)
+    internal Contact(string name, NameHint hint, Connection connection)
     {
       if (connection == null)
       {

@@ -7,6 +7,8 @@ using SolbeNex.Data;
 
 namespace SolbeNex.Exchange.ActiveDirectory
 {
+	using Item = SolbeNex.DirectoryServices.Item;
+
 	internal class ExchangeServer
 	{
 		private readonly Item _ServerNode;
@@ -78,7 +80,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
 					}
 				}
 
-				throw new ServerTcpIPAddressNotFoundException(
+				throw new ServerTcpIpAddressNotFoundException(
 					string.Format(
 						CultureInfo.CurrentCulture,
 						Resources.ServerTcpIpAddressNotFoundException,

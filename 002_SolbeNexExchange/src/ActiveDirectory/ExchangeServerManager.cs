@@ -24,17 +24,19 @@ namespace SolbeNex.Exchange.ActiveDirectory
 
 		private static IEnumerable<OperationAction> GetExchangeServerInternal(string ldapPath, SolbeNex.DirectoryServices.Connection connection)
 		{
-			Item item = new Item(ldapPath, connection);
+			SolbeNex.DirectoryServices.Item item = new SolbeNex.DirectoryServices.Item(ldapPath, connection);
 			item.PropertiesToLoad.Add(WellknownProperties.ExchangeServer.NetworkAddress);
 			item.PropertiesToLoad.Add(WellknownProperties.ExchangeServer.VersionNumber);
+			item.PropertiesToLoad.Add(WellknownProperties.ExchangeServer.ServerRole);
+			item.PropertiesToLoad.Add(WellknownProperties.Common.CanonicalName);
 			AsyncOperation operation = item.GetRefreshOperation();
 			yield return new NestedOperation(operation, typeof(DirectoryOperationException));
-			if(operation.OperationStatus == OperationStatus.Error)
+			if(operation.OperationStatus == OperationStatus.Failed)
 			{
 				DirectoryOperationException ex = (DirectoryOperationException)operation.Error;
 				if(ex.Response.ResultCode == ResultCode.NoSuchObject)
 				{
-					throw new MailboxAddressResolutionFailedException(Resources.MailboxAddressResolutionFailedException, ex);
+					throw new MailboxUrlResolutionFailedException(Resources.MailboxAddressResolutionFailedException, ex);
 				}
 				throw ex;
 			}

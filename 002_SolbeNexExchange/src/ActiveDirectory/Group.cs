@@ -31,7 +31,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
     {
     }
 
-    private Group(string name, NameHint hint, Connection connection)
+    internal Group(string name, NameHint hint, Connection connection)
     {
       this._BaseItem = new ActiveDirectoryGroup(name, hint, connection.ActiveDirectoryConnection);
     }

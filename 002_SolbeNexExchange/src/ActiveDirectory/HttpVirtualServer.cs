@@ -6,6 +6,8 @@ using SolbeNex.Threading;
 
 namespace SolbeNex.Exchange.ActiveDirectory
 {
+	using Item = SolbeNex.DirectoryServices.Item;
+
 	internal class HttpVirtualServer
 	{
 		private Item _BaseItem;
@@ -78,7 +80,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
 			get
 			{
 				IList<string> bindings = _BaseItem.Properties.GetMultiValuedPropertyValue<string>(WellknownProperties.VirtualSmtpServer.ServerBindings);
-				if (bindings.Count > 0)
+				if (bindings != null && bindings.Count > 0)
 				{
 					return bindings[0];
 				}

@@ -48,5 +48,10 @@ namespace SolbeNex.Exchange.ActiveDirectory
             public static readonly PropertyDefinition<string> HierarchyName = new PropertyDefinition<string>("folderPathname", false);
             public static readonly PropertyDefinition<string> Url = new PropertyDefinition<string>("url", false);
         }
+
+        public static class RootDse
+        {
+            public static readonly PropertyDefinition<string> ConfigurationNamingContext = new PropertyDefinition<string>("configurationNamingContext", false);
+        }
     }
 }
