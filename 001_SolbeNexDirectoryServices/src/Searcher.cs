@@ -254,10 +254,11 @@ namespace SolbeNex.DirectoryServices
                 {
                     request = new SearchRequest(this.SearchRoot, this.Constraints,
                              this.Scope, this._PropertiesToLoad.ToStringArray());
+                    this.SearchToken.Request = request;
                 }
                 else
                 {
-                    request = new SearchRequest();
+                    request = this.SearchToken.CreateRequest();
                 }
 
                 // If the search result is paged
@@ -336,7 +337,7 @@ namespace SolbeNex.DirectoryServices
                     {
                         items.Add(new Item(entry.DistinguishedName, entry.Attributes, this.Connection));
                     }
-                    this._Result.AddRange(items);
+                    this._Result.AddRange(this.SizeLimit > 0 ? items.Take(this.SizeLimit - this._Result.Count) : items);
                 }
                 // check for controls
                 this.SearchToken.Token = null;
