@@ -114,6 +114,8 @@ namespace SolbeNex.Exchange.ActiveDirectory
 				resolver.ResolveTypes = ResolveTypes.Contacts | ResolveTypes.User;
 				resolver.PropertiesToLoad.Add(WellknownProperties.User.HomeMDB);
 				resolver.PropertiesToLoad.Add(WellknownProperties.User.ProxyAddresses);
+				resolver.PropertiesToLoad.Add(Constants.Common.DisplayName);
+				resolver.PropertiesToLoad.Add(WellknownProperties.User.LegacyExchangeDN);
 				resolver.SearchMode = this.SearchMode;
 			}
 
