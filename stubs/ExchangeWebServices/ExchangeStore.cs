@@ -798,7 +798,8 @@ namespace Microsoft.Exchange.WebServices
         private static (string List, string Field) Dictionary(DictionaryURIType uri)
         {
             string name = uri.ToString().Substring("contacts".Length);
-            return name == "PhoneNumber" ? ("PhoneNumbers", "Value") : ("PhysicalAddresses", name.Substring("PhysicalAddress".Length));
+            return name == "PhoneNumber" ? ("PhoneNumbers", "Value") : name == "EmailAddress" ? ("EmailAddresses", "Value")
+                : ("PhysicalAddresses", name.Substring("PhysicalAddress".Length));
         }
 
         /// <summary>The dictionary entry with that key, added when asked to create it.</summary>

@@ -60,19 +60,46 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 		public EmailAddress Email1
 		{
 			get { return _Email1; }
-			set { _Email1 = value; }
+			set
+			{
+				_Email1 = value;
+				SetEmailAddress(EmailAddressKeyType.EmailAddress1, value);
+			}
 		}
 
 		public EmailAddress Email2
 		{
 			get { return _Email2; }
-			set { _Email2 = value; }
+			set
+			{
+				_Email2 = value;
+				SetEmailAddress(EmailAddressKeyType.EmailAddress2, value);
+			}
 		}
 
 		public EmailAddress Email3
 		{
 			get { return _Email3; }
-			set { _Email3 = value; }
+			set
+			{
+				_Email3 = value;
+				SetEmailAddress(EmailAddressKeyType.EmailAddress3, value);
+			}
+		}
+
+		/// <summary>
+		/// Keeps the address in the property bag, which a new contact sends whole, and records the
+		/// change of its dictionary entry for an update.
+		/// </summary>
+		private void SetEmailAddress(EmailAddressKeyType key, EmailAddress value)
+		{
+			EmailAddressDictionaryEntryType entry = new EmailAddressDictionaryEntryType { Key = key, Value = value == null ? null : value.Address };
+			List<EmailAddressDictionaryEntryType> entries = new List<EmailAddressDictionaryEntryType>(PropertyBag.EmailAddresses ?? new EmailAddressDictionaryEntryType[0]);
+			entries.RemoveAll(e => e.Key == key);
+			if (value != null)
+				entries.Add(entry);
+			PropertyBag.EmailAddresses = entries.ToArray();
+			Modifications.Set(value != null, DictionaryURIType.contactsEmailAddress, key.ToString(), delegate(ContactItemType obj) { obj.EmailAddresses = new[] { entry }; });
 		}
 
 		protected override void PostRefresh()
@@ -163,6 +190,14 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 			{
 				PropertyBag.Children = _Children.ToArray();
 				_Children.ResetChanged();
+			}
+			if (Id == null)
+			{
+				// a new contact is sent whole: its name, addresses and phone numbers go in the bag
+				PropertyBag.CompleteName = _CompleteName.Store;
+				PropertyBag.PhysicalAddresses = Array.FindAll(new[] { _HomeAddress.Store, _BusinessAddress.Store, _OtherAddress.Store },
+					a => a.Street != null || a.City != null || a.State != null || a.CountryOrRegion != null || a.PostalCode != null);
+				PropertyBag.PhoneNumbers = _PhoneNumbers.ToEntries();
 			}
 		}
 

@@ -303,7 +303,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
         }
         this.ItemProperties.Body.BodyType1 = EWS.BodyTypeType.HTML;
         this.ItemProperties.Body.Value = value;
-        this._Modifications.Set<EWS.ItemType>(nameof(EWS.ItemType.Body), (value != null), this.ItemProperties, WellknownProperties.Item.HtmlBody);
+        this._Modifications.Set<EWS.ItemType>(nameof(EWS.ItemType.Body), (value != null), this.ItemProperties.Body, WellknownProperties.Item.HtmlBody);
       }
     }
 
@@ -1095,7 +1095,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
           EWS.GetItemResponseType response = client.EndGetItem(ar);
           EWS.MimeContentType mimeContent = ((EWS.ItemInfoResponseMessageType)response.ResponseMessages.Items[0]).Items.Items[0].MimeContent;
           using (MemoryStream stream = new MemoryStream(Encoding.GetEncoding(mimeContent.CharacterSet).GetBytes(mimeContent.Value))) {
-            AsyncOperations.Copy(stream, output, null);
+            AsyncOperations.Copy(stream, output, null).RunSynchronously();
           }
         }
         catch (System.Web.Services.Protocols.SoapException ex) {

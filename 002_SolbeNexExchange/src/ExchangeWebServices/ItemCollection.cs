@@ -177,7 +177,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		public void RefreshAsync()
 		{
-			GetRefreshOperation().Completed += (sender, e) => OnRefreshCompleted(e);
+			AsyncOperation operation = GetRefreshOperation();
+			operation.Completed += (sender, e) => OnRefreshCompleted(e);
+			operation.Run();
 		}
 
 		protected virtual void OnRefreshCompleted(AsyncCompletedEventArgs e)

@@ -358,6 +358,19 @@ namespace SolbeNex.Exchange.ExchangeWebServices
         }   // <-- method ConvertPhoneNumberKey
 
         /// <summary>
+        /// Gets the phone numbers as the entries a new contact item is sent with.
+        /// </summary>
+        public PhoneNumberDictionaryEntryType[] ToEntries()
+        {
+            var entries = new List<PhoneNumberDictionaryEntryType>();
+            foreach (var item in this._Items)
+            {
+                entries.Add(new PhoneNumberDictionaryEntryType { Key = ConvertPhoneNumberKey(item.Key), Value = item.Value });
+            }   // <-- foreach
+            return entries.ToArray();
+        }   // <-- method ToEntries
+
+        /// <summary>
         /// Refreshes the collection.
         /// </summary>
         public void Refresh(IEnumerable<PhoneNumberDictionaryEntryType> items)

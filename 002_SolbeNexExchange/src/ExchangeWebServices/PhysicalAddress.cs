@@ -183,6 +183,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
             _Modifications.Set(valueSpecified, propertyUri, _Store.Key.ToString(), delegate(ContactItemType obj)
             {
                 var entry = new PhysicalAddressDictionaryEntryType();
+                entry.Key = _Store.Key;
                 createChangeEntry(entry);
                 obj.PhysicalAddresses = new[] { entry };
             });

@@ -153,6 +153,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 					FindItemResponseMessageType response = (FindItemResponseMessageType)client.EndFindItem(ar).ResponseMessages.Items[0];
 
 					WebServiceHelper.EvaluateResponseMessage(response);
+					SearchResult.Clear();
 
 					ItemType[] items = ((ArrayOfRealItemsType)response.RootFolder.Item).Items;
 
