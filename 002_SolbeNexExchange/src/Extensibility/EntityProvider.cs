@@ -34,7 +34,7 @@ namespace SolbeNex.Exchange.Extensibility
 
 			Register<IFolder>(AccessMethod.WebDav, (id, connection) => new WebDav.Folder(id, connection));
 			Register<IMailbox>(AccessMethod.WebDav, OpenWebDavMailbox);
-			Register<IItem>(AccessMethod.WebDav, (id, connection) => new WebDav.Item(id, connection));
+			Register<IItem>(AccessMethod.WebDav, OpenWebDavItem);
 			Register<IMessageItem>(AccessMethod.WebDav, (id, connection) => new WebDav.MessageItem(id, connection));
 			Register<ICalendarItem>(AccessMethod.WebDav, (id, connection) => new WebDav.CalendarItem(id, connection));
 			Register<IContactItem>(AccessMethod.WebDav, (id, connection) => new WebDav.ContactItem(id, connection));
@@ -182,16 +182,29 @@ namespace SolbeNex.Exchange.Extensibility
 
 		private static object OpenWebDavMailbox(string id, Connection connection)
 		{
+			WebDav.Mailbox mailbox;
 			if (id != null)
-				return new WebDav.Mailbox(id, connection);
+			{
+				mailbox = new WebDav.Mailbox(id, connection);
+				mailbox.Refresh();
+				return mailbox;
+			}
 
 			NetworkCredential credential = connection.Credential;
 			string userName = credential == null || string.IsNullOrEmpty(credential.UserName) ? System.Environment.UserName : credential.UserName;
 			AsyncOperation<IList<Uri>> operation = connection.ActiveDirectoryResolver.GetMailboxResolveOperation(new ActiveDirectoryUser(userName, connection.ActiveDirectoryConnection));
 			operation.RunSynchronously();
-			WebDav.Mailbox mailbox = new WebDav.Mailbox(operation.Result[0], connection);
+			mailbox = new WebDav.Mailbox(operation.Result[0], connection);
 			mailbox.Refresh();
 			return mailbox;
+		}
+
+		private static object OpenWebDavItem(string id, Connection connection)
+		{
+			// The message class decides the item class, so it is read before the item is built.
+			WebDav.SimpleItem item = new WebDav.SimpleItem(id, connection, new List<SolbeNex.Data.IPropertyDefinition>(WebDav.Item.CoreProperties).ToArray());
+			item.Refresh();
+			return WebDav.Item.Create(item);
 		}
 	}
 }

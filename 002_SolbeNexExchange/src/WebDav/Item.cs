@@ -94,11 +94,6 @@ namespace SolbeNex.Exchange.WebDav
 		/// </summary>
 		static Item()
 		{
-			RegisterMessageClass<Item>(
-				(id, connection) => new Item(id, connection),
-				(item) => new Item(item),
-				(parentFolder) => new Item(parentFolder)
-				);
 			RegisterMessageClass<CalendarItem>(
 				(id, connection) => new CalendarItem(id, connection),
 				(item) => new CalendarItem(item),
@@ -113,6 +108,11 @@ namespace SolbeNex.Exchange.WebDav
 				(id, connection) => new MessageItem(id, connection),
 				(item) => new MessageItem(item),
 				(parentFolder) => new MessageItem(parentFolder)
+				);
+			RegisterMessageClass<Item>(
+				(id, connection) => new Item(id, connection),
+				(item) => new Item(item),
+				(parentFolder) => new Item(parentFolder)
 				);
 			// Registers MessageItem a second time for "IPM.Post". Because MessageItem is already
 			// in _ItemTypeMapping, only the expression map gains an entry, and Create(Folder,
