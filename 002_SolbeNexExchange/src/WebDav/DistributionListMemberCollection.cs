@@ -245,7 +245,7 @@ namespace SolbeNex.Exchange.WebDav {
 
 		private static string GetBaseAddress(string permanentUrl) {
 			var uri = new Uri(permanentUrl);
-			var path = uri.PathAndQuery;
+			var path = uri.GetLeftPart(UriPartial.Authority) + uri.PathAndQuery;
 			path = path.Substring(0, path.IndexOf("/-FlatUrlSpace-/"));
 			return path;
 		}
