@@ -60,8 +60,14 @@ namespace SolbeNex.Tests {
             Assert.Equal("room@solbenex.test", Assert.Single(read.Resources).Address);
             Assert.True(read.IsMeeting);
             Assert.Equal((3, new WeeklyRecurrencePattern(1, DaysOfWeek.Monday)), (read.Recurrence.NumberOfOccurrences.Value, read.Recurrence.RecurrencePattern));
-            foreach (string user in new[] { "req", "opt", "room" })
-                Assert.Equal("IPM.Schedule.Meeting.Request", Assert.Single(Inbox(server, user)).ItemClass);
+            mailbox.Calendar.Items.Refresh();
+            Assert.Equal(start, Assert.IsType<CalendarItem>(Assert.Single(mailbox.Calendar.Items)).StartDate.Value.ToUniversalTime());
+            foreach (string user in new[] { "req", "opt", "room" }) {
+                var request = new Item(Assert.Single(Inbox(server, user)).Id, Connect(user));
+                request.Refresh();
+                var message = Assert.IsAssignableFrom<IMeetingRequestItem>(request.Implementation);
+                Assert.Equal(("Planning", start, "Room 1"), (message.Subject, message.StartDate.Value.ToUniversalTime(), message.Location));
+            }
 
             read.AssociatedMailbox = mailbox;
             read.Cancel();
