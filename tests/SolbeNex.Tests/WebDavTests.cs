@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using ExchangeWebDav;
 using SolbeNex.Exchange;
+using SolbeNex.Expressions;
 using Xunit;
 
 namespace SolbeNex.Tests {
@@ -39,17 +41,136 @@ namespace SolbeNex.Tests {
         }
 
         [Fact]
-        public void ItemOpensByIdAsItsOwnClass() {
+        public void ItemsAreSavedChangedCopiedMovedDeletedAndOpenedById() {
             Mailbox mailbox = Open("item");
             MessageItem message = mailbox.Drafts.Items.Add<MessageItem>();
             message.Subject = "Hello";
+            message.TextBody = "first";
             message.Save();
-            mailbox.Drafts.Items.Refresh();
-            Assert.IsType<MessageItem>(mailbox.Drafts.Items.Single());
+            message.Refresh();
+            message.Subject = "Hello again";
+            message.Save();
+            ContactItem contact = mailbox.Contacts.Items.Add<ContactItem>();
+            contact.GivenName = "Ann";
+            contact.Save();
+
             Item opened = new Item(message.Id, Connect("item"));
             opened.Refresh();
-            Assert.Equal("Hello", opened.Subject);
+            Assert.Equal("Hello again", opened.Subject);
+            Assert.Equal("first", opened.TextBody);
             Assert.IsType<SolbeNex.Exchange.WebDav.MessageItem>(opened.Implementation);
+            Assert.IsType<SolbeNex.Exchange.WebDav.ContactItem>(new Item(contact.Id, Connect("item")).Implementation);
+
+            opened.Copy(mailbox.Inbox, OverwriteOption.None);
+            opened.Move(mailbox.JunkMail, OverwriteOption.None);
+            ItemCollection drafts = mailbox.Drafts.Items, inbox = mailbox.Inbox.Items, junk = mailbox.JunkMail.Items;
+            drafts.Refresh(); inbox.Refresh(); junk.Refresh();
+            Assert.Empty(drafts);
+            Assert.Equal("Hello again", Assert.IsType<MessageItem>(inbox.Single()).Subject);
+            junk.Single().Delete();
+            junk.Refresh();
+            Assert.Empty(junk);
+            mailbox.Contacts.Items.Refresh();
+            Assert.Equal("Ann", Assert.IsType<ContactItem>(mailbox.Contacts.Items.Single()).GivenName);
+        }
+
+        [Fact]
+        public void FoldersAreAddedRenamedCopiedMovedAndDeleted() {
+            Mailbox mailbox = Open("fold");
+            Folder projects = mailbox.Inbox.Folders.Add("Projects", FolderType.MailFolder);
+            projects.Save();
+            projects.Save();
+            projects.Folders.Add("Old", FolderType.MailFolder).Save();
+            projects.Rename("Work");
+            mailbox.Inbox.Folders.Refresh();
+            Folder work = mailbox.Inbox.Folders.Single();
+            Assert.Equal("Work", work.Name);
+            work.Copy(mailbox.Drafts, OverwriteOption.None, Depth.Deep);
+            work.Move(mailbox.JunkMail, "Moved", OverwriteOption.None);
+            Folder inbox = mailbox.Inbox;
+            inbox.Folders.Refresh();
+            Assert.Equal(0, inbox.Folders.Count);
+            mailbox.Drafts.Folders.Refresh();
+            Folder copy = mailbox.Drafts.Folders["Work"];
+            copy.Folders.Refresh();
+            Assert.Equal("Old", copy.Folders.Single().Name);
+            mailbox.JunkMail.Folders.Refresh();
+            Folder moved = mailbox.JunkMail.Folders.Single();
+            moved.Refresh();
+            Assert.Equal(FolderType.MailFolder, moved.FolderType);
+            moved.Delete();
+            mailbox.JunkMail.Folders.Refresh();
+            Assert.Empty(mailbox.JunkMail.Folders);
+        }
+    
+        [Fact]
+        public void ItemsAreFilteredSortedAndLoadedToTheAskedScope() {
+            Mailbox mailbox = Open("list");
+            ItemCollection items = mailbox.Inbox.Items;
+            foreach (string subject in new[] { "b", "a", "c", "hidden" }) {
+                MessageItem message = items.Add<MessageItem>();
+                message.Subject = subject;
+                message.TextBody = "body " + subject;
+                message.IsHidden = subject == "hidden";
+                message.Save();
+            }
+            ContactItem contact = items.Add<ContactItem>();
+            contact.Subject = "k";
+            contact.Save();
+
+            items.OrderBy = "\"" + WellknownProperties.Item.Subject.Name + "\" DESC";
+            items.Refresh();
+            Assert.Equal(new[] { "k", "c", "b", "a" }, items.Select(item => item.Subject));
+            Assert.Null(items[1].TextBody);
+            items.FilterOptions = ItemFilterOptions.IncludeHidden;
+            items.Refresh();
+            Assert.Equal("hidden", items[1].Subject);
+            items.FilterOptions = ItemFilterOptions.LimitToItemClasses;
+            items.AddItemClass<ContactItem>();
+            items.Refresh();
+            Assert.IsType<ContactItem>(items.Single());
+
+            items.FilterOptions = ItemFilterOptions.None;
+            items.Constraints = Expression.Or(Expression.Equals(WellknownProperties.Item.Subject, "a"), Expression.Equals(WellknownProperties.Item.Subject, "x"));
+            items.PropertyScope = PropertyScope.All;
+            using (var done = new ManualResetEventSlim()) {
+                items.RefreshCompleted += (sender, e) => done.Set();
+                items.RefreshAsync();
+                Assert.True(done.Wait(10000));
+            }
+            Assert.Equal("body a", items.Single().TextBody);
+        }
+
+        [Fact]
+        public void CalendarItemsAreListedWithinADateRange() {
+            Mailbox mailbox = Open("list");
+            ItemCollection items = mailbox.Calendar.Items;
+            foreach (int day in new[] { 3, 20 }) {
+                CalendarItem appointment = items.Add<CalendarItem>();
+                appointment.Subject = "day " + day;
+                appointment.StartDate = new DateTime(2024, 5, day, 9, 0, 0, DateTimeKind.Utc);
+                appointment.EndDate = new DateTime(2024, 5, day, 10, 0, 0, DateTimeKind.Utc);
+                appointment.Save();
+            }
+            items.DateRange = new DateRange(new DateTime(2024, 5, 1), new DateTime(2024, 5, 10));
+            items.Refresh();
+            Assert.Equal("day 3", items.Single().Subject);
+        }
+
+        [Fact]
+        public void ItemsArePagedPastTwoHundred() {
+            Mailbox mailbox = Open("page");
+            ItemCollection items = mailbox.Inbox.Items;
+            for (int i = 0; i < 205; i++) {
+                MessageItem message = items.Add<MessageItem>();
+                message.Subject = "m" + i;
+                message.Save();
+            }
+            int pages = 0;
+            items.RefreshProgressChanged += (sender, e) => pages++;
+            items.Refresh();
+            Assert.Equal(205, items.Select(item => item.Subject).Distinct().Count());
+            Assert.Equal(2, pages);
         }
     }
 }

@@ -557,8 +557,8 @@ namespace SolbeNex.Exchange.WebDav
         /// <summary>
         /// PreSave runs when the operation starts enumerating, not when GetSaveOperation is called.
         /// A new folder is created with MKCol carrying the current properties; otherwise the base
-        /// item's save runs. PostSave follows the nested operation, and IsNew is left unchanged
-        /// either way.
+        /// item's save runs. PostSave follows the nested operation; the folder then exists, so IsNew
+        /// is reset.
         /// </summary>
         IEnumerable<OperationAction> SaveInternal()
         {
@@ -567,6 +567,7 @@ namespace SolbeNex.Exchange.WebDav
             AsyncOperation operation = IsNew ? _BaseItem.Methods.MKCol(_BaseItem.Properties) : _BaseItem.GetSaveOperation();
 
             yield return new NestedOperation(operation);
+            IsNew = false;
 
             PostSave();
         }
