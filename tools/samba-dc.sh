@@ -1,13 +1,15 @@
 #!/usr/bin/env bash
 # Runs the Active Directory domain controller for the tests: Debian's Samba AD DC on 127.0.0.1, no DNS.
 #   tools/samba-dc.sh start   installs Samba when missing, provisions once into $SAMBA_DC_DIR, loads
-#                             tests/SolbeNex.Tests/Data/directory.ldif, starts samba, waits for LDAP and
-#                             prints the settings as `export NAME=value` lines (eval them)
+#                             tests/SolbeNex.Tests/Data/directory.ldif and exchange.ldif, starts samba, waits
+#                             for LDAP and prints the settings as `export NAME=value` lines (eval them)
 #   tools/samba-dc.sh stop    ends the samba started here (by its pid file)
 set -euo pipefail
 cd "$(dirname "$0")/.."
 DIR=${SAMBA_DC_DIR:-/tmp/solbenex-samba}
-LDIF=tests/SolbeNex.Tests/Data/directory.ldif
+LDIF=tests/SolbeNex.Tests/Data/directory.ldif EXCHANGE=tests/SolbeNex.Tests/Data/exchange.ldif
+# the port of the WebDAV stand-in, as the Exchange server's HTTP binding in exchange.ldif names it
+WEBDAV_PORT=$(sed -n 's/^msExchServerBindings: :\([0-9]*\):$/\1/p' "$EXCHANGE")
 REALM=SOLBENEX.TEST DOMAIN=SOLBENEX PASSWORD='Solbe-Nex-Admin-1'
 PIDFILE=$DIR/run/samba.pid
 
@@ -34,7 +36,7 @@ install_packages() {
 
 provision() {
   # provisioned with this data already: keep it; otherwise (new machine or changed LDIF) provision anew
-  cmp -s "$LDIF" "$DIR/directory.ldif" && return 0
+  cat "$LDIF" "$EXCHANGE" | cmp -s - "$DIR/data.ldif" && return 0
   stop; rm -rf "$DIR"; mkdir -p "$DIR/run"
   samba-tool domain provision --targetdir="$DIR" --realm=$REALM --domain=$DOMAIN --host-name=dc \
     --server-role=dc --dns-backend=NONE --adminpass="$PASSWORD" \
@@ -43,7 +45,12 @@ provision() {
   # simple binds without TLS (System.DirectoryServices.Protocols on Linux sends credentials that way)
   sed -i 's/^\[global\]$/&\n\tldap server require strong auth = no/' "$DIR/etc/smb.conf"
   ldbadd -H "$DIR/private/sam.ldb" "$LDIF" >/dev/null
-  cp "$LDIF" "$DIR/directory.ldif"
+  # Exchange's schema and organisation: one run per part ending in schemaUpdateNow (see exchange.ldif)
+  awk -v part="$DIR/exchange-" '{ print > (part n+0 ".ldif") } /^schemaUpdateNow:/ { n++ }' "$EXCHANGE"
+  for part in "$DIR"/exchange-?.ldif; do
+    ldbmodify -H "$DIR/private/sam.ldb" --option="dsdb:schema update allowed = true" "$part" >/dev/null
+  done
+  cat "$LDIF" "$EXCHANGE" > "$DIR/data.ldif"
 }
 
 start() {
@@ -66,6 +73,7 @@ export SOLBENEX_LDAP_DNSDOMAIN=${REALM,,}
 export SOLBENEX_LDAP_BASEDN=DC=solbenex,DC=test
 export SOLBENEX_LDAP_USER=Administrator@${REALM,,}
 export SOLBENEX_LDAP_PASSWORD=$PASSWORD
+export SOLBENEX_WEBDAV_PORT=$WEBDAV_PORT
 EOF
 }
 

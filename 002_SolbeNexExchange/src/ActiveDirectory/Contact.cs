@@ -35,7 +35,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
       {
         throw new ArgumentNullException(nameof(name));
       }
-      this._BaseItem = new ActiveDirectoryUser(name, hint, connection.ActiveDirectoryConnection);
+      this._BaseItem = new ActiveDirectoryContact(name, hint, connection.ActiveDirectoryConnection);
     }
 
     public string Country { get => _BaseItem.Country; set => _BaseItem.Country = value; }

@@ -71,6 +71,8 @@ namespace SolbeNex.Exchange.WebDav
 			resolver.ResolveTypes = SolbeNex.DirectoryServices.ResolveTypes.User | ResolveTypes.Group | ResolveTypes.Contacts;
 			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.HomeMDB);
 			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.ProxyAddresses);
+			resolver.PropertiesToLoad.Add(Constants.Common.DisplayName);
+			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.LegacyExchangeDN);
 			resolver.SearchMode = SolbeNex.DirectoryServices.SearchMode.FindAll;
 			yield return new NestedOperation(resolver.GetFindOperation());
 

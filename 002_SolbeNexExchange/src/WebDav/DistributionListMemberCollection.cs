@@ -7,6 +7,8 @@ using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Threading;
 
 namespace SolbeNex.Exchange.WebDav {
+	using User = ActiveDirectory.User;
+	using Group = ActiveDirectory.Group;
 
 	public class DistributionListMemberCollection : IDistributionListMemberCollection {
 
