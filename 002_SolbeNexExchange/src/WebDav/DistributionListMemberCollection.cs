@@ -7,6 +7,8 @@ using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Threading;
 
 namespace SolbeNex.Exchange.WebDav {
+	using User = ActiveDirectory.User;
+	using Group = ActiveDirectory.Group;
 
 	public class DistributionListMemberCollection : IDistributionListMemberCollection {
 
@@ -245,7 +247,7 @@ namespace SolbeNex.Exchange.WebDav {
 
 		private static string GetBaseAddress(string permanentUrl) {
 			var uri = new Uri(permanentUrl);
-			var path = uri.PathAndQuery;
+			var path = uri.GetLeftPart(UriPartial.Authority) + uri.PathAndQuery;
 			path = path.Substring(0, path.IndexOf("/-FlatUrlSpace-/"));
 			return path;
 		}
