@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Text;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -171,6 +173,72 @@ namespace SolbeNex.Tests {
             items.Refresh();
             Assert.Equal(205, items.Select(item => item.Subject).Distinct().Count());
             Assert.Equal(2, pages);
+        }
+    
+        [Fact]
+        public void MimeContentIsWrittenAndRead() {
+            Mailbox mailbox = Open("mime");
+            Item item = mailbox.Inbox.Items.Add<MessageItem>();
+            item.SetContent(new MemoryStream(Encoding.ASCII.GetBytes("From: bob@solbenex.test\r\nSubject: Via MIME\r\nContent-Type: text/plain\r\n\r\nThe body.\r\n")), "message/rfc822");
+            item.Refresh();
+            Assert.Equal("Via MIME", item.Subject);
+            var content = new MemoryStream();
+            item.GetContent(content);
+            string mime = Encoding.ASCII.GetString(content.ToArray());
+            Assert.Contains("Subject: Via MIME", mime);
+            Assert.Contains("The body.", mime);
+        }
+
+        [Fact]
+        public void MailIsSentWithAndWithoutACopyInSentItems() {
+            Mailbox mailbox = Open("send");
+            MessageItem kept = mailbox.Drafts.Items.Add<MessageItem>(), dropped = mailbox.Drafts.Items.Add<MessageItem>(), later = mailbox.Drafts.Items.Add<MessageItem>();
+            foreach (MessageItem message in new[] { kept, dropped, later }) {
+                message.ToRecipients.Add(new EmailAddress("Rcpt", "rcpt@solbenex.test"));
+                message.Subject = message == kept ? "kept" : message == dropped ? "dropped" : "later";
+            }
+            kept.Send(true);
+            mailbox.Send(new[] { dropped }, false);
+            using (var done = new ManualResetEventSlim()) {
+                later.SendCompleted += (sender, e) => done.Set();
+                later.SendAsync(false);
+                Assert.True(done.Wait(10000));
+            }
+
+            ItemCollection sent = mailbox.SentItems.Items, drafts = mailbox.Drafts.Items, inbox = Open("rcpt").Inbox.Items;
+            sent.Refresh(); drafts.Refresh(); inbox.Refresh();
+            Assert.Equal("kept", sent.Single().Subject);
+            Assert.Empty(drafts);
+            inbox.OrderBy = "\"" + WellknownProperties.Item.Subject.Name + "\"";
+            inbox.AddItemClass<MessageItem>();
+            inbox.Refresh();
+            Assert.Equal(new[] { "dropped", "kept", "later" }, inbox.Select(item => item.Subject));
+            MessageItem received = Assert.IsType<MessageItem>(inbox[1]);
+            Assert.Equal("send@solbenex.test", received.From.Address);
+            Assert.False(received.IsRead);
+        }
+    
+        [Fact]
+        public void AttachmentsAreAddedListedDownloadedAndRemoved() {
+            Mailbox mailbox = Open("att");
+            MessageItem message = mailbox.Inbox.Items.Add<MessageItem>();
+            message.Subject = "with files";
+            message.Save();
+            message.Attachments.Add("first.txt", new MemoryStream(Encoding.ASCII.GetBytes("one")), "text/plain");
+            message.Attachments.Add("second.txt", new MemoryStream(Encoding.ASCII.GetBytes("second")), "text/plain");
+            message.Attachments.Remove(message.Attachments.First(attachment => attachment.Name == "first.txt"));
+
+            message.Refresh();
+            Assert.True(message.HasAttachments);
+            AttachmentCollection attachments = message.Attachments;
+            attachments.Refresh();
+            Attachment second = attachments.Single();
+            Assert.Equal("second.txt", second.Name);
+            Assert.Equal(6, second.Size);
+            Assert.Equal("text/plain", second.ContentType);
+            var content = new MemoryStream();
+            second.Download(content);
+            Assert.Equal("second", Encoding.ASCII.GetString(content.ToArray()));
         }
     }
 }

@@ -174,7 +174,9 @@ namespace SolbeNex.Exchange.WebDav
         public void SendAsync( bool saveInSentItems )
         {
             // The handler forwards the operation's completion arguments to SendCompleted.
-            GetSendOperation( saveInSentItems ).Completed += ( sender, e ) => OnSendCompleted( e );
+            AsyncOperation operation = GetSendOperation( saveInSentItems );
+            operation.Completed += ( sender, e ) => OnSendCompleted( e );
+            operation.Run();
         }
 
         protected virtual void OnSendCompleted( AsyncCompletedEventArgs e )
