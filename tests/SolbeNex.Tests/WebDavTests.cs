@@ -50,7 +50,9 @@ namespace SolbeNex.Tests {
             message.TextBody = "first";
             message.Save();
             message.Refresh();
+            Assert.Equal("first", message.TextBody);
             message.Subject = "Hello again";
+            message.TextBody = null;
             message.Save();
             ContactItem contact = mailbox.Contacts.Items.Add<ContactItem>();
             contact.GivenName = "Ann";
@@ -59,7 +61,7 @@ namespace SolbeNex.Tests {
             Item opened = new Item(message.Id, Connect("item"));
             opened.Refresh();
             Assert.Equal("Hello again", opened.Subject);
-            Assert.Equal("first", opened.TextBody);
+            Assert.Null(opened.TextBody);
             Assert.IsType<SolbeNex.Exchange.WebDav.MessageItem>(opened.Implementation);
             Assert.IsType<SolbeNex.Exchange.WebDav.ContactItem>(new Item(contact.Id, Connect("item")).Implementation);
 
@@ -239,6 +241,48 @@ namespace SolbeNex.Tests {
             var content = new MemoryStream();
             second.Download(content);
             Assert.Equal("second", Encoding.ASCII.GetString(content.ToArray()));
+        }
+    
+        [Fact]
+        public void ContactsKeepNamesAddressesAndPhoneNumbers() {
+            Mailbox mailbox = Open("cont");
+            ContactItem contact = mailbox.Contacts.Items.Add<ContactItem>();
+            contact.GivenName = "Ann";
+            contact.Surname = "Able";
+            contact.CompleteName.Title = "Dr.";
+            contact.Email1 = new EmailAddress("Ann Able", "ann@solbenex.test", "SMTP");
+            contact.Email2 = new EmailAddress("ann@home.test");
+            contact.BusinessAddress.Street = "1 Main St";
+            contact.BusinessAddress.City = "Springfield";
+            contact.HomeAddress.PostalCode = "12345";
+            contact.PhoneNumbers[PhoneNumberType.BusinessPhone] = "+1 555 0100";
+            contact.PhoneNumbers.Add(PhoneNumberType.MobilePhone, "+1 555 0199");
+            contact.Save();
+
+            ItemCollection contacts = mailbox.Contacts.Items;
+            contacts.Refresh();
+            ContactItem listed = Assert.IsType<ContactItem>(contacts.Single());
+            Assert.Equal("Ann", listed.CompleteName.FirstName);
+            Assert.Equal("Able", listed.Surname);
+            Assert.Equal("Dr.", listed.CompleteName.Title);
+            Assert.Equal("ann@solbenex.test", listed.Email1.Address);
+            Assert.Equal("Ann Able", listed.Email1.DisplayName);
+            Assert.Equal("ann@home.test", listed.Email2.Address);
+            Assert.Equal("Springfield", listed.BusinessAddress.City);
+            Assert.Equal("1 Main St", listed.BusinessAddress.Street);
+            Assert.Equal("12345", listed.HomeAddress.PostalCode);
+            Assert.Null(listed.OtherAddress.City);
+            Assert.Equal("+1 555 0100", listed.PhoneNumbers[PhoneNumberType.BusinessPhone]);
+            Assert.Equal(2, listed.PhoneNumbers.Count);
+            Assert.False(listed.PhoneNumbers.ContainsKey(PhoneNumberType.HomePhone));
+        }
+    
+        [Fact]
+        public void AWrongPasswordIsRefusedAndAMissingUrlIsNotFound() {
+            Uri mailboxUri = _Server.GetMailboxUri("err");
+            Assert.Throws<UnauthorizedAccessException>(() => new Mailbox(mailboxUri.ToString(), Connect("err", "wrong")).Inbox);
+            Folder missing = new Folder(new Uri(mailboxUri, "Nowhere").ToString(), Connect("err"));
+            Assert.Throws<RessourceNotFoundException>(() => missing.Refresh());
         }
     }
 }

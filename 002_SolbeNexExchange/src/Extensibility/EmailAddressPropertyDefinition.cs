@@ -6,6 +6,8 @@
  */
 namespace SolbeNex.Exchange.Extensibility
 {
+	using System.Collections.Generic;
+
 	using Microsoft.Exchange.WebServices;
 
 	using SolbeNex.Data;
@@ -34,6 +36,14 @@ namespace SolbeNex.Exchange.Extensibility
 			_DisplayName = new ExchangePropertyDefinition<string>(ps, nameLid);
 			_AddressType = new ExchangePropertyDefinition<string>(ps, addrtypeLid);
 			_EntryId = new ExchangePropertyDefinition<byte[]>(ps, entryIdLid);
+		}
+
+		/// <summary>
+		/// Gets the definitions of the display name and the address type, which a search or refresh must load too.
+		/// </summary>
+		internal IEnumerable<IPropertyDefinition> Parts
+		{
+			get { return new IPropertyDefinition[] { _DisplayName, _AddressType }; }
 		}
 
 		/// <summary>

@@ -30,7 +30,14 @@ namespace SolbeNex.Exchange.WebDav
 
 		protected internal ContactItem(SimpleItem item)
 			: base(item)
-		{ }
+		{
+			// An existing item keeps its message and content class, so only the parts are created.
+			_CompleteName = new CompleteName(this);
+			_TelephoneNumbers = new PhoneNumberDictionary(this);
+			_BusinessAddress = new PhysicalAddress(PhysicalAddressType.Business, this);
+			_HomeAddress = new PhysicalAddress(PhysicalAddressType.Home, this);
+			_OtherAddress = new PhysicalAddress(PhysicalAddressType.Other, this);
+		}
 
 		public ContactItem(Uri address, Connection connection)
 			: base(address, connection)

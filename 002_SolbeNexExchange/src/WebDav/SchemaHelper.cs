@@ -14,7 +14,13 @@ namespace SolbeNex.Exchange
          // Internal definitions are read by the item classes too, so they are loaded as well.
          foreach(FieldInfo fieldInfo in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
          {
-            fieldValues.Add((IPropertyDefinition)fieldInfo.GetValue(null));
+            IPropertyDefinition definition = (IPropertyDefinition)fieldInfo.GetValue(null);
+            fieldValues.Add(definition);
+            // An address is read from its display name and address type as well.
+            if (definition is Extensibility.EmailAddressPropertyDefinition address)
+            {
+               fieldValues.AddRange(address.Parts);
+            }
          }
          return fieldValues.ToArray();
       }
