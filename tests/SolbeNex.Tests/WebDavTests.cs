@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Text;
 using System.Linq;
 using System.Net;
+using System.Text;
 using System.Threading;
 using ExchangeWebDav;
 using SolbeNex.Exchange;
