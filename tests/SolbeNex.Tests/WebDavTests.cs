@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text;
 using System.Threading;
 using ExchangeWebDav;
 using SolbeNex.Exchange;
@@ -48,7 +50,9 @@ namespace SolbeNex.Tests {
             message.TextBody = "first";
             message.Save();
             message.Refresh();
+            Assert.Equal("first", message.TextBody);
             message.Subject = "Hello again";
+            message.TextBody = null;
             message.Save();
             ContactItem contact = mailbox.Contacts.Items.Add<ContactItem>();
             contact.GivenName = "Ann";
@@ -57,7 +61,7 @@ namespace SolbeNex.Tests {
             Item opened = new Item(message.Id, Connect("item"));
             opened.Refresh();
             Assert.Equal("Hello again", opened.Subject);
-            Assert.Equal("first", opened.TextBody);
+            Assert.Null(opened.TextBody);
             Assert.IsType<SolbeNex.Exchange.WebDav.MessageItem>(opened.Implementation);
             Assert.IsType<SolbeNex.Exchange.WebDav.ContactItem>(new Item(contact.Id, Connect("item")).Implementation);
 
@@ -171,6 +175,114 @@ namespace SolbeNex.Tests {
             items.Refresh();
             Assert.Equal(205, items.Select(item => item.Subject).Distinct().Count());
             Assert.Equal(2, pages);
+        }
+    
+        [Fact]
+        public void MimeContentIsWrittenAndRead() {
+            Mailbox mailbox = Open("mime");
+            Item item = mailbox.Inbox.Items.Add<MessageItem>();
+            item.SetContent(new MemoryStream(Encoding.ASCII.GetBytes("From: bob@solbenex.test\r\nSubject: Via MIME\r\nContent-Type: text/plain\r\n\r\nThe body.\r\n")), "message/rfc822");
+            item.Refresh();
+            Assert.Equal("Via MIME", item.Subject);
+            var content = new MemoryStream();
+            item.GetContent(content);
+            string mime = Encoding.ASCII.GetString(content.ToArray());
+            Assert.Contains("Subject: Via MIME", mime);
+            Assert.Contains("The body.", mime);
+        }
+
+        [Fact]
+        public void MailIsSentWithAndWithoutACopyInSentItems() {
+            Mailbox mailbox = Open("send");
+            MessageItem kept = mailbox.Drafts.Items.Add<MessageItem>(), dropped = mailbox.Drafts.Items.Add<MessageItem>(), later = mailbox.Drafts.Items.Add<MessageItem>();
+            foreach (MessageItem message in new[] { kept, dropped, later }) {
+                message.ToRecipients.Add(new EmailAddress("Rcpt", "rcpt@solbenex.test"));
+                message.Subject = message == kept ? "kept" : message == dropped ? "dropped" : "later";
+            }
+            kept.Send(true);
+            mailbox.Send(new[] { dropped }, false);
+            using (var done = new ManualResetEventSlim()) {
+                later.SendCompleted += (sender, e) => done.Set();
+                later.SendAsync(false);
+                Assert.True(done.Wait(10000));
+            }
+
+            ItemCollection sent = mailbox.SentItems.Items, drafts = mailbox.Drafts.Items, inbox = Open("rcpt").Inbox.Items;
+            sent.Refresh(); drafts.Refresh(); inbox.Refresh();
+            Assert.Equal("kept", sent.Single().Subject);
+            Assert.Empty(drafts);
+            inbox.OrderBy = "\"" + WellknownProperties.Item.Subject.Name + "\"";
+            inbox.AddItemClass<MessageItem>();
+            inbox.Refresh();
+            Assert.Equal(new[] { "dropped", "kept", "later" }, inbox.Select(item => item.Subject));
+            MessageItem received = Assert.IsType<MessageItem>(inbox[1]);
+            Assert.Equal("send@solbenex.test", received.From.Address);
+            Assert.False(received.IsRead);
+        }
+    
+        [Fact]
+        public void AttachmentsAreAddedListedDownloadedAndRemoved() {
+            Mailbox mailbox = Open("att");
+            MessageItem message = mailbox.Inbox.Items.Add<MessageItem>();
+            message.Subject = "with files";
+            message.Save();
+            message.Attachments.Add("first.txt", new MemoryStream(Encoding.ASCII.GetBytes("one")), "text/plain");
+            message.Attachments.Add("second.txt", new MemoryStream(Encoding.ASCII.GetBytes("second")), "text/plain");
+            message.Attachments.Remove(message.Attachments.First(attachment => attachment.Name == "first.txt"));
+
+            message.Refresh();
+            Assert.True(message.HasAttachments);
+            AttachmentCollection attachments = message.Attachments;
+            attachments.Refresh();
+            Attachment second = attachments.Single();
+            Assert.Equal("second.txt", second.Name);
+            Assert.Equal(6, second.Size);
+            Assert.Equal("text/plain", second.ContentType);
+            var content = new MemoryStream();
+            second.Download(content);
+            Assert.Equal("second", Encoding.ASCII.GetString(content.ToArray()));
+        }
+    
+        [Fact]
+        public void ContactsKeepNamesAddressesAndPhoneNumbers() {
+            Mailbox mailbox = Open("cont");
+            ContactItem contact = mailbox.Contacts.Items.Add<ContactItem>();
+            contact.GivenName = "Ann";
+            contact.Surname = "Able";
+            contact.CompleteName.Title = "Dr.";
+            contact.Email1 = new EmailAddress("Ann Able", "ann@solbenex.test", "SMTP");
+            contact.Email2 = new EmailAddress("ann@home.test");
+            contact.BusinessAddress.Street = "1 Main St";
+            contact.BusinessAddress.City = "Springfield";
+            contact.HomeAddress.PostalCode = "12345";
+            contact.PhoneNumbers[PhoneNumberType.BusinessPhone] = "+1 555 0100";
+            contact.PhoneNumbers.Add(PhoneNumberType.MobilePhone, "+1 555 0199");
+            contact.Save();
+
+            ItemCollection contacts = mailbox.Contacts.Items;
+            contacts.Refresh();
+            ContactItem listed = Assert.IsType<ContactItem>(contacts.Single());
+            Assert.Equal("Ann", listed.CompleteName.FirstName);
+            Assert.Equal("Able", listed.Surname);
+            Assert.Equal("Dr.", listed.CompleteName.Title);
+            Assert.Equal("ann@solbenex.test", listed.Email1.Address);
+            Assert.Equal("Ann Able", listed.Email1.DisplayName);
+            Assert.Equal("ann@home.test", listed.Email2.Address);
+            Assert.Equal("Springfield", listed.BusinessAddress.City);
+            Assert.Equal("1 Main St", listed.BusinessAddress.Street);
+            Assert.Equal("12345", listed.HomeAddress.PostalCode);
+            Assert.Null(listed.OtherAddress.City);
+            Assert.Equal("+1 555 0100", listed.PhoneNumbers[PhoneNumberType.BusinessPhone]);
+            Assert.Equal(2, listed.PhoneNumbers.Count);
+            Assert.False(listed.PhoneNumbers.ContainsKey(PhoneNumberType.HomePhone));
+        }
+    
+        [Fact]
+        public void AWrongPasswordIsRefusedAndAMissingUrlIsNotFound() {
+            Uri mailboxUri = _Server.GetMailboxUri("err");
+            Assert.Throws<UnauthorizedAccessException>(() => new Mailbox(mailboxUri.ToString(), Connect("err", "wrong")).Inbox);
+            Folder missing = new Folder(new Uri(mailboxUri, "Nowhere").ToString(), Connect("err"));
+            Assert.Throws<RessourceNotFoundException>(() => missing.Refresh());
         }
     }
 }
