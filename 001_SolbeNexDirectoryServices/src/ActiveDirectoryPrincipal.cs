@@ -321,6 +321,11 @@ namespace SolbeNex.DirectoryServices
 				return new ActiveDirectoryUser(p.BaseItem);
 			}
 
+			if (p.ObjectClass.Contains("contact"))
+			{
+				return new ActiveDirectoryContact(p.BaseItem);
+			}
+
 			throw new InvalidObjectCategoryException("The object doesn't have the proper object categories");
 		}
 

@@ -201,6 +201,7 @@ namespace SolbeNex.DirectoryServices
             }
 
             SearchResultEntry firstEntry = response.Entries[0];
+            this._DistinguishedName = firstEntry.DistinguishedName;
             this._Properties.Clear();
             foreach (DirectoryAttribute attr in firstEntry.Attributes.Values.Cast<DirectoryAttribute>())
             {

@@ -9,7 +9,7 @@ namespace SolbeNex.DirectoryServices
     /// </summary>
     /// <remarks>
     /// The token keeps the request of the first page, because every later page must be asked for
-    /// with the same base, filter, scope and attributes.
+    /// with the same base, filter, scope, attributes and controls.
     /// </remarks>
     public class SearchToken
     {
@@ -63,13 +63,15 @@ namespace SolbeNex.DirectoryServices
         }
 
         /// <summary>
-        /// Creates the request of the next page: the base, filter, scope and attributes of the first
-        /// page's request; the searcher adds the controls.
+        /// Creates the request of the next page: the base, filter, scope, attributes and controls of the
+        /// first page's request; the searcher adds the page control.
         /// </summary>
         internal SearchRequest CreateRequest()
         {
-            return new SearchRequest(this._Request.DistinguishedName, (string)this._Request.Filter,
+            SearchRequest request = new SearchRequest(this._Request.DistinguishedName, (string)this._Request.Filter,
                 this._Request.Scope, this._Request.Attributes.Cast<string>().ToArray());
+            request.Controls.AddRange(this._Request.Controls.Cast<DirectoryControl>().Where(control => !(control is PageResultRequestControl)).ToArray());
+            return request;
         }
     }
 }

@@ -204,6 +204,7 @@ namespace SolbeNex.DirectoryServices
 
         IEnumerable<OperationAction> SearchOperationInternal(SearchMode mode, bool enablePartialResults)
         {
+            this._Result.Clear();
             do
             {
                 if (SearchToken == null && string.IsNullOrEmpty(this.SearchRoot) && NamingContextScope != NamingContextScope.IncludeSubDomains)
@@ -273,13 +274,13 @@ namespace SolbeNex.DirectoryServices
                     request.Controls.Add(prrc);
                 }
 
-                // If we've specified a sorting of the search result
-                if (this.SortKeys.Count > 0)
+                // If we've specified a sorting of the search result (a continued search has the controls of its first request)
+                if (this.SortKeys.Count > 0 && !this.SearchToken.IsValid())
                 {
                     request.Controls.Add(new SortRequestControl(this._SortKeys.ToArray()));
                 }
 
-                switch (this.NamingContextScope)
+                switch (this.SearchToken.IsValid() ? NamingContextScope.None : this.NamingContextScope)
                 {
                     case NamingContextScope.Domain:
                         request.Controls.Add(new SearchOptionsControl(SearchOption.DomainScope));
@@ -295,7 +296,7 @@ namespace SolbeNex.DirectoryServices
                 }
 
                 // if deleted items should be included i the search
-                if (this.IncludeDeletedItems)
+                if (this.IncludeDeletedItems && !this.SearchToken.IsValid())
                 {
                     request.Controls.Add(new System.DirectoryServices.Protocols.ShowDeletedControl());
                 }

@@ -67,7 +67,9 @@ namespace SolbeNex.Expressions {
                 return false;
             }
             sb.Append("(");
-            if (compareExpression.CompareType == CompareType.NotEquals) {
+            // LDAP has no > and <: Greater is written as not smaller-or-equal, Smaller as not greater-or-equal
+            bool negated = compareExpression.CompareType == CompareType.NotEquals || compareExpression.CompareType == CompareType.Greater || compareExpression.CompareType == CompareType.Smaller;
+            if (negated) {
                 sb.Append("!(");
             }
             sb.Append(compareExpression.Name);
@@ -77,13 +79,13 @@ namespace SolbeNex.Expressions {
                     sb.Append("=");
                     break;
                 case CompareType.Greater:
-                    sb.Append(">");
+                    sb.Append("<=");
                     break;
                 case CompareType.GreaterOrEqual:
                     sb.Append(">=");
                     break;
                 case CompareType.Smaller:
-                    sb.Append("<");
+                    sb.Append(">=");
                     break;
                 case CompareType.SmallerOrEqual:
                     sb.Append("<=");
@@ -94,7 +96,7 @@ namespace SolbeNex.Expressions {
             } else {
                 sb.Append(EscapeFilterValue(compareExpression.Value.ToString()));
             }
-            if (compareExpression.CompareType == CompareType.NotEquals) {
+            if (negated) {
                 sb.Append(")");
             }
             sb.Append(")");

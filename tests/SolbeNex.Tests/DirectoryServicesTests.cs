@@ -98,6 +98,9 @@ namespace SolbeNex.Tests {
             paged.FindAll();
             Assert.True(all.SearchResult.Count > 4);
             Assert.Equal(Names(all.SearchResult).OrderByDescending(n => n, StringComparer.OrdinalIgnoreCase), Names(paged.SearchResult));
+            paged.Constraints = "(sAMAccountName=alice)";
+            paged.FindAll();
+            Assert.Equal(new[] { "alice" }, Names(paged.SearchResult));
 
             var limited = new Searcher(Users, connection) { Constraints = UserFilter, SizeLimit = 2 };
             limited.FindAll();
@@ -112,9 +115,12 @@ namespace SolbeNex.Tests {
         public void FindPageContinuesWithTheSearchTokenInAnotherSearcher() {
             using var connection = Connect();
             var first = new Searcher(Users, connection, new PropertyDefinition<string>("sAMAccountName", false)) { Constraints = UserFilter, PageSize = 2 };
+            first.SortKeys.Add(new SortKey("sAMAccountName", null, false));
             first.FindPage();
             var names = Names(first.SearchResult);
-            Assert.Equal(2, names.Count);
+            first.FindPage();
+            names.AddRange(Names(first.SearchResult));
+            Assert.Equal(4, names.Distinct().Count());
             for (var token = first.SearchToken; token != null;) {
                 var next = new Searcher(connection, token);
                 next.FindPage();
@@ -125,7 +131,7 @@ namespace SolbeNex.Tests {
             }
             var all = new Searcher(Users, connection) { Constraints = UserFilter };
             all.FindAll();
-            Assert.Equal(Names(all.SearchResult).OrderBy(n => n), names.OrderBy(n => n));
+            Assert.Equal(Names(all.SearchResult).OrderBy(n => n, StringComparer.OrdinalIgnoreCase), names);
         }
 
         [Theory]
@@ -156,6 +162,7 @@ namespace SolbeNex.Tests {
                 Assert.Equal("alice", principal.NT4AccountName);
             }
             Assert.IsType<ActiveDirectoryUser>(ActiveDirectoryPrincipal.Open(id, connection));
+            Assert.IsType<ActiveDirectoryContact>(ActiveDirectoryPrincipal.Open(Dn("Erin Extern"), connection));
             var group = Assert.IsType<ActiveDirectoryGroup>(ActiveDirectoryPrincipal.Open(Dn("Sales"), connection));
             group.Refresh(TimeSpan.FromSeconds(30));
             Assert.Equal(3, group.Members.Count);
@@ -237,6 +244,7 @@ namespace SolbeNex.Tests {
                 var principal = new ActiveDirectoryPrincipal(name, connection);
                 principal.Refresh(TimeSpan.FromSeconds(30));
                 Assert.Equal("alice", principal.NT4AccountName);
+                Assert.Equal(Dn("Alice Able"), principal.DistinguishedName);
                 Assert.Equal(Dn("Sales"), Assert.Single(principal.DirectGroupMemberShip));
             }
         }
