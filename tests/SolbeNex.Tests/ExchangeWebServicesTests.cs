@@ -62,7 +62,11 @@ namespace SolbeNex.Tests {
             Assert.Equal(FolderType.ContactFolder, projects.FolderType);
             Assert.Equal("IPF.Contact", projects.FolderClass);
 
-            projects.Rename("Plans");
+            using (ManualResetEventSlim done = new ManualResetEventSlim()) {
+                projects.RenameCompleted += (sender, e) => done.Set();
+                projects.RenameAsync("Plans");
+                Assert.True(done.Wait(10000));
+            }
             projects.Refresh();
             Assert.Equal("Plans", projects.Name);
 
@@ -93,7 +97,11 @@ namespace SolbeNex.Tests {
             message.TextBody = "Hello";
             message.Importance = Importance.High;
             message.Categories.Add("Blue");
-            message.Save();
+            using (ManualResetEventSlim done = new ManualResetEventSlim()) {
+                message.SaveCompleted += (sender, e) => done.Set();
+                message.SaveAsync();
+                Assert.True(done.Wait(10000));
+            }
             MessageItem read = Reopen(mailbox, message, (id, c) => new MessageItem(id, c));
             Assert.Equal("Draft", read.Subject);
             Assert.Equal("Hello", read.TextBody);
@@ -102,10 +110,12 @@ namespace SolbeNex.Tests {
 
             read.Subject = "Changed";
             read.HtmlBody = "<b>Hi</b>";
+            read.IconIndex = IconIndex.MailReplied;
             read.Save();
             message.Refresh();
             Assert.Equal("Changed", message.Subject);
             Assert.Equal("<b>Hi</b>", message.HtmlBody);
+            Assert.Equal(IconIndex.MailReplied, message.IconIndex);
 
             message.Copy(mailbox.Inbox, OverwriteOption.None);
             message.Move(mailbox.SentItems, OverwriteOption.None);
@@ -219,7 +229,11 @@ namespace SolbeNex.Tests {
             MessageItem message = mailbox.Drafts.Items.Add<MessageItem>();
             message.Subject = "With attachment";
             message.Save();
-            message.Attachments.Add("a.txt", new MemoryStream(Encoding.UTF8.GetBytes("alpha")), "text/plain");
+            using (ManualResetEventSlim done = new ManualResetEventSlim()) {
+                message.Attachments.AddCompleted += (sender, e) => done.Set();
+                message.Attachments.AddAsync("a.txt", new MemoryStream(Encoding.UTF8.GetBytes("alpha")), "text/plain", null);
+                Assert.True(done.Wait(10000));
+            }
             message.Attachments.Add("b.bin", new MemoryStream(new byte[] { 1, 2, 3 }), "application/octet-stream");
 
             AttachmentCollection attachments = message.Attachments;
@@ -274,11 +288,15 @@ namespace SolbeNex.Tests {
             read.Email1 = new EmailAddress("ada@analytical.test");
             read.BusinessAddress.City = "Paris";
             read.PhoneNumbers[PhoneNumberType.MobilePhone] = "+33 3";
+            read.PostalAddressIndex = PhysicalAddressType.Home;
+            read.Companies.Add("Globex");
             read.Save();
             contact.Refresh();
             Assert.Equal("ada@analytical.test", contact.Email1.Address);
             Assert.Equal("Paris", contact.BusinessAddress.City);
             Assert.Equal("+33 3", contact.PhoneNumbers[PhoneNumberType.MobilePhone]);
+            Assert.Equal(PhysicalAddressType.Home, contact.PostalAddressIndex);
+            Assert.Equal(new[] { "Globex" }, contact.Companies);
         }
 
         [Fact]

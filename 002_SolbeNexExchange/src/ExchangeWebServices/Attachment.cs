@@ -55,7 +55,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		public void DownloadAsync(Stream output, object userState)
 		{
-			GetDownloadOperation(output, userState).Completed += (sender, e) => OnDownloadCompleted(e);
+			AsyncOperation operation = GetDownloadOperation(output, userState);
+			operation.Completed += (sender, e) => OnDownloadCompleted(e);
+			operation.Run();
 		}
 
 

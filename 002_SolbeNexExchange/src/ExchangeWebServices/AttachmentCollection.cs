@@ -104,7 +104,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		public void RefreshAsync()
 		{
-			GetRefreshOperation().Completed += (sender, e) => OnRefreshCompleted(e);
+			AsyncOperation operation = GetRefreshOperation();
+			operation.Completed += (sender, e) => OnRefreshCompleted(e);
+			operation.Run();
 		}
 
 		protected virtual void OnRefreshCompleted(AsyncCompletedEventArgs e)
@@ -166,7 +168,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		public void AddAsync(string name, Stream stream, string contentType, object userState)
 		{
-			GetAddOperation(name, stream, contentType, userState).Completed += (sender, e) => OnAddCompleted(e);
+			AsyncOperation operation = GetAddOperation(name, stream, contentType, userState);
+			operation.Completed += (sender, e) => OnAddCompleted(e);
+			operation.Run();
 		}
 
 		protected virtual void OnAddCompleted(AsyncCompletedEventArgs e)
@@ -245,7 +249,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		public void RemoveAsync(Attachment attachment, object userState)
 		{
-			GetRemoveOperation(attachment, userState).Completed += (sender, e) => OnRemoveCompleted(e);
+			AsyncOperation operation = GetRemoveOperation(attachment, userState);
+			operation.Completed += (sender, e) => OnRemoveCompleted(e);
+			operation.Run();
 		}
 
 		protected virtual void OnRemoveCompleted(AsyncCompletedEventArgs e)

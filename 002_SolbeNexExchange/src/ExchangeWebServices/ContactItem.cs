@@ -184,11 +184,13 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 			if (_Companies.HasChanged)
 			{
 				PropertyBag.Companies = _Companies.ToArray();
+				Modifications.Set<ContactItemType>(nameof(Companies), _Companies.Count > 0, PropertyBag.Companies, UnindexedFieldURIType.contactsCompanies);
 				_Companies.ResetChanged();
 			}
 			if (_Children.HasChanged)
 			{
 				PropertyBag.Children = _Children.ToArray();
+				Modifications.Set<ContactItemType>(nameof(Children), _Children.Count > 0, PropertyBag.Children, UnindexedFieldURIType.contactsChildren);
 				_Children.ResetChanged();
 			}
 			if (Id == null)
@@ -616,6 +618,11 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 						PropertyBag.PostalAddressIndex = PhysicalAddressIndexType.None;
 						break;
 				}
+				Modifications.Set<ContactItemType>(
+					nameof(PostalAddressIndex),
+					value.HasValue,
+					PropertyBag.PostalAddressIndex,
+					UnindexedFieldURIType.contactsPostalAddressIndex);
 			}
 		}
 

@@ -3,8 +3,8 @@
  * Exchange web service. Each action (refresh, save, delete, copy, move, rename) is written as an
  * iterator of OperationAction steps inside an AsyncOperation. The plain method runs that operation
  * synchronously. The Async variant subscribes the matching On…Completed method to the operation's
- * Completed event. Every iterator starts the SOAP call, yields a wait on its handle, then ends the
- * call and routes SOAP faults through WebServiceHelper. Loaded folder data lives in
+ * Completed event, then starts it. Every iterator starts the SOAP call, yields a wait on its handle,
+ * then ends the call and routes SOAP faults through WebServiceHelper. Loaded folder data lives in
  * _FolderProperties, and extended properties declared in the class schema are requested on refresh
  * and decoded into Properties through a static definition cache. A folder with no id counts as new
  * and is created on save; one with an id is updated from the recorded modifications.
@@ -398,12 +398,14 @@ namespace SolbeNex.Exchange.ExchangeWebServices
         }
 
         /// <summary>
-        /// Returns without a result; completion is reported only through RefreshCompleted, via
-        /// OnRefreshCompleted with the operation's event args.
+        /// Starts the refresh operation and returns at once; completion is reported only through
+        /// RefreshCompleted, via OnRefreshCompleted with the operation's event args.
         /// </summary>
         public void RefreshAsync()
         {
-            GetRefreshOperation().Completed += (sender, e) => { OnRefreshCompleted(e); };
+            AsyncOperation operation = GetRefreshOperation();
+            operation.Completed += (sender, e) => { OnRefreshCompleted(e); };
+            operation.Run();
         }
 
         protected virtual void OnRefreshCompleted(AsyncCompletedEventArgs e)
@@ -509,7 +511,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
         public void SaveAsync()
         {
-            GetSaveOperation().Completed += (sender, e) => OnSaveCompleted(e);
+            AsyncOperation operation = GetSaveOperation();
+            operation.Completed += (sender, e) => OnSaveCompleted(e);
+            operation.Run();
         }
 
         protected virtual void OnSaveCompleted(AsyncCompletedEventArgs e)
@@ -677,7 +681,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
         public void DeleteAsync()
         {
-            GetDeleteOperation().Completed += (sender, e) => OnDeleteCompleted(e);
+            AsyncOperation operation = GetDeleteOperation();
+            operation.Completed += (sender, e) => OnDeleteCompleted(e);
+            operation.Run();
         }
 
         protected virtual void OnDeleteCompleted(AsyncCompletedEventArgs e)
@@ -744,7 +750,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
         public void CopyAsync(Folder destinationFolder)
         {
-            GetCopyOperation(destinationFolder).Completed += (sender, e) => OnCopyCompleted(e);
+            AsyncOperation operation = GetCopyOperation(destinationFolder);
+            operation.Completed += (sender, e) => OnCopyCompleted(e);
+            operation.Run();
         }
 
         protected virtual void OnCopyCompleted(AsyncCompletedEventArgs e)
@@ -821,7 +829,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
         public void MoveAsync(Folder destinationFolder)
         {
-            GetMoveOperation(destinationFolder).Completed += (sender, e) => OnMoveCompleted(e);
+            AsyncOperation operation = GetMoveOperation(destinationFolder);
+            operation.Completed += (sender, e) => OnMoveCompleted(e);
+            operation.Run();
         }
 
         protected virtual void OnMoveCompleted(AsyncCompletedEventArgs e)
@@ -897,7 +907,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
         public void RenameAsync(string newName)
         {
-            GetRenameOperation(newName).Completed += (sender, e) => OnRenameCompleted(e);
+            AsyncOperation operation = GetRenameOperation(newName);
+            operation.Completed += (sender, e) => OnRenameCompleted(e);
+            operation.Run();
         }
 
         protected virtual void OnRenameCompleted(AsyncCompletedEventArgs e)

@@ -120,6 +120,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 			var operation = GetRefreshOperation();
 			// Forwards the operation's completion arguments to OnRefreshCompleted.
 			operation.Completed += (sender, e) => OnRefreshCompleted(e);
+			operation.Run();
 		}
 
 		/// <summary>

@@ -614,6 +614,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       operation.Completed += delegate (Object sender, AsyncCompletedEventArgs e) {
         OnRefreshCompleted(e);
       };
+      operation.Run();
     }
 
     protected virtual void OnRefreshCompleted(AsyncCompletedEventArgs e) {
@@ -687,6 +688,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       operation.Completed += delegate (Object sender, AsyncCompletedEventArgs e) {
         OnSaveCompleted(e);
       };
+      operation.Run();
     }
 
     protected virtual void OnSaveCompleted(AsyncCompletedEventArgs e) {
@@ -744,6 +746,11 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
         List<EWS.ItemChangeDescriptionType> updates = new List<EWS.ItemChangeDescriptionType>();
         foreach (PropertyModification modification in this._Modifications) {
           updates.Add(modification.GetItemPropertyUpdateDescription());
+        }
+        foreach (EWS.ExtendedPropertyType property in this.GetModifiedExtendedProperties()) {
+          if (property != null) {
+            updates.Add(new EWS.SetItemFieldType { Item = property.ExtendedFieldURI, Item1 = new EWS.ItemType { ExtendedProperty = new EWS.ExtendedPropertyType[] { property } } });
+          }
         }
         request.ItemChanges[0].Item = this._Id;
         request.ItemChanges[0].Updates = updates.ToArray();
@@ -910,6 +917,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       operation.Completed += delegate (Object sender, AsyncCompletedEventArgs e) {
         OnDeleteCompleted(e);
       };
+      operation.Run();
     }
 
     protected virtual void OnDeleteCompleted(AsyncCompletedEventArgs e) {
@@ -964,6 +972,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       operation.Completed += delegate (Object sender, AsyncCompletedEventArgs e) {
         OnCopyCompleted(e);
       };
+      operation.Run();
     }
 
     protected virtual void OnCopyCompleted(AsyncCompletedEventArgs e) {
@@ -1011,6 +1020,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       operation.Completed += delegate (Object sender, AsyncCompletedEventArgs e) {
         OnMoveCompleted(e);
       };
+      operation.Run();
     }
 
     protected virtual void OnMoveCompleted(AsyncCompletedEventArgs e) {
@@ -1064,6 +1074,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       operation.Completed += delegate (Object sender, AsyncCompletedEventArgs e) {
         OnGetContentCompleted(e);
       };
+      operation.Run();
     }
 
     protected virtual void OnGetContentCompleted(AsyncCompletedEventArgs e) {
@@ -1117,6 +1128,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       operation.Completed += delegate (Object sender, AsyncCompletedEventArgs e) {
         OnSetContentCompleted(e);
       };
+      operation.Run();
     }
 
     protected virtual void OnSetContentCompleted(AsyncCompletedEventArgs e) {
