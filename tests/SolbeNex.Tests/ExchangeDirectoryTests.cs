@@ -62,18 +62,23 @@ namespace SolbeNex.Tests {
             var alice = new SolbeNex.Exchange.ActiveDirectory.User(new ActiveDirectoryUser(Dn("Alice Able"), connection.ActiveDirectoryConnection), connection) {
                 RefreshOptions = UserRefreshOptions.Properties };
             alice.Refresh();
-            var sales = new Group("Sales", connection);
+            var sales = new Group(Dn("Sales"), connection);
             sales.Refresh();
+            var gone = new ActiveDirectoryUser(Dn("Bob Baker"), connection.ActiveDirectoryConnection);
+            gone.Refresh(TimeSpan.FromSeconds(30));
+            gone.Properties.SetPropertyValue(SolbeNex.Exchange.ActiveDirectory.WellknownProperties.User.LegacyExchangeDN, "/o=SolbeNex/ou=First Administrative Group/cn=Recipients/cn=gone");
             var list = new Mailbox(connection).Inbox.Items.Add<DistributionList>();
             list.Members.Add(new User(alice));
+            list.Members.Add(new User(new SolbeNex.Exchange.ActiveDirectory.User(gone, connection)));
             list.Members.Add(sales);
             list.Save();
 
             var reread = new DistributionList(list.Id, connection);
             reread.Refresh();
-            Assert.Equal(new[] { "Alice Able", "Sales" }, reread.Members.Select(m => m.Name));
+            Assert.Equal(1, reread.UnresolvableEntries);
+            Assert.Equal(new[] { "Alice Able", null, "Sales" }, reread.Members.Select(m => m?.Name));
             Assert.Equal(alice.LegacyExchangeDistinguishedName, Assert.IsType<User>(reread.Members[0]).LegacyExchangeDistinguishedName);
-            Assert.Equal(SalesLegacyDn, Assert.IsType<Group>(reread.Members[1]).LegacyExchangeDistinguishedName);
+            Assert.Equal(SalesLegacyDn, Assert.IsType<Group>(reread.Members[2]).LegacyExchangeDistinguishedName);
         }
 
         [Fact]

@@ -25,15 +25,18 @@ namespace SolbeNex.Exchange.ActiveDirectory
     public Group(ActiveDirectoryGroup baseItem)
     {
       this._BaseItem = baseItem;
+      if (!_BaseItem.PropertiesToLoad.Contains(WellknownProperties.User.LegacyExchangeDN))
+      {
+        _BaseItem.PropertiesToLoad.Add(WellknownProperties.User.LegacyExchangeDN);
+      }
     }
 
     public Group(string name, Connection connection) : this(name, default(NameHint), connection)
     {
     }
 
-    internal Group(string name, NameHint hint, Connection connection)
+    internal Group(string name, NameHint hint, Connection connection) : this(new ActiveDirectoryGroup(name, hint, connection.ActiveDirectoryConnection))
     {
-      this._BaseItem = new ActiveDirectoryGroup(name, hint, connection.ActiveDirectoryConnection);
     }
 
     public IList<string> Members => _BaseItem.Members;

@@ -79,6 +79,7 @@ namespace SolbeNex.Exchange.WebDav
 			if(resolver.SearchResult.Count == 0)
 			{
 				yield return new OperationResult<IAddressListEntry>(null);
+				yield break;
 			}
 
 			ActiveDirectoryPrincipal principal = resolver.SearchResult[0];
