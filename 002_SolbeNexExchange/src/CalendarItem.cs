@@ -30,14 +30,8 @@ namespace SolbeNex.Exchange
 		private ICalendarItem _Implementation;
 		private ICalendarItem Implementation
 		{
-			// Loads lazily: while the field is null it calls InitializeImplementation, which can
-			// fill the private field only through the SetImplementation override, then returns the
-			// field.
-			get
-			{
-				if (_Implementation == null) InitializeImplementation();
-				return _Implementation;
-			}
+			// Item.Implementation loads lazily and wires the events, CancelCompleted included.
+			get { return (ICalendarItem)base.Implementation; }
 		}
 
 		/// <summary>
@@ -105,8 +99,8 @@ namespace SolbeNex.Exchange
 		}
 
 		/// <summary>
-		/// Completion is reported through CancelCompleted only if WireEvents has subscribed the
-		/// forwarding handler.
+		/// Completion is reported through CancelCompleted, which WireEvents forwards from the
+		/// implementation.
 		/// </summary>
 		public void CancelAsync()
 		{

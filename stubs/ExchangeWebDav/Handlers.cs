@@ -515,7 +515,7 @@ namespace ExchangeWebDav
             var rows = new List<Node>();
             foreach (KeyValuePair<string, string> scope in query.Scopes)
             {
-                string path = Uri.TryCreate(scope.Value, UriKind.Absolute, out Uri url) ? url.AbsolutePath : scope.Value;
+                string path = Uri.TryCreate(new Uri(baseUrl), scope.Value, out Uri url) ? url.AbsolutePath : scope.Value;
                 Node root = this._Store.Resolve(Uri.UnescapeDataString(path), out Node unused);
                 if (root == null || !root.IsFolder)
                 {

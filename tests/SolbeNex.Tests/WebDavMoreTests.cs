@@ -69,6 +69,14 @@ namespace SolbeNex.Tests {
                 Assert.Equal(("Planning", start, "Room 1"), (message.Subject, message.StartDate.Value.ToUniversalTime(), message.Location));
             }
 
+            CalendarItem alone = mailbox.Calendar.Items.Add<CalendarItem>();
+            alone.Save();
+            using (var done = new ManualResetEventSlim()) {
+                var byId = new CalendarItem(alone.Id, Connect("org"));
+                byId.CancelCompleted += (s, e) => done.Set();
+                byId.CancelAsync();
+                Assert.True(done.Wait(10000));
+            }
             read.AssociatedMailbox = mailbox;
             read.Cancel();
             mailbox.Calendar.Items.Refresh();
@@ -126,6 +134,7 @@ namespace SolbeNex.Tests {
 
             var read = new DistributionList(list.Id, Connect("owner"));
             read.Refresh();
+            Assert.Equal("Team", ((IAddressListEntry)read).Name);
             IAddressListEntry[] members = read.Members.ToArray();
             Assert.Equal(3, members.Length);
             Assert.Equal("erin@partner.test", Assert.IsType<ContactItem>(members[0]).Email1.Address);
@@ -190,14 +199,14 @@ namespace SolbeNex.Tests {
         public void SearcherFindsPagesAndAllWithConstraintsOrderAndMoreRoots() {
             using ExchangeWebDavServer server = Start("finder");
             Mailbox mailbox = Open(server, "finder");
-            foreach (var (folder, subject) in new[] { (mailbox.Inbox, "d"), (mailbox.Inbox, "a"), (mailbox.Inbox, "x"), (mailbox.Inbox, "c"), (mailbox.Drafts, "b") }) {
+            foreach (var (folder, subject) in new[] { (mailbox.Inbox, "d"), (mailbox.Inbox, "a"), (mailbox.Inbox, "x"), (mailbox.Inbox, "c"), (mailbox.SentItems, "b") }) {
                 MessageItem message = folder.Items.Add<MessageItem>();
                 message.Subject = subject;
                 message.Save();
             }
 
             ISearcher searcher = new Dav.Searcher(new Uri(mailbox.Inbox.Id), Connect("finder"));
-            searcher.AdditionalSearchRoots.Add(new Uri(mailbox.Drafts.Id));
+            searcher.AdditionalSearchRoots.Add(new Uri(mailbox.SentItems.Id));
             searcher.Constraints = Expression.NotEquals(WellknownProperties.Item.Subject, "x");
             searcher.OrderBy = "\"" + WellknownProperties.Item.Subject.Name + "\" DESC";
             searcher.PropertiesToLoad.Add(WellknownProperties.Item.Subject);

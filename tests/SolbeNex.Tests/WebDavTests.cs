@@ -66,11 +66,14 @@ namespace SolbeNex.Tests {
             Assert.IsType<SolbeNex.Exchange.WebDav.ContactItem>(new Item(contact.Id, Connect("item")).Implementation);
 
             opened.Copy(mailbox.Inbox, OverwriteOption.None);
-            opened.Move(mailbox.JunkMail, OverwriteOption.None);
+            message.Move(mailbox.JunkMail, OverwriteOption.None);
+            message.Subject = "Moved";
+            message.Save();
             ItemCollection drafts = mailbox.Drafts.Items, inbox = mailbox.Inbox.Items, junk = mailbox.JunkMail.Items;
             drafts.Refresh(); inbox.Refresh(); junk.Refresh();
             Assert.Empty(drafts);
             Assert.Equal("Hello again", Assert.IsType<MessageItem>(inbox.Single()).Subject);
+            Assert.Equal("Moved", junk.Single().Subject);
             junk.Single().Delete();
             junk.Refresh();
             Assert.Empty(junk);
@@ -86,6 +89,7 @@ namespace SolbeNex.Tests {
             projects.Save();
             projects.Folders.Add("Old", FolderType.MailFolder).Save();
             projects.Rename("Work");
+            projects.Refresh();
             mailbox.Inbox.Folders.Refresh();
             Folder work = mailbox.Inbox.Folders.Single();
             Assert.Equal("Work", work.Name);
@@ -130,9 +134,8 @@ namespace SolbeNex.Tests {
             items.Refresh();
             Assert.Equal("hidden", items[1].Subject);
             items.FilterOptions = ItemFilterOptions.LimitToItemClasses;
-            items.AddItemClass<ContactItem>();
             items.Refresh();
-            Assert.IsType<ContactItem>(items.Single());
+            Assert.Equal(new[] { "c", "b", "a" }, items.Select(item => item.Subject));
 
             items.FilterOptions = ItemFilterOptions.None;
             items.Constraints = Expression.Or(Expression.Equals(WellknownProperties.Item.Subject, "a"), Expression.Equals(WellknownProperties.Item.Subject, "x"));
@@ -212,7 +215,6 @@ namespace SolbeNex.Tests {
             Assert.Equal("kept", sent.Single().Subject);
             Assert.Empty(drafts);
             inbox.OrderBy = "\"" + WellknownProperties.Item.Subject.Name + "\"";
-            inbox.AddItemClass<MessageItem>();
             inbox.Refresh();
             Assert.Equal(new[] { "dropped", "kept", "later" }, inbox.Select(item => item.Subject));
             MessageItem received = Assert.IsType<MessageItem>(inbox[1]);

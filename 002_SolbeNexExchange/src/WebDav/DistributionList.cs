@@ -64,7 +64,7 @@ namespace SolbeNex.Exchange.WebDav
 		{
 			get
             {
-            	return Properties.GetPropertyValue(WellknownProperties.DistributionList.Name);
+            	return Properties.GetPropertyValue(WellknownProperties.DistributionList.Name) ?? Subject;
             }
             set
             {

@@ -249,7 +249,7 @@ namespace SolbeNex.Exchange.WebDav
         public FolderSecurity GetSecurity()
         {
             SolbeNex.Data.Property<byte[]> securityDescriptorProperty;
-            if (this.Properties.TryGetProperty(WellknownProperties.Folder.SecurityDescriptor, out securityDescriptorProperty))
+            if (this.Properties.TryGetProperty(WellknownProperties.Item.SecurityDescriptor, out securityDescriptorProperty))
             {
                 byte revisionHeader = securityDescriptorProperty.Value[0];
                 return new SolbeNex.Exchange.Security.FolderSecurity(securityDescriptorProperty.Value, revisionHeader, this.Connection);
@@ -268,7 +268,7 @@ namespace SolbeNex.Exchange.WebDav
         public virtual void SetSecurity(FolderSecurity security)
         {
             SolbeNex.Data.Property<byte[]> securityDescriptorProperty;
-            if (this.Properties.TryGetProperty(WellknownProperties.Folder.SecurityDescriptor, out securityDescriptorProperty))
+            if (this.Properties.TryGetProperty(WellknownProperties.Item.SecurityDescriptor, out securityDescriptorProperty))
             {
                 byte[] newSecurityDescriptor = new byte[8 + security.BinaryLength];
                 Buffer.BlockCopy(securityDescriptorProperty.Value, 0, newSecurityDescriptor, 0, 8);

@@ -127,7 +127,7 @@ namespace SolbeNex.Exchange.WebDav
         public Folder DeletedItems
         {
             [NotNull]
-            get { return OpenWellknownFolder(WellknownProperties.Mailbox.DeletedItemsFolderUrl, false); }
+            get { return OpenWellknownFolder(WellknownProperties.Mailbox.DeletedItemsFolderUrl, false, typeof(MessageItem)); }
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace SolbeNex.Exchange.WebDav
         public Folder Inbox
         {
             [NotNull]
-            get { return OpenWellknownFolder(WellknownProperties.Mailbox.InboxFolderUrl, false); }
+            get { return OpenWellknownFolder(WellknownProperties.Mailbox.InboxFolderUrl, false, typeof(MessageItem)); }
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace SolbeNex.Exchange.WebDav
         public Folder JunkMail
         {
             [NotNull]
-            get { return OpenWellknownFolder(WellknownProperties.Mailbox.JunkMailFolderUrl, false); }
+            get { return OpenWellknownFolder(WellknownProperties.Mailbox.JunkMailFolderUrl, false, typeof(MessageItem)); }
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace SolbeNex.Exchange.WebDav
         public Folder Outbox
         {
             [NotNull]
-            get { return OpenWellknownFolder(WellknownProperties.Mailbox.OutboxFolderUrl, false); }
+            get { return OpenWellknownFolder(WellknownProperties.Mailbox.OutboxFolderUrl, false, typeof(MessageItem)); }
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace SolbeNex.Exchange.WebDav
         public Folder SentItems
         {
             [NotNull]
-            get { return OpenWellknownFolder(WellknownProperties.Mailbox.SentItemsFolderUrl, false); }
+            get { return OpenWellknownFolder(WellknownProperties.Mailbox.SentItemsFolderUrl, false, typeof(MessageItem)); }
         }
 
         /// <summary>

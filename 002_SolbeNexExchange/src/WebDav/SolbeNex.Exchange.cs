@@ -608,7 +608,7 @@ namespace SolbeNex.Exchange.WebDav
 
             var action = Request.Request.Create(settings, _Connection, null);
             yield return new NestedOperation(action);
-            Address = action.Result.Address;
+            Address = destination;
         }
 
         private RequestSettings CreateCopyOrMoveRequest(string operation, Uri destination, OverwriteOption options, Depth scope)
