@@ -311,22 +311,13 @@ namespace SolbeNex.DirectoryServices
 			var p = new ActiveDirectoryPrincipal(distinguishedName, connection);
 			p.Refresh(TimeSpan.FromMinutes(1));
 
-			if (p.ObjectClass.Contains("group"))
+			ActiveDirectoryPrincipal principal = PrincipalResolver.CreatePrincipal(p.BaseItem);
+			if (principal == null)
 			{
-				return new ActiveDirectoryGroup(p.BaseItem);
+				throw new InvalidObjectCategoryException("The object doesn't have the proper object categories");
 			}
 
-			if (p.ObjectClass.Contains("user"))
-			{
-				return new ActiveDirectoryUser(p.BaseItem);
-			}
-
-			if (p.ObjectClass.Contains("contact"))
-			{
-				return new ActiveDirectoryContact(p.BaseItem);
-			}
-
-			throw new InvalidObjectCategoryException("The object doesn't have the proper object categories");
+			return principal;
 		}
 
 		/// <summary>

@@ -148,7 +148,7 @@ namespace SolbeNex.DirectoryServices
             yield return new NestedOperation(searcher.GetFindOperation(this.SearchMode, false));
 
             this._SearchToken = searcher.SearchToken;
-            this._SearchResult = searcher.SearchResult.Select(CreatePrincipal).ToList().AsReadOnly();
+            this._SearchResult = searcher.SearchResult.Select(item => CreatePrincipal(item) ?? new ActiveDirectoryPrincipal(item)).ToList().AsReadOnly();
         }
 
         private string GetConstraints()
@@ -179,7 +179,10 @@ namespace SolbeNex.DirectoryServices
             return filter.Append("))").ToString();
         }
 
-        private static ActiveDirectoryPrincipal CreatePrincipal(Item item)
+        /// <summary>
+        /// Wraps an entry as a group, user or contact by its object classes; null for any other class.
+        /// </summary>
+        internal static ActiveDirectoryPrincipal CreatePrincipal(Item item)
         {
             IList<string> objectClass = item.Properties.GetMultiValuedPropertyValue(Constants.Common.ObjectClass) ?? Array.Empty<string>();
             if (objectClass.Contains("group"))
@@ -194,7 +197,7 @@ namespace SolbeNex.DirectoryServices
             {
                 return new ActiveDirectoryContact(item);
             }
-            return new ActiveDirectoryPrincipal(item);
+            return null;
         }
     }
 }
