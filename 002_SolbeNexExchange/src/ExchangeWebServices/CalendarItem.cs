@@ -485,8 +485,8 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 		{
 			if (!list.HasChanged)
 				return;
-			EWS.AttendeeType[] attendees = (list.Count == 0) ? null : new List<Attendee>(list).ConvertAll(
-				attendee => new EWS.AttendeeType { Mailbox = ConvertEmailAddressToEmailAddressType(attendee) }).ToArray();
+			EWS.AttendeeType[] attendees = (list.Count == 0) ? null : Array.ConvertAll(list.ToArray(),
+				attendee => new EWS.AttendeeType { Mailbox = ConvertEmailAddressToEmailAddressType(attendee) });
 			store(attendees);
 			Modifications.Set<EWS.CalendarItemType>(name, attendees != null, attendees, definition);
 			list.ResetChanged();

@@ -158,7 +158,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 		{
 			if (!list.HasChanged)
 				return;
-			EmailAddressType[] addresses = (list.Count == 0) ? null : new List<EmailAddress>(list).ConvertAll(ConvertEmailAddressToEmailAddressType).ToArray();
+			EmailAddressType[] addresses = (list.Count == 0) ? null : Array.ConvertAll(list.ToArray(), ConvertEmailAddressToEmailAddressType);
 			store(addresses);
 			Modifications.Set<MessageType>(name, addresses != null, addresses, definition);
 			list.ResetChanged();

@@ -217,10 +217,9 @@ namespace SolbeNex.Exchange.WebDav
 
         private void CommitAttendees( ChangeNotifyCollection<Attendee> attendees, PropertyDefinition<string> propertyDefinition )
         {
-            // Lists that were not read or not changed leave the stored property alone.
-            if ( attendees == null || !attendees.HasChanged )
-                return;
-            Properties.SetPropertyValue( propertyDefinition, string.Join( ", ", attendees ) );
+            // Lists that were not read leave the stored property alone.
+            if ( attendees != null )
+                CommitAddressList( attendees, propertyDefinition );
         }
 
         public IList<Attendee> RequiredAttendees
@@ -283,11 +282,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         public Recurrence Recurrence
         {
-            get
-            {
-                byte[] pattern = Properties.GetPropertyValue( WellknownProperties.CalendarItem.ReccurencePattern );
-                return pattern == null || pattern.Length == 0 ? null : RecurrenceSerializer.Deserialize( pattern );
-            }
+            get { return RecurrenceSerializer.Deserialize( Properties.GetPropertyValue( WellknownProperties.CalendarItem.ReccurencePattern ) ); }
             set
             {
                 if ( value == null )

@@ -32,11 +32,7 @@ namespace SolbeNex.Exchange.WebDav
 			: base(item)
 		{
 			// An existing item keeps its message and content class, so only the parts are created.
-			_CompleteName = new CompleteName(this);
-			_TelephoneNumbers = new PhoneNumberDictionary(this);
-			_BusinessAddress = new PhysicalAddress(PhysicalAddressType.Business, this);
-			_HomeAddress = new PhysicalAddress(PhysicalAddressType.Home, this);
-			_OtherAddress = new PhysicalAddress(PhysicalAddressType.Other, this);
+			this.InitializeParts();
 		}
 
 		public ContactItem(Uri address, Connection connection)
@@ -292,15 +288,20 @@ namespace SolbeNex.Exchange.WebDav
 
         private void Initialize()
 		{
+			this.InitializeParts();
+
+            if (this.BaseItem != null)
+                this.SetContentClass("IPM.Contact", "urn:content-classes:contact");
+        }
+
+        private void InitializeParts()
+		{
 			_CompleteName = new CompleteName(this);
 			_TelephoneNumbers = new PhoneNumberDictionary(this);
 
 			_BusinessAddress = new PhysicalAddress(PhysicalAddressType.Business, this);
 			_HomeAddress = new PhysicalAddress(PhysicalAddressType.Home, this);
 			_OtherAddress = new PhysicalAddress(PhysicalAddressType.Other, this);
-
-            if (this.BaseItem != null)
-                this.SetContentClass("IPM.Contact", "urn:content-classes:contact");
         }
 
         protected override void PreSave()

@@ -1485,7 +1485,7 @@ namespace SolbeNex.Exchange.WebDav
 		/// <param name="list">The list of recipients to assign to the item properties.</param>
 		/// <param name="propertyDefinition">The property definition for the recipient addresses.</param>
 		internal void CommitAddressList<T>(ChangeNotifyCollection<T> list, PropertyDefinition<string> propertyDefinition)
-			where T : EmailAddress, IEquatable<T>
+			where T : EmailAddress
 		{
 			// Lists that were not modified after LoadAddressList are left alone, so the stored
 			// property is not rewritten.

@@ -53,11 +53,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         public Recurrence Recurrence
         {
-            get
-            {
-                byte[] pattern = Properties.GetPropertyValue( WellknownProperties.Task.RecurrencePattern );
-                return pattern == null || pattern.Length == 0 ? null : RecurrenceSerializer.Deserialize( pattern );
-            }
+            get { return RecurrenceSerializer.Deserialize( Properties.GetPropertyValue( WellknownProperties.Task.RecurrencePattern ) ); }
             set
             {
                 if ( value == null )

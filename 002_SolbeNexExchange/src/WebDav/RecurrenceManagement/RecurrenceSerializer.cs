@@ -131,10 +131,14 @@ namespace SolbeNex.Exchange.WebDav.RecurrenceManagement
         }
 
         /// <summary>
-        /// Decodes a recurrence pattern written by Exchange or by <see cref="Serialize"/>.
+        /// Decodes a recurrence pattern written by Exchange or by <see cref="Serialize"/>; null for no pattern.
         /// </summary>
         public static Recurrence Deserialize(byte[] data)
         {
+            if (data == null || data.Length == 0)
+            {
+                return null;
+            }
             try
             {
                 using (BinaryReader reader = new BinaryReader(new MemoryStream(data)))
