@@ -39,7 +39,7 @@ namespace ExchangeWebDav
     /// <summary>Builds a <c>DAV:multistatus</c> body with one propstat (status 200) per resource.</summary>
     internal sealed class MultiStatus
     {
-        private const string DataTypes = "urn:uuid:c2f41010-65b3-11d1-a29f-00aa00c14882/";
+        internal const string DataTypes = "urn:uuid:c2f41010-65b3-11d1-a29f-00aa00c14882/";
         private readonly StringBuilder _Xml = new StringBuilder("<?xml version=\"1.0\"?>\r\n<a:multistatus xmlns:a=\"DAV:\" xmlns:b=\"" + DataTypes + "\" xmlns:c=\"xml:\" xmlns:d=\"http://schemas.microsoft.com/Exchange/\">\r\n");
 
         public static string Escape(string text)
@@ -99,15 +99,13 @@ namespace ExchangeWebDav
     internal sealed class DavHandler : IDisposable
     {
         private readonly Store _Store;
-        private readonly MailboxAccount[] _Accounts;
         private readonly UdpClient _Notifier = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
         private long _NextSubscriptionId = 1;
         private int _Sequence;
 
-        public DavHandler(Store store, MailboxAccount[] accounts)
+        public DavHandler(Store store)
         {
             this._Store = store;
-            this._Accounts = accounts;
             this._Store.SubscriptionFired += this.Notify;
         }
 
@@ -172,7 +170,7 @@ namespace ExchangeWebDav
             string user = credentials.Substring(0, colon);
             user = user.Substring(user.LastIndexOf('\\') + 1);
             string password = credentials.Substring(colon + 1);
-            return this._Accounts.FirstOrDefault(a => a.Password == password
+            return this._Store.Mailboxes.Select(m => m.Account).FirstOrDefault(a => a.Password == password
                 && (string.Equals(user, a.User, StringComparison.OrdinalIgnoreCase)
                     || string.Equals(user, a.SmtpAddress, StringComparison.OrdinalIgnoreCase)
                     || string.Equals(user.Split('@')[0], a.User, StringComparison.OrdinalIgnoreCase)));
@@ -261,7 +259,7 @@ namespace ExchangeWebDav
             IEnumerable<Node> nodes = new[] { node };
             if (depth == "1")
             {
-                nodes = nodes.Concat(node.Children.Where(c => c.Kind != NodeKind.Attachment && !c.IsSystem));
+                nodes = nodes.Concat(node.Listed);
             }
             foreach (Node n in nodes)
             {
@@ -291,7 +289,7 @@ namespace ExchangeWebDav
                         node.Props.Remove(name);
                         continue;
                     }
-                    string type = element.GetAttribute("dt", "urn:uuid:c2f41010-65b3-11d1-a29f-00aa00c14882/");
+                    string type = element.GetAttribute("dt", MultiStatus.DataTypes);
                     type = type.Length > 0 ? type : element.HasAttribute("dt") ? element.GetAttribute("dt") : null;
                     List<XmlElement> children = element.ChildNodes.OfType<XmlElement>().ToList();
                     node.Props[name] = type != null && type.StartsWith("mv.", StringComparison.Ordinal) ? new Prop(type, children.Select(v => v.InnerText).ToArray())
@@ -464,7 +462,7 @@ namespace ExchangeWebDav
                 return new Reply(409);
             }
             string now = Store.FormatDate(DateTime.UtcNow);
-            foreach (string[] names in new[] { new[] { Store.FromAddress, Store.FromName, Store.FromType }, new[] { Store.SenderAddress, Store.SenderName, Store.SenderType } })
+            foreach (string[] names in Store.FromAndSender)
             {
                 if (Store.Stored(message, names[0]) == null)
                 {
@@ -521,11 +519,11 @@ namespace ExchangeWebDav
                 {
                     return new Reply(404);
                 }
-                IEnumerable<Node> Deep(Node folder) => folder.Children.Where(c => c.Kind != NodeKind.Attachment && !c.IsSystem).SelectMany(c => c.IsFolder ? new[] { c }.Concat(Deep(c)) : new[] { c });
+                IEnumerable<Node> Deep(Node folder) => folder.Listed.SelectMany(c => c.IsFolder ? new[] { c }.Concat(Deep(c)) : new[] { c });
                 switch (scope.Key)
                 {
                     case "shallow":
-                        rows.AddRange(root.Children.Where(c => c.Kind != NodeKind.Attachment && !c.IsSystem));
+                        rows.AddRange(root.Listed);
                         break;
                     case "deep":
                         rows.AddRange(Deep(root));

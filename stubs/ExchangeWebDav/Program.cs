@@ -69,7 +69,7 @@ namespace ExchangeWebDav
             WebApplicationBuilder builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
             builder.WebHost.UseKestrelCore().ConfigureKestrel(options => options.Listen(IPAddress.Loopback, port));
             WebApplication application = builder.Build();
-            var handler = new DavHandler(new Store(accounts), accounts);
+            var handler = new DavHandler(new Store(accounts));
             application.Run(handler.HandleAsync);
             application.StartAsync().GetAwaiter().GetResult();
             string address = application.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
