@@ -12,11 +12,10 @@ using static SolbeNex.Tests.DirectoryHost;
 
 namespace SolbeNex.Tests {
     public class DirectoryServicesTests {
-        private static readonly PropertyDefinition<string> Description = new PropertyDefinition<string>("description", false);
         private const string UserFilter = "(&(objectClass=user)(!(objectClass=computer)))";
 
         private static List<string> Names(IEnumerable<Item> items) =>
-            items.Select(item => item.Properties.GetPropertyValue(new PropertyDefinition<string>("sAMAccountName", false))).ToList();
+            items.Select(item => item.Properties.GetPropertyValue(Constants.Common.NT4AccountName)).ToList();
 
         [Fact]
         public void ConnectionBindsWithTheCredentialAndSendsARequest() {
@@ -42,7 +41,7 @@ namespace SolbeNex.Tests {
             using var connection = Connect();
             var item = new Item(Dn("Alice Able"), connection);
             item.Refresh();
-            Assert.Equal("alice", item.Properties.GetPropertyValue(new PropertyDefinition<string>("sAMAccountName", false)));
+            Assert.Equal("alice", item.Properties.GetPropertyValue(Constants.Common.NT4AccountName));
             Assert.Equal(512, item.Properties.GetPropertyValue(new PropertyDefinition<int>("userAccountControl", false)));
             Assert.NotEqual(Guid.Empty, item.Properties.GetPropertyValue(new PropertyDefinition<Guid>("objectGUID", false)));
             Assert.Equal(new[] { "SMTP:alice@solbenex.test", "smtp:a.able@solbenex.test" },
@@ -75,17 +74,17 @@ namespace SolbeNex.Tests {
             var item = new Item(user, connection);
             item.Refresh();
             try {
-                item.Properties.SetPropertyValue(Description, text);
+                item.Properties.SetPropertyValue(Constants.Contact.Description, text);
                 item.Save(lazyCommit);
                 var reread = new Item(user, connection);
                 reread.Refresh();
-                Assert.Equal(text, reread.Properties.GetPropertyValue(Description));
+                Assert.Equal(text, reread.Properties.GetPropertyValue(Constants.Contact.Description));
             } finally {
-                item.Properties.SetPropertyValue(Description, null);
+                item.Properties.SetPropertyValue(Constants.Contact.Description, null);
                 item.Save(false);
             }
             item.Refresh();
-            Assert.False(item.Properties.Contains(Description));
+            Assert.False(item.Properties.Contains(Constants.Contact.Description));
         }
 
         [Fact]
@@ -114,7 +113,7 @@ namespace SolbeNex.Tests {
         [Fact]
         public void FindPageContinuesWithTheSearchTokenInAnotherSearcher() {
             using var connection = Connect();
-            var first = new Searcher(Users, connection, new PropertyDefinition<string>("sAMAccountName", false)) { Constraints = UserFilter, PageSize = 2 };
+            var first = new Searcher(Users, connection, Constants.Common.NT4AccountName) { Constraints = UserFilter, PageSize = 2 };
             first.SortKeys.Add(new SortKey("sAMAccountName", null, false));
             first.FindPage();
             var names = Names(first.SearchResult);

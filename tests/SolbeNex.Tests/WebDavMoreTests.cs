@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
 using System.Threading;
 using ExchangeWebDav;
 using SolbeNex.Exchange;
@@ -8,6 +7,7 @@ using SolbeNex.Exchange.EntityInterfaces;
 using SolbeNex.Exchange.Extensibility;
 using SolbeNex.Expressions;
 using Xunit;
+using static SolbeNex.Tests.WebDavTests;
 using Dav = SolbeNex.Exchange.WebDav;
 
 namespace SolbeNex.Tests {
@@ -15,13 +15,7 @@ namespace SolbeNex.Tests {
     // against the in-process stand-in server; each test has mailboxes of its own.
     public class WebDavMoreTests {
         private static ExchangeWebDavServer Start(params string[] users) {
-            return ExchangeWebDavServer.Start(users.Select(u => new MailboxAccount(u, "pw", u + "@solbenex.test")).ToArray());
-        }
-
-        private static Connection Connect(string user) {
-            return new Connection(new NetworkCredential(user, "pw")) {
-                AccessMethod = AccessMethod.WebDav, ConnectionSecurity = ConnectionSecurity.None, AuthenticationType = AuthenticationType.Basic
-            };
+            return ExchangeWebDavServer.Start(users.Select(u => new MailboxAccount(u, "pw-" + u, u + "@solbenex.test")).ToArray());
         }
 
         private static Mailbox Open(ExchangeWebDavServer server, string user) {

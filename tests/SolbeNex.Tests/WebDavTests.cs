@@ -24,7 +24,7 @@ namespace SolbeNex.Tests {
 
         public WebDavTests(WebDavServerFixture fixture) { _Server = fixture.Server; }
 
-        static Connection Connect(string user, string password = null) {
+        internal static Connection Connect(string user, string password = null) {
             return new Connection(new NetworkCredential(user, password ?? "pw-" + user)) {
                 AccessMethod = AccessMethod.WebDav, ConnectionSecurity = ConnectionSecurity.None, AuthenticationType = AuthenticationType.Basic };
         }
