@@ -168,6 +168,7 @@ namespace SolbeNex.Tests {
             watched.Save();
             var events = Enumerable.Range(0, 4).Select(i => new ManualResetEvent(false)).ToArray();
             watched.PropertiesChanged += (s, e) => events[0].Set();
+            watched.PropertiesChanged += (s, e) => throw new InvalidOperationException("a failing subscriber");
             inbox.Items.ContentChanged += (s, e) => events[1].Set();
             mailbox.NewMail += (s, e) => events[2].Set();
             inbox.PropertiesChanged += (s, e) => events[3].Set();
@@ -187,6 +188,8 @@ namespace SolbeNex.Tests {
             mail.ToRecipients.Add(new EmailAddress("watcher@solbenex.test"));
             mail.Send(false);
             Assert.True(WaitHandle.WaitAll(events.Skip(2).ToArray(), 5000), "new mail and folder");
+            Dav.SubscriptionManager.GetRemoveAllOperation().RunSynchronously();
+            Assert.Equal(0, Dav.SubscriptionManager.Count);
         }
 
         [Fact]

@@ -285,6 +285,14 @@ namespace SolbeNex.Tests {
             Assert.Throws<UnauthorizedAccessException>(() => new Mailbox(mailboxUri.ToString(), Connect("err", "wrong")).Inbox);
             Folder missing = new Folder(new Uri(mailboxUri, "Nowhere").ToString(), Connect("err"));
             Assert.Throws<RessourceNotFoundException>(() => missing.Refresh());
+            Connection secure = Connect("err");
+            secure.ConnectionSecurity = ConnectionSecurity.RequireSecure;
+            Assert.Throws<WebException>(() => new Folder(mailboxUri.ToString(), secure).Refresh());
+
+            using ExchangeWebDavServer replica = ExchangeWebDavServer.Start(new MailboxAccount("err", "pw-err", "err@solbenex.test"), new MailboxAccount("alt", "pw-alt", "alt@solbenex.test"));
+            var moved = new SolbeNex.Exchange.WebDav.Item(_Server.GetMailboxUri("alt"), Connect("err")) { AlternateAddresses = { replica.GetMailboxUri("alt") } };
+            moved.Refresh();
+            Assert.Equal(replica.GetMailboxUri("alt"), moved.Address);
         }
     }
 }

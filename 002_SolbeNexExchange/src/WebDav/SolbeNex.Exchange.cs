@@ -821,7 +821,10 @@ namespace SolbeNex.Exchange.WebDav
             {
                 subIdHeaderBuilder.AppendFormat("{0},", subId);
             }
-            subIdHeaderBuilder.Remove(subIdHeaderBuilder.Length - 1, 1);
+            if (subIdHeaderBuilder.Length > 0)
+            {
+                subIdHeaderBuilder.Remove(subIdHeaderBuilder.Length - 1, 1);
+            }
             return subIdHeaderBuilder.ToString();
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using SolbeNex.Threading;
@@ -12,7 +13,7 @@ namespace SolbeNex.Exchange.WebDav
   public class SubscriptionCollection : ObjectBase, IEnumerable<Subscription>
   {
     public static readonly TimeSpan DefaultRefeshInterval = TimeSpan.FromMinutes(5);
-    private Dictionary<long, Subscription> _Subscriptions;
+    private ConcurrentDictionary<long, Subscription> _Subscriptions;
     private SubscriptionEndPoint _SubscriptionEndPoint;
     private TimeSpan _RefreshInterval;
     private TimeSpan _InteralRefreshInterval;
@@ -64,7 +65,7 @@ namespace SolbeNex.Exchange.WebDav
 
     private void Initialize()
     {
-      this._Subscriptions = new Dictionary<long, Subscription>();
+      this._Subscriptions = new ConcurrentDictionary<long, Subscription>();
       this._SubscriptionEndPoint = new SubscriptionEndPoint();
       this._SubscriptionEndPoint.SubscriptionNotificationReceived += new EventHandler<SubscriptionNotificationEventArgs>(this.SubscriptionEndPoint_SubscriptionNotificationReceived);
       this._RefreshWaitHandle = new AutoResetEvent(false);
@@ -85,7 +86,7 @@ namespace SolbeNex.Exchange.WebDav
     {
       if(this._Subscriptions.ContainsKey(subscriptionId))
       {
-        this._Subscriptions.Remove(subscriptionId);
+        this._Subscriptions.TryRemove(subscriptionId, out _);
       }
     }
 
@@ -219,8 +220,8 @@ namespace SolbeNex.Exchange.WebDav
       using(var operation = this.Methods.Subscribe(url, subscriptionType, depth, this._SubscriptionEndPoint.Url, TimeSpan.FromTicks(this.RefreshInterval.Ticks * 2)))
       {
         yield return new NestedOperation(operation, false);
-        Subscription subscription = new Subscription(operation.Result, url, this);
-        this._Subscriptions.Add(operation.Result, subscription);
+        Subscription subscription = new Subscription(operation.Result, url, this.Connection);
+        ((IDictionary<long, Subscription>)this._Subscriptions).Add(operation.Result, subscription);
         yield return new OperationResult<Subscription>(subscription);
       }
     }
@@ -351,6 +352,15 @@ namespace SolbeNex.Exchange.WebDav
       foreach(var operation in operations)
       {
         operation.Operation.Dispose();
+      }
+
+      // the unsubscribed ids are no longer registered
+      foreach(KeyValuePair<Uri, IList<long>> pair in subscriptionsByUrl)
+      {
+        foreach(long id in pair.Value)
+        {
+          this.RemoveRegistration(id);
+        }
       }
     }
     #endregion

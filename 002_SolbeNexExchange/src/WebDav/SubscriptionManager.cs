@@ -2,6 +2,7 @@ using SolbeNex.Exchange.Properties;
 using SolbeNex.Threading;
 using AsyncOperation = SolbeNex.Threading.AsyncOperation;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -14,7 +15,7 @@ namespace SolbeNex.Exchange.WebDav
         #region fields
 
         private static readonly AsyncOperationTracker _OperationTracker = new AsyncOperationTracker();
-        private static readonly Dictionary<long, Subscription> _Subscriptions = new Dictionary<long, Subscription>();
+        private static readonly ConcurrentDictionary<long, Subscription> _Subscriptions = new ConcurrentDictionary<long, Subscription>();
 
         public static readonly TimeSpan DefaultRefeshInterval = TimeSpan.FromMinutes(5);
         private static TimeSpan _InteralRefreshInterval;
@@ -63,7 +64,7 @@ namespace SolbeNex.Exchange.WebDav
         internal static void RemoveRegistration(long subscriptionId)
         {
             if (_Subscriptions.ContainsKey(subscriptionId))
-                _Subscriptions.Remove(subscriptionId);
+                _Subscriptions.TryRemove(subscriptionId, out _);
         }
 
         #endregion
@@ -122,7 +123,7 @@ namespace SolbeNex.Exchange.WebDav
             var operation = methods.Subscribe(subscriptionType, depth, SubscriptionEndPoint.Path, TimeSpan.FromTicks(RefreshInterval.Ticks * 2));
             yield return new NestedOperation(operation);
             subscription = new Subscription(operation.Result, address, connection);
-            _Subscriptions.Add(operation.Result, subscription);
+            ((IDictionary<long, Subscription>)_Subscriptions).Add(operation.Result, subscription);
             yield return new OperationResult<Subscription>(subscription);
         }
 
@@ -160,6 +161,8 @@ namespace SolbeNex.Exchange.WebDav
                 operations.Add(new NestedOperation(methods.Unsubscribe(item.Value.ConvertAll<long>(delegate (Subscription input) { return input.SubscriptionId; }))));
             }
             yield return new ParallelOperation(2, operations);
+            foreach (var item in list)
+                item.Value.ForEach(delegate (Subscription input) { RemoveRegistration(input.SubscriptionId); });
         }
 
         #endregion

@@ -235,13 +235,13 @@ namespace SolbeNex.Exchange.WebDav.Request
         {
             Uri url = (replicaIndex == -1) ? info.Address : info.AlternateAddresses[replicaIndex];
 
-            UriBuilder builder = new UriBuilder(secureConnection ? Uri.UriSchemeHttps : Uri.UriSchemeHttp, info.Address.Host);
+            UriBuilder builder = new UriBuilder(secureConnection ? Uri.UriSchemeHttps : Uri.UriSchemeHttp, url.Host);
             builder.Path = url.LocalPath;
             builder.Query = url.Query;
 
             if (!url.IsDefaultPort)
             {
-                builder.Port = info.Address.Port;
+                builder.Port = url.Port;
             }
 
             _Trace.Verbose("Creating request object for {0} on {1}", info.Method, builder.Uri.ToString());
@@ -294,9 +294,9 @@ namespace SolbeNex.Exchange.WebDav.Request
 
             using (TraceOperation operation = _Trace.StartOperation(@"Executing {0} on {1}", info.Method, info.Address))
             {
-                // Was there a previous connection to this host? If so, use this setting again.
+                // Was there a previous connection to this host that preferred a secure one? If so, use its setting again.
                 bool secureConnection;
-                if (_HostSecurityCache.ContainsKey(info.Address.Host))
+                if (connection.ConnectionSecurity == ConnectionSecurity.PreferSecure && _HostSecurityCache.ContainsKey(info.Address.Host))
                 {
                     secureConnection = _HostSecurityCache[info.Address.Host];
                     if (secureConnection)
@@ -503,7 +503,10 @@ namespace SolbeNex.Exchange.WebDav.Request
                         }
 
                         // Connection via HTTP was successful. Cache this value.
-                        _HostSecurityCache[info.Address.Host] = secureConnection;
+                        if (connection.ConnectionSecurity == ConnectionSecurity.PreferSecure)
+                        {
+                            _HostSecurityCache[info.Address.Host] = secureConnection;
+                        }
 
                         yield return OperationAction.WaitForAsyncResultCompletion(ar2);
 
@@ -587,7 +590,9 @@ namespace SolbeNex.Exchange.WebDav.Request
                             }
 
                             // Release the web request since we no longer need it. If another loop is required we build a new request.
+                            ex.Response.Close();
                             webrequest = null;
+                            finished = false;
                             continue;
                         }
 
