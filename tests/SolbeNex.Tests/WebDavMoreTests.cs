@@ -134,6 +134,9 @@ namespace SolbeNex.Tests {
             Assert.Equal("erin@partner.test", Assert.IsType<ContactItem>(members[0]).Email1.Address);
             Assert.Equal("dana@solbenex.test", Assert.IsType<EmailAddress>(members[1]).Address);
             Assert.Equal("Inner", Assert.IsType<DistributionList>(members[2]).Subject);
+            mailbox.Contacts.Items.Refresh();
+            var listed = EntityProvider.Unwrap<Dav.DistributionList>(mailbox.Contacts.Items.Single(i => i.Subject == "Team"));
+            Assert.False(listed.Members.Contains(new EmailAddress("Dana", "dana@solbenex.test")));
         }
 
         [Fact]

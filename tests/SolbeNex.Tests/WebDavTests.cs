@@ -48,15 +48,22 @@ namespace SolbeNex.Tests {
             MessageItem message = mailbox.Drafts.Items.Add<MessageItem>();
             message.Subject = "Hello";
             message.TextBody = "first";
+            message.From = new EmailAddress("Bob", "bob@solbenex.test");
             message.Save();
             message.Refresh();
             Assert.Equal("first", message.TextBody);
+            Assert.Equal("bob@solbenex.test", message.From.Address);
             message.Subject = "Hello again";
             message.TextBody = null;
             message.Save();
             ContactItem contact = mailbox.Contacts.Items.Add<ContactItem>();
             contact.GivenName = "Ann";
             contact.Save();
+            Item custom = mailbox.Drafts.Items.Add<Item>();
+            custom.ItemClass = "IPM.Note.Custom";
+            custom.Save();
+            Assert.IsType<SolbeNex.Exchange.WebDav.MessageItem>(new Item(custom.Id, Connect("item")).Implementation);
+            custom.Delete();
 
             Item opened = new Item(message.Id, Connect("item"));
             opened.Refresh();
@@ -125,6 +132,7 @@ namespace SolbeNex.Tests {
             ContactItem contact = items.Add<ContactItem>();
             contact.Subject = "k";
             contact.Save();
+            Assert.Equal(5, items.Count);
 
             items.OrderBy = "\"" + WellknownProperties.Item.Subject.Name + "\" DESC";
             items.Refresh();

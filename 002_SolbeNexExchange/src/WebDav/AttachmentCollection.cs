@@ -207,7 +207,7 @@ namespace SolbeNex.Exchange.WebDav
             // replace the existing entry.
             if (index != -1)
             {
-                _Attachments[index] = new Attachment(upload.Address, name, 0, this.Connection);
+                _Attachments[index] = new Attachment(upload.Address, name, stream.CanSeek ? (Int32)stream.Length : 0, this.Connection);
             }
             // add a new entry.
             else

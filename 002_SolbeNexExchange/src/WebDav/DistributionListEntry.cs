@@ -45,7 +45,7 @@ namespace SolbeNex.Exchange.WebDav
 
         public bool Equals(IAddressListEntry other)
         {
-            return this._Entry.Equals(other);
+            return this._Entry != null && this._Entry.Equals(other);
         }
 
 

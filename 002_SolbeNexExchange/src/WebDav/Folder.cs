@@ -149,11 +149,15 @@ namespace SolbeNex.Exchange.WebDav
         /// Runs lazily, so nothing is requested until the AsyncOperation enumerates it. It asks for
         /// an update subscription at shallow depth on the current Address and waits for it through
         /// NestedOperation. It then keeps the result and turns each trigger into PropertiesChanged.
-        /// Each run adds another subscription and replaces _Subscription, and the handlers already
-        /// attached to earlier subscriptions remain attached.
+        /// A later run cancels the subscription of the earlier one before it adds another and
+        /// replaces _Subscription.
         /// </summary>
         private IEnumerable<OperationAction> EnableServersideNotificationsInternal()
         {
+            if (_Subscription != null)
+            {
+                yield return new NestedOperation(_Subscription.GetCancelOperation());
+            }
             var operation = SubscriptionManager.GetAddOperation(
                 Address,
                 SubscriptionType.Update,

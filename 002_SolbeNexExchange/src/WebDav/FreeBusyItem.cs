@@ -64,6 +64,8 @@ namespace SolbeNex.Exchange.WebDav
         private IEnumerable<OperationAction> RefreshInternal()
         {
             _Entries = new List<FreeBusyEntry>();
+            _PublishStart = default(DateTime);
+            _PublishEnd = default(DateTime);
 
             // add Properties to load for Freebusy
             foreach (SolbeNex.Data.IPropertyDefinition prop in SchemaHelper.ExtractFieldValues(typeof(WellknownProperties.FreeBusy)))

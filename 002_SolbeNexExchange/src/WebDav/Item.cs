@@ -1635,6 +1635,7 @@ namespace SolbeNex.Exchange.WebDav
 		{
 			string messageClass;
 			ItemCreationStrategies found = null;
+			PropertyCollection properties;
 
 			if (item == null)
 			{
@@ -1644,18 +1645,19 @@ namespace SolbeNex.Exchange.WebDav
 			// Take the message class of the item and try to locate a matching
 			// class by shortening it part by part.
 			messageClass = item.OutlookMessageClass ?? string.Empty;
+			properties = item.Properties;
 
 			// Tests every registration against the item's loaded properties. When none matches,
-			// the local class string loses its last dot-separated part. For example, "IPM.Note.X"
-			// becomes "IPM.Note", then "IPM", and the loop stops at the break because no dot is
-			// left.
+			// the class string loses its last dot-separated part and the registrations are tested
+			// again with it as the message class. For example, "IPM.Note.X" becomes "IPM.Note",
+			// then "IPM", and the loop stops at the break because no dot is left.
 			do
 			{
 				foreach (KeyValuePair<Expression, ItemCreationStrategies> kvp in _MessageClassToItemTypeMapping)
 				{
 					// The first expression in enumeration order that evaluates to true decides the
 					// strategy.
-					if (kvp.Key.Evaluate(item.Properties))
+					if (kvp.Key.Evaluate(properties))
 					{
 						found = kvp.Value;
 						break;
@@ -1672,6 +1674,9 @@ namespace SolbeNex.Exchange.WebDav
 					}
 
 					messageClass = messageClass.Substring(0, lastPackagePart);
+					properties = new PropertyCollection();
+					properties.AddRange(item.Properties);
+					properties.Add(new Property<string>(WellknownProperties.Item.MessageClass, messageClass));
 				}
 
 			} while (found == null && !string.IsNullOrEmpty(messageClass));

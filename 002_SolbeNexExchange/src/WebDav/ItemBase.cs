@@ -567,7 +567,7 @@ namespace SolbeNex.Exchange.WebDav
 			AsyncOperationContext.InitiatePendingAsyncOperation();
 
 			AsyncOperation<RequestStatus, SimpleItem> operation = GetCopyOperation(path, option, scope);
-
+			AsyncOperationContext.RegisterPendingAsyncOperation(operation);
 			operation.ProgressChanged += _CopyProgressChanged;
 			operation.Error += CopyInternalError;
 			operation.Completed += CopyInternalCompleted;

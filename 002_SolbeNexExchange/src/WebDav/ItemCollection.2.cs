@@ -209,6 +209,7 @@ namespace SolbeNex.Exchange.WebDav
         {
             var item = Item.Create(_Folder, itemType);
             item.AssociatedMailbox = _AssociatedMailbox;
+            _Items.Add(item);
             return item;
         }
 

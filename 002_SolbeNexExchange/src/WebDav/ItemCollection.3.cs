@@ -78,7 +78,7 @@ namespace SolbeNex.Exchange.WebDav
             return (_Items.Find(item =>
             {
                string AbsoluteUrl = item.Url.AbsoluteUri;
-               AbsoluteUrl = AbsoluteUrl.Substring(AbsoluteUrl.LastIndexOf("/") + 1).Normalize(NormalizationForm.FormD);
+               AbsoluteUrl = Uri.UnescapeDataString(AbsoluteUrl.Substring(AbsoluteUrl.LastIndexOf("/") + 1)).Normalize(NormalizationForm.FormD);
                return AbsoluteUrl.Equals(name, StringComparison.OrdinalIgnoreCase);
             }));
          }

@@ -444,6 +444,11 @@ namespace SolbeNex.Exchange.WebDav
 
             yield return new ExecuteBaseOperation();
 
+            if (_Subscription != null)
+            {
+                yield return new NestedOperation(_Subscription.GetCancelOperation());
+            }
+
             // Start subscription
             AsyncOperation<Subscription> operation = SolbeNex.Exchange.WebDav.SubscriptionManager.GetAddOperation(
                 Inbox.Address, SubscriptionType.NewMail, Depth.Shallow, false, Connection);
@@ -533,7 +538,7 @@ namespace SolbeNex.Exchange.WebDav
         /// <returns>The created operation.</returns>
         public AsyncOperation GetSendOperation(MessageItem item, bool saveInSentItems, object userState)
         {
-            return new AsyncOperation(SendInternal(item, saveInSentItems));
+            return new AsyncOperation(SendInternal(item, saveInSentItems), userState);
         }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace SolbeNex.Exchange.WebDav
 
         protected override void PostSave()
         {
-            base.PostRefresh();
+            base.PostSave();
 
             // PreSave has already loaded all four lists, so they are non-null here, and resetting
             // them marks the saved contents as unchanged.
@@ -217,7 +217,7 @@ namespace SolbeNex.Exchange.WebDav
                 return _SenderAddress;
             }
             // Only the cached field changes, and PreSave writes it to Properties.
-            set { _SenderAddress = value; }
+            set { EnsureAddressProperties(); _SenderAddress = value; }
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace SolbeNex.Exchange.WebDav
             }
             // As with Sender, only the cache changes; if Sender is still null at save and checks
             // are enabled, Sender takes this address.
-            set { _FromAddress = value; }
+            set { EnsureAddressProperties(); _FromAddress = value; }
         }
 
         /// <summary>

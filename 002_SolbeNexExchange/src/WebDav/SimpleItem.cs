@@ -156,6 +156,12 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         private IEnumerable<OperationAction> EnableServersideNotificationsInternal()
         {
+            // A subscription of an earlier call is cancelled first, so its handler fires no more.
+            if (this._Subscription != null)
+            {
+                yield return new NestedOperation(this._Subscription.GetCancelOperation());
+            }
+
             // Subscribes for update notices on this item's address only, with Depth.Shallow.
             var operation = SubscriptionManager.GetAddOperation(this.Address, SubscriptionType.Update, Depth.Shallow, false, this.Connection);
             yield return new NestedOperation(operation);
@@ -512,7 +518,7 @@ namespace SolbeNex.Exchange.WebDav
             security.GetBinaryForm(value, SecurityDescriptorPrefix.Length);
 
             // Nothing is sent to the server here; Save writes the collection later.
-            this.Properties.SetPropertyValue(WellknownProperties.Security.SecurityDescriptor, value);
+            this.Properties.SetPropertyValue(WellknownProperties.Item.SecurityDescriptor, value);
         }
 
         #endregion
