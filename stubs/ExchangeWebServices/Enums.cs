@@ -410,6 +410,12 @@ namespace Microsoft.Exchange.WebServices
         Low, Normal, High,
     }
 
+    /// <summary>Where an indexed page view counts its offset from.</summary>
+    public enum IndexBasePointType
+    {
+        Beginning, End,
+    }
+
     /// <summary>Which items of a folder FindItem looks at.</summary>
     public enum ItemQueryTraversalType
     {

@@ -133,7 +133,21 @@ namespace Microsoft.Exchange.WebServices
                         found.Add(ShapeItem(item.Data, request.ItemShape, false));
                     }
                 }
-                message.RootFolder = new FindItemParentType { Item = new ArrayOfRealItemsType { Items = found.ToArray() } };
+                int first = 0, count = found.Count;
+                if (request.Item is IndexedPageViewType page)
+                {
+                    if (page.BasePoint != IndexBasePointType.Beginning)
+                    {
+                        throw new StoreException(ResponseCodeType.ErrorInvalidRequest, "Only pages counted from the beginning are supported.");
+                    }
+                    first = Math.Min(page.Offset, found.Count);
+                    count = Math.Min(page.MaxEntriesReturnedSpecified ? page.MaxEntriesReturned : found.Count, found.Count - first);
+                }
+                message.RootFolder = new FindItemParentType
+                {
+                    Item = new ArrayOfRealItemsType { Items = found.GetRange(first, count).ToArray() },
+                    IncludesLastItemInRange = first + count == found.Count, IncludesLastItemInRangeSpecified = true,
+                };
             });
 
         public GetItemResponseType GetItem(GetItemType request) =>
@@ -588,14 +602,15 @@ namespace Microsoft.Exchange.WebServices
 
         /// <summary>
         /// The item as the shape asks: IdOnly is the id alone, Default all fields but the body, AllProperties
-        /// all fields; attachments come without content, extended fields and the MIME content only when asked for.
+        /// all fields; attachments come without content (and not at all when there are none), extended fields and the
+        /// MIME content only when asked for.
         /// </summary>
         private ItemType ShapeItem(ItemType data, ItemResponseShapeType shape, bool withMime)
         {
             ItemType full = Copy(data);
             full.MimeContent = Mime(data);
-            full.Attachments = full.Attachments ?? new AttachmentType[0];
-            foreach (FileAttachmentType file in full.Attachments.OfType<FileAttachmentType>())
+            full.Attachments = full.Attachments?.Length > 0 ? full.Attachments : null;
+            foreach (FileAttachmentType file in (full.Attachments ?? new AttachmentType[0]).OfType<FileAttachmentType>())
             {
                 file.Content = null;
             }
@@ -671,7 +686,7 @@ namespace Microsoft.Exchange.WebServices
             return result;
         }
 
-        /// <summary>The item's MIME content as stored, else a plain message made of its subject, date and body.</summary>
+        /// <summary>The item's MIME content (base64 text) as stored, else a plain message made of its subject, date and body.</summary>
         private static MimeContentType Mime(ItemType data)
         {
             if (data.MimeContent != null)
@@ -684,7 +699,7 @@ namespace Microsoft.Exchange.WebServices
             text.Append("MIME-Version: 1.0\r\n");
             text.Append("Content-Type: ").Append(data.Body?.BodyType1 == BodyTypeType.HTML ? "text/html" : "text/plain").Append("; charset=utf-8\r\n\r\n");
             text.Append(data.Body?.Value);
-            return new MimeContentType { CharacterSet = "UTF-8", Value = text.ToString() };
+            return new MimeContentType { CharacterSet = "UTF-8", Value = Convert.ToBase64String(Encoding.UTF8.GetBytes(text.ToString())) };
         }
 
         private static ArrayOfRealItemsType Items(params ItemType[] items) => new ArrayOfRealItemsType { Items = items };

@@ -609,6 +609,14 @@ namespace Microsoft.Exchange.WebServices
 
     public abstract class BasePagingType
     {
+        public int MaxEntriesReturned { get; set; }
+        public bool MaxEntriesReturnedSpecified { get; set; }
+    }
+
+    public class IndexedPageViewType : BasePagingType
+    {
+        public int Offset { get; set; }
+        public IndexBasePointType BasePoint { get; set; }
     }
 
     public class CalendarViewType : BasePagingType
@@ -911,6 +919,8 @@ namespace Microsoft.Exchange.WebServices
     {
         /// <summary>An <see cref="ArrayOfRealItemsType"/>.</summary>
         public object Item { get; set; }
+        public bool IncludesLastItemInRange { get; set; }
+        public bool IncludesLastItemInRangeSpecified { get; set; }
     }
 
     public class FolderInfoResponseMessageType : ResponseMessageType

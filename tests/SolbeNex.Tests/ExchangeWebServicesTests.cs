@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -7,6 +8,7 @@ using System.Threading;
 using SolbeNex.Exchange;
 using SolbeNex.Expressions;
 using Xunit;
+using Ews = SolbeNex.Exchange.ExchangeWebServices;
 using WebServiceInvocationFailedException = SolbeNex.Exchange.ExchangeWebServices.WebServiceInvocationFailedException;
 
 namespace SolbeNex.Tests {
@@ -116,6 +118,11 @@ namespace SolbeNex.Tests {
             Assert.Equal("Changed", message.Subject);
             Assert.Equal("<b>Hi</b>", message.HtmlBody);
             Assert.Equal(IconIndex.MailReplied, message.IconIndex);
+            MessageItem byId = new MessageItem(message.Id, mailbox.Connection);
+            byId.IconIndex = IconIndex.MailForwarded;
+            byId.Save();
+            message.Refresh();
+            Assert.Equal(IconIndex.MailForwarded, message.IconIndex);
 
             message.Copy(mailbox.Inbox, OverwriteOption.None);
             message.Move(mailbox.SentItems, OverwriteOption.None);
@@ -175,6 +182,14 @@ namespace SolbeNex.Tests {
             items.AddItemClass<CalendarItem>();
             items.Refresh();
             Assert.Equal(3, items.Count);
+
+            Ews.Searcher searcher = new Ews.Searcher(calendar.Id, mailbox.Connection) { PageSize = 2 };
+            searcher.FindPage();
+            Assert.Equal(("Meeting 0 Meeting 1", false), (string.Join(" ", searcher.SearchResult.Select(i => i.Subject)), searcher.SearchCompleted));
+            searcher.FindPage();
+            Assert.Equal(("Meeting 2", true), (string.Join(" ", searcher.SearchResult.Select(i => i.Subject)), searcher.SearchCompleted));
+            searcher.FindAll();
+            Assert.Equal(3, searcher.SearchResult.Count);
         }
 
         [Fact]
@@ -183,10 +198,19 @@ namespace SolbeNex.Tests {
             MessageItem message = mailbox.Drafts.Items.Add<MessageItem>();
             message.Subject = "Mime";
             message.Save();
+            MemoryStream made = new MemoryStream();
+            message.GetContent(made);
+            Assert.StartsWith("Subject: Mime\r\n", Encoding.UTF8.GetString(made.ToArray()));
             string mime = "Subject: From MIME\r\nMIME-Version: 1.0\r\nContent-Type: text/plain; charset=utf-8\r\n\r\nBody \u00e4\r\n";
             message.SetContent(new MemoryStream(Encoding.UTF8.GetBytes(mime)), "message/rfc822");
             MemoryStream output = new MemoryStream();
             message.GetContent(output);
+            Assert.Equal(mime, Encoding.UTF8.GetString(output.ToArray()));
+
+            MessageItem unsaved = mailbox.Drafts.Items.Add<MessageItem>();
+            unsaved.SetContent(new MemoryStream(Encoding.UTF8.GetBytes(mime)), "message/rfc822");
+            output = new MemoryStream();
+            unsaved.GetContent(output);
             Assert.Equal(mime, Encoding.UTF8.GetString(output.ToArray()));
         }
 
@@ -249,6 +273,9 @@ namespace SolbeNex.Tests {
             Assert.Equal("b.bin", Assert.Single(attachments).Name);
             message.Refresh();
             Assert.True(message.HasAttachments);
+            attachments.Remove(attachments[0]);
+            attachments.Refresh();
+            Assert.Empty(attachments);
         }
 
         [Fact]
@@ -290,6 +317,7 @@ namespace SolbeNex.Tests {
             read.PhoneNumbers[PhoneNumberType.MobilePhone] = "+33 3";
             read.PostalAddressIndex = PhysicalAddressType.Home;
             read.Companies.Add("Globex");
+            read.Children.Add("Ann");
             read.Save();
             contact.Refresh();
             Assert.Equal("ada@analytical.test", contact.Email1.Address);
@@ -297,6 +325,30 @@ namespace SolbeNex.Tests {
             Assert.Equal("+33 3", contact.PhoneNumbers[PhoneNumberType.MobilePhone]);
             Assert.Equal(PhysicalAddressType.Home, contact.PostalAddressIndex);
             Assert.Equal(new[] { "Globex" }, contact.Companies);
+            contact.Refresh();
+            Assert.Equal(new[] { "Globex" }, contact.Companies);
+            Assert.Equal(2, contact.PhoneNumbers.ToArray().Length);
+            contact.Children.Add("Ben");
+            contact.Save();
+            read.Refresh();
+            Assert.Equal(new[] { "Ann", "Ben" }, read.Children);
+        }
+
+        [Fact]
+        public void ReadsExtendedNumbersWhateverTheCulture() {
+            var ratio = new Exchange.Extensibility.ExchangePropertyDefinition<double?>(0x7ff0);
+            var written = new Data.PropertyCollection();
+            written.SetPropertyValue(ratio, 0.25);
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try {
+                var read = new Data.PropertyCollection();
+                ratio.Read(ratio.GetExtendedPropertyModification(written), read);
+                Assert.Equal(0.25, read.GetPropertyValue(ratio));
+            }
+            finally {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

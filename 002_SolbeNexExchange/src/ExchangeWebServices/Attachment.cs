@@ -90,6 +90,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 				var iar = client.BeginGetAttachment(request, null, null);
 				yield return new WaitForHandleOperation(iar.AsyncWaitHandle);
 				var result = client.EndGetAttachment(iar);
+				WebServiceHelper.EvaluateResponseMessage(result);
 				var info = (AttachmentInfoResponseMessageType)result.ResponseMessages.Items[0];
 				var attachment = info.Attachments[0];
 

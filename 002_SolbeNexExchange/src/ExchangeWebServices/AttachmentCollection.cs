@@ -225,9 +225,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		internal void UpdateAttachmentTable(IEnumerable<AttachmentType> attachments)
 		{
-			if (attachments == null) return;
-
 			_Attachments.Clear();
+
+			if (attachments == null) return;
 
 			foreach (var attachment in attachments)
 			{

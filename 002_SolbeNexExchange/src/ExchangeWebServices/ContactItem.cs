@@ -107,11 +107,18 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 			base.PostRefresh();
 			Initialize();
 
+			_Companies.Clear();
 			if (PropertyBag.Companies != null)
 			{
 				_Companies.AddRange(PropertyBag.Companies);
-				_Companies.ResetChanged();
 			}
+			_Companies.ResetChanged();
+			_Children.Clear();
+			if (PropertyBag.Children != null)
+			{
+				_Children.AddRange(PropertyBag.Children);
+			}
+			_Children.ResetChanged();
 
 			if (PropertyBag.CompleteName != null)
 			{

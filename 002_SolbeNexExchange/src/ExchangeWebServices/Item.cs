@@ -658,8 +658,10 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
           EWS.GetItemResponseType response = client.EndGetItem(ar);
           WebServiceHelper.EvaluateResponseMessage(response.ResponseMessages.Items[0]);
           this._Id = ((EWS.ItemInfoResponseMessageType)response.ResponseMessages.Items[0]).Items.Items[0].ItemId;
-          this.SetPropertyBag(((EWS.ItemInfoResponseMessageType)response.ResponseMessages.Items[0]).Items.Items[0]);
-          this.PostRefresh();
+          if (scope != PropertyScope.Identification) {
+            this.SetPropertyBag(((EWS.ItemInfoResponseMessageType)response.ResponseMessages.Items[0]).Items.Items[0]);
+            this.PostRefresh();
+          }
         }
         catch (System.Web.Services.Protocols.SoapException ex) {
           throw WebServiceHelper.ProcessException(ex);
@@ -1105,7 +1107,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
         try {
           EWS.GetItemResponseType response = client.EndGetItem(ar);
           EWS.MimeContentType mimeContent = ((EWS.ItemInfoResponseMessageType)response.ResponseMessages.Items[0]).Items.Items[0].MimeContent;
-          using (MemoryStream stream = new MemoryStream(Encoding.GetEncoding(mimeContent.CharacterSet).GetBytes(mimeContent.Value))) {
+          using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(mimeContent.Value))) {
             AsyncOperations.Copy(stream, output, null).RunSynchronously();
           }
         }
@@ -1148,8 +1150,9 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
         yield return new NestedOperation(AsyncOperations.Copy(stream, tmp, null));
         content = tmp.ToArray();
       }
-      mimeContent.Value = Encoding.UTF8.GetString(content);
+      mimeContent.Value = Convert.ToBase64String(content);
       mimeContent.CharacterSet = "UTF-8";
+      this.ItemProperties.MimeContent = mimeContent;
       this.Modifications.Reset();
       this.Modifications.Set<EWS.ItemType>(nameof(EWS.ItemType.MimeContent), true, mimeContent, EWS.UnindexedFieldURIType.itemMimeContent);
       yield return new NestedOperation(this.GetSaveOperation());

@@ -179,7 +179,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
         /// copying begins.</param>
         public override void CopyTo(KeyValuePair<PhoneNumberType, string>[] array, int arrayIndex)
         {
-            ((ICollection<KeyValuePair<PhoneNumberType, string>>)this).CopyTo(array, arrayIndex);
+            ((ICollection<KeyValuePair<PhoneNumberType, string>>)this._Items).CopyTo(array, arrayIndex);
         }   // <-- method CopyTo
 
         /// <summary>

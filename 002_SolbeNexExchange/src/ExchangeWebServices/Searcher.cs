@@ -143,32 +143,45 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 		{
 			using (ExchangeServiceBinding client = WebServiceHelper.GetServiceClient(Connection))
 			{
-				FindItemType request = PrepareRequest();
-
-				IAsyncResult ar = client.BeginFindItem(request, null, null);
-				yield return new WaitForHandleOperation(ar.AsyncWaitHandle);
-
-				try
+				// FindAll reads every page from the first; FindPage reads the page after the last one read.
+				if (searchMode == SearchMode.FindAll)
 				{
-					FindItemResponseMessageType response = (FindItemResponseMessageType)client.EndFindItem(ar).ResponseMessages.Items[0];
+					_CurrentPage = 0;
+				}
+				do
+				{
+					FindItemType request = PrepareRequest();
 
-					WebServiceHelper.EvaluateResponseMessage(response);
-					SearchResult.Clear();
+					IAsyncResult ar = client.BeginFindItem(request, null, null);
+					yield return new WaitForHandleOperation(ar.AsyncWaitHandle);
 
-					ItemType[] items = ((ArrayOfRealItemsType)response.RootFolder.Item).Items;
-
-					if (items != null)
+					try
 					{
-						foreach (ItemType item in items)
+						FindItemResponseMessageType response = (FindItemResponseMessageType)client.EndFindItem(ar).ResponseMessages.Items[0];
+
+						WebServiceHelper.EvaluateResponseMessage(response);
+						if (searchMode == SearchMode.FindPage || _CurrentPage == 0)
 						{
-							SearchResult.Add(Item.CreateItemForEWSItem(item, Connection));
+							SearchResult.Clear();
 						}
+
+						ItemType[] items = ((ArrayOfRealItemsType)response.RootFolder.Item).Items;
+
+						if (items != null)
+						{
+							foreach (ItemType item in items)
+							{
+								SearchResult.Add(Item.CreateItemForEWSItem(item, Connection));
+							}
+						}
+						_CurrentPage++;
+						_SearchCompleted = response.RootFolder.IncludesLastItemInRange;
 					}
-				}
-				catch (SoapException ex)
-				{
-					throw WebServiceHelper.ProcessException(ex);
-				}
+					catch (SoapException ex)
+					{
+						throw WebServiceHelper.ProcessException(ex);
+					}
+				} while (searchMode == SearchMode.FindAll && !_SearchCompleted);
 			}
 		}
 
@@ -204,6 +217,15 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 				calendarView.StartDate = DateRange.StartDate;
 				calendarView.EndDate = DateRange.EndDate;
 				request.Item = calendarView;
+			}
+			else
+			{
+				IndexedPageViewType pageView = new IndexedPageViewType();
+				pageView.BasePoint = IndexBasePointType.Beginning;
+				pageView.Offset = _CurrentPage * PageSize;
+				pageView.MaxEntriesReturned = PageSize;
+				pageView.MaxEntriesReturnedSpecified = true;
+				request.Item = pageView;
 			}
 
 			switch (Scope)

@@ -177,7 +177,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 				return (T)Enum.Parse(type, item);
 			}
 
-			return (T)TypeDescriptor.GetConverter(type).ConvertFromString(item);
+			return (T)TypeDescriptor.GetConverter(type).ConvertFromString(null, CultureInfo.InvariantCulture, item);
 		}
 
 		public static string SerializeValue(object value)
