@@ -174,12 +174,14 @@ namespace SolbeNex.DirectoryServices
                     {
                         BaseItem = searcher.SearchResult[0].BaseItem;
                     }
+                    else if (searcher.SearchResult.Count == 0)
+                    {
+                        throw new IdentityNotMappedException(Resources.IdentityNotMappedExceptionTranslationFailedFormat(_Name));
+                    }
                     else
                     {
                         throw new AmbiguousIdentityException(Resources.AmbiguousIdentityException_TheSpecifiedNameIsNotUniqueWithinTheForest, searcher.SearchResult);
                     }
-
-                    yield break;
                 }
             }
 			               

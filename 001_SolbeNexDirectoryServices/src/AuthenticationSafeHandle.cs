@@ -40,11 +40,11 @@ namespace SolbeNex.DirectoryServices
 
             switch (err)
             {
-                case 6: // ERROR_NOT_ENOUGH_MEMORY
+                case 8: // ERROR_NOT_ENOUGH_MEMORY
                     throw new OutOfMemoryException("Not enough memory");
                 case 0:
                     break;
-                case 7:
+                case 87: // ERROR_INVALID_PARAMETER
                     throw new InvalidOperationException(
                         $"The specified user was invalid ({GetUsername(credential)})");
                 default:

@@ -75,6 +75,11 @@ namespace SolbeNex.DirectoryServices
                 // if the propertytype is supposed to be byte[] (not base64 encoded like strings).
                 return new SolbeNex.Data.MultiValuedProperty<T>(definition, (T[])(object)_Attribute.GetValues(typeof(byte[])));
             }
+            else if (typeof(T) == typeof(Guid))
+            {
+                // binary identifiers are read from their bytes, like the single-valued property
+                return new SolbeNex.Data.MultiValuedProperty<T>(definition, (T[])(object)Array.ConvertAll((byte[][])_Attribute.GetValues(typeof(byte[])), value => new Guid(value)));
+            }
             else
             {
                 TypeConverter converter = TypeDescriptor.GetConverter(typeof(T));

@@ -184,6 +184,9 @@ namespace SolbeNex.Tests {
             Assert.Equal("alice", alice.NT4AccountName);
             Assert.Equal(PrincipalType.UserObject, alice.PrincipalType);
             Assert.Equal(new[] { Dn("Sales") }, alice.DirectGroupMemberShip);
+            var sales = new Item(Dn("Sales"), connection);
+            sales.Refresh();
+            Assert.Contains(sales.Properties.GetPropertyValue(Constants.Common.ObjectSid), alice.Properties.GetMultiValuedPropertyValue(Constants.GroupMembership.TokenGroups));
         }
 
         [Fact]
