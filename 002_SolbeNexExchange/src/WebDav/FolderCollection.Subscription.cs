@@ -48,6 +48,10 @@ namespace SolbeNex.Exchange.WebDav
 
 		private IEnumerable<OperationAction> EnableServersideNotificationsInternal()
 		{
+			if (_Subscription != null)
+			{
+				yield return new NestedOperation(_Subscription.GetCancelOperation());
+			}
 			AsyncOperation<Subscription> operation = SubscriptionManager.GetAddOperation(_Folder.Address, SubscriptionType.Update, Depth.OneLevel, false, _Folder.Connection);
 			yield return new NestedOperation(operation);
 			_Subscription = operation.Result;

@@ -98,6 +98,10 @@ namespace SolbeNex.Exchange.WebDav
 
         private IEnumerable<OperationAction> EnableServersideNotificationsInternal()
         {
+            if (_Subscription != null)
+            {
+                yield return new NestedOperation(_Subscription.GetCancelOperation());
+            }
             var operation = SubscriptionManager.GetAddOperation(_Folder.Address, SubscriptionType.Update, Depth.OneLevel, false, Connection);
             yield return new NestedOperation(operation);
 
