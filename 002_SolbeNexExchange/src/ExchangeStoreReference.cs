@@ -97,7 +97,7 @@ namespace SolbeNex.Exchange {
 
         private static System.Guid ReadGuid(BinaryReader reader) {
             int swapInt = SwapInt(reader.ReadUInt32());
-            short swapShort = reader.ReadInt16();
+            short swapShort = SwapShort(reader.ReadUInt16());
             short swapShort2 = SwapShort(reader.ReadUInt16());
             return new System.Guid(swapInt, swapShort, swapShort2, reader.ReadBytes(8));
         }
@@ -116,10 +116,10 @@ namespace SolbeNex.Exchange {
         private static ulong SwapUInt64(ulong value) {
             uint num = (uint)(value & uint.MaxValue);
             uint num2 = (uint)(value >> 32) & uint.MaxValue;
-            num = ((((num & 4278190080U) >> 8) | ((num & 16711680) << 8)) 
-                        | ((num & 65280) >> 8)) | (((uint)(num & 255)) << 8);
-            num2 = ((((num2 & 4278190080U) >> 8) | ((num2 & 16711680) << 8)) 
-                        | ((num2 & 65280) >> 8)) | (((uint)(num2 & 255)) << 8);
+            num = ((((num & 4278190080U) >> 24) | ((num & 16711680) >> 8)) 
+                        | ((num & 65280) << 8)) | (((uint)(num & 255)) << 24);
+            num2 = ((((num2 & 4278190080U) >> 24) | ((num2 & 16711680) >> 8)) 
+                        | ((num2 & 65280) << 8)) | (((uint)(num2 & 255)) << 24);
             ulong num3 = (((ulong)(num)) << 32) | ((ulong)(num2));
             return num3;
         }

@@ -1,7 +1,7 @@
 /*
  * Wraps one mail message around a replaceable IMessageItem implementation. Every property reads or
- * writes through the Implementation property, which creates the implementation lazily, while the
- * three send methods forward to the stored field. A new implementation comes in through the
+ * writes through the Implementation property, which creates the implementation lazily, and so do
+ * the three send methods. A new implementation comes in through the
  * IMessageItem constructor or through SetImplementation. Both store it in the field first and then
  * call WireEvents, which subscribes to the implementation's SendCompleted and raises this object's
  * SendCompleted with this object as sender. CreateImplementation gets a message-typed
@@ -157,8 +157,8 @@ namespace SolbeNex.Exchange
 		
 		
 		/// <summary>
-		/// Replaces the implementation; the typed field and the event wiring are updated before the
-		/// base class stores it.
+		/// Replaces the implementation; the typed field is updated before the base class stores it,
+		/// the event wiring after.
 		/// </summary>
 		protected override void SetImplementation(IItem implementation)
 		{

@@ -58,7 +58,7 @@ namespace SolbeNex.Exchange {
       if (value == originalValue)
         return;
 
-      var result = (T?)Convert.ChangeType(value, typeof(T));
+      var result = (T?)(typeof(T).IsEnum ? Enum.ToObject(typeof(T), value) : Convert.ChangeType(value, typeof(T)));
       properties.SetPropertyValue(propertyDefinition, result);
     }
   }

@@ -73,6 +73,7 @@ namespace SolbeNex.Exchange
 		{
 			this._PropertyDefinitionClass = propertyDefinitionClass;
 			_OutlookMessageClass = outlookMessageClass;
+			_AdditionalPropertyDefinitionClasses = new Type[] { };
 		}
 
 		/// <summary>

@@ -148,7 +148,6 @@ namespace SolbeNex.Exchange
             [SuppressMessage("Style", "IDE1006:Benennungsstile", Justification = "Not useful.")]
             public static readonly ExchangePropertyDefinition<byte[]> StoreEntryId = new ExchangePropertyDefinition<byte[]>(
                 tag: PropertyTags.PR_STORE_ENTRYID,
-                uft: UnindexedFieldURIType.itemItemId,
                 isMultiValued: false);
 
             /// <summary>Gets the content class.</summary>
@@ -233,7 +232,7 @@ namespace SolbeNex.Exchange
             public static readonly ExchangePropertyDefinition<Importance?> Importance = new ExchangePropertyDefinition<Importance?>(
                 tag: PropertyTags.PR_IMPORTANCE,
                 uft: UnindexedFieldURIType.itemImportance,
-                isMultiValued: true);
+                isMultiValued: false);
 
             /// <summary>Specifies the internet message identifier of the message this item is a reply to.</summary>
             [SuppressMessage("Style", "IDE1006:Benennungsstile", Justification = "Not useful.")]
@@ -869,7 +868,7 @@ namespace SolbeNex.Exchange
             [SuppressMessage("Style", "IDE1006:Benennungsstile", Justification = "Not useful.")]
             public static readonly ExchangePropertyDefinition<string> OtheOtherStateOrProvinceCity = new ExchangePropertyDefinition<string>(
                 tag: PropertyTags.PR_OTHER_ADDRESS_STATE_OR_PROVINCE,
-                dict: DictionaryURIType.contactsPhysicalAddressCity,
+                dict: DictionaryURIType.contactsPhysicalAddressState,
                 type: PhysicalAddressKeyType.Other,
                 isMultiValued: false);
 

@@ -53,6 +53,18 @@ namespace SolbeNex.Tests {
             Assert.StartsWith(server.GetMailboxUri("alice").ToString(), mailbox.Id);
             Assert.True(mailbox.DefaultFoldersAreAvailable);
             Assert.Equal("Inbox", mailbox.Inbox.Name);
+
+            // an HTTP virtual server with neither URL nor bindings is reached on its server's address
+            string exch1 = "CN=EXCH1,CN=Servers,CN=First Administrative Group,CN=Administrative Groups,CN=SolbeNex,CN=Microsoft Exchange,CN=Services,CN=Configuration," + Setting("SOLBENEX_LDAP_BASEDN");
+            var find = new ExchangeServerManager(connection.ActiveDirectoryConnection).GetGetExchangeServerOperation(exch1);
+            find.RunSynchronously();
+            var unbound = new SolbeNex.DirectoryServices.Item("CN=HTTP," + exch1, connection.ActiveDirectoryConnection);
+            unbound.PropertiesToLoad.Add(SolbeNex.Exchange.ActiveDirectory.WellknownProperties.VirtualSmtpServer.ServerBindings);
+            unbound.PropertiesToLoad.Add(SolbeNex.Exchange.ActiveDirectory.WellknownProperties.VirtualHttpDirectory.Url);
+            unbound.Refresh();
+            var builder = new UriBuilder();
+            new HttpVirtualServer(unbound) { Server = find.Result }.ApplyServerBinding(builder);
+            Assert.Equal("127.0.0.1", builder.Host);
         }
 
         [Fact]

@@ -22,6 +22,8 @@ namespace SolbeNex.Tests {
             Assert.Equal(MapiPropertyTypeType.Binary, tag.PropertyType);
             Assert.Equal("http://schemas.microsoft.com/mapi/proptag/x00360003", WellknownProperties.Item.Sensitivity.Name);
             Assert.Equal(UnindexedFieldURIType.itemSensitivity, ((PathToUnindexedFieldType)WellknownProperties.Item.Sensitivity.WebServicesId).FieldURI);
+            Assert.Equal("http://schemas.microsoft.com/mapi/proptag/x00170003", WellknownProperties.Item.Importance.Name);
+            Assert.Equal("0x0ffb", ((PathToExtendedFieldType)WellknownProperties.Item.StoreEntryId.WebServicesId).PropertyTag);
 
             // a property set and a long id, here multi-valued
             Assert.Equal("http://schemas.microsoft.com/mapi/id/{00062004-0000-0000-C000-000000000046}/0x8055", WellknownProperties.DistributionList.Members.Name);
@@ -34,6 +36,11 @@ namespace SolbeNex.Tests {
             PathToIndexedFieldType indexed = (PathToIndexedFieldType)WellknownProperties.Contact.HomeAddressCity.WebServicesId;
             Assert.Equal(DictionaryURIType.contactsPhysicalAddressCity, indexed.FieldURI);
             Assert.Equal("Home", indexed.FieldIndex);
+
+            // a flag set in a flags-enum property
+            var properties = new SolbeNex.Data.PropertyCollection();
+            PropertyHelper.SetFlagValue(WellknownProperties.CalendarItem.AppointmentState, AppointmentState.Cancelled, true, properties);
+            Assert.Equal(AppointmentState.Cancelled, properties.GetPropertyValue(WellknownProperties.CalendarItem.AppointmentState));
         }
 
         [Fact]

@@ -265,6 +265,8 @@ namespace SolbeNex.Tests {
             contact.BusinessAddress.Street = "1 Engine Row";
             contact.BusinessAddress.City = "London";
             contact.HomeAddress.PostalCode = "W1";
+            contact.OtherAddress.City = "Albany";
+            contact.OtherAddress.State = "NY";
             contact.PhoneNumbers[PhoneNumberType.BusinessPhone] = "+44 1";
             contact.PhoneNumbers[PhoneNumberType.MobilePhone] = "+44 2";
             contact.PostalAddressIndex = PhysicalAddressType.Business;
@@ -284,6 +286,9 @@ namespace SolbeNex.Tests {
             Assert.Equal("+44 1", read.PhoneNumbers[PhoneNumberType.BusinessPhone]);
             Assert.Equal("+44 2", read.PhoneNumbers[PhoneNumberType.MobilePhone]);
             Assert.Equal(PhysicalAddressType.Business, read.PostalAddressIndex);
+            mailbox.Contacts.Items.Constraints = Expression.Equals(WellknownProperties.Contact.OtheOtherStateOrProvinceCity, "NY");
+            mailbox.Contacts.Items.Refresh();
+            Assert.Single(mailbox.Contacts.Items);
 
             read.Email1 = new EmailAddress("ada@analytical.test");
             read.BusinessAddress.City = "Paris";

@@ -51,7 +51,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
 			}
 
 			string[] parts = NetworkBinding.Split(':');
-			if (string.IsNullOrEmpty(parts[2]))
+			if (parts.Length < 3 || string.IsNullOrEmpty(parts[2]))
 			{
 				builder.Host = string.IsNullOrEmpty(parts[0]) ? _Server.ServerAddress : parts[0];
 			}
@@ -59,7 +59,7 @@ namespace SolbeNex.Exchange.ActiveDirectory
 			{
 				builder.Host = parts[2];
 			}
-			if (!string.IsNullOrEmpty(parts[1]) && (parts[1] != "80"))
+			if (parts.Length > 1 && !string.IsNullOrEmpty(parts[1]) && (parts[1] != "80"))
 			{
 				builder.Port = int.Parse(parts[1]);
 			}

@@ -200,8 +200,8 @@ namespace SolbeNex.Exchange.WebDav
 			uint low = (uint)(value & uint.MaxValue);
 			uint high = (uint)(value >> 32);
 
-			low = ((low & 0xFF000000) >> 8) | ((low & 0x00FF0000) << 8) | ((low & 0x0000FF00) >> 8) | ((low & 0x000000FF) << 8);
-			high = ((high & 0xFF000000) >> 8) | ((high & 0x00FF0000) << 8) | ((high & 0x0000FF00) >> 8) | ((high & 0x000000FF) << 8);
+			low = ((low & 0xFF000000) >> 24) | ((low & 0x00FF0000) >> 8) | ((low & 0x0000FF00) << 8) | ((low & 0x000000FF) << 24);
+			high = ((high & 0xFF000000) >> 24) | ((high & 0x00FF0000) >> 8) | ((high & 0x0000FF00) << 8) | ((high & 0x000000FF) << 24);
 
 			return ((ulong)low << 32) | high;
 		}
