@@ -64,44 +64,51 @@ namespace SolbeNex.Exchange.WebDav
 		private static void Socket_EndReceive(IAsyncResult ar)
 		{
 			int count;
-			var buffer = (byte[])ar.AsyncState;
 
+			// process received data; a failed receive counts as an empty one, so listening goes on
 			try
 			{
-				// process received data
 				count = _Socket.EndReceive(ar);
-
-				if (count != 0)
-				{
-					// make lines from received notification message
-					var lines = Encoding.UTF8.GetString(buffer, 0, count).Split('\n');
-					if (lines[0].StartsWith("NOTIFY", StringComparison.OrdinalIgnoreCase) && lines.Length >= 2)
-					{
-						// find subscription IDs
-						var ids = new List<Int64>();
-						var i = 1;
-						while (i < lines.Length && !lines[i].StartsWith("Subscription-id", StringComparison.OrdinalIgnoreCase))
-						{
-							i++;
-						}
-
-						// if a subscription ID could be found, we'll issue a notification message
-						if (i < lines.Length)
-						{
-							foreach (Match match in Regex.Matches(lines[i], @"\d{1,}"))
-							{
-								Int64 id;
-								if (Int64.TryParse(match.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
-									ids.Add(id);
-							}
-							OnUdpPacketReceived(new SubscriptionNotificationEventArgs(ids.AsReadOnly()));
-						}
-					}
-				}
 			}
 			catch (Exception)
 			{
-				// Neither a failed receive nor a failing subscriber may end the process or the listening.
+				count = 0;
+			}
+			var buffer = (byte[])ar.AsyncState;
+
+			if (count != 0)
+			{
+				// make lines from received notification message
+				var lines = Encoding.UTF8.GetString(buffer, 0, count).Split('\n');
+				if (lines[0].StartsWith("NOTIFY", StringComparison.OrdinalIgnoreCase) && lines.Length >= 2)
+				{
+					// find subscription IDs
+					var ids = new List<Int64>();
+					var i = 1;
+					while (i < lines.Length && !lines[i].StartsWith("Subscription-id", StringComparison.OrdinalIgnoreCase))
+					{
+						i++;
+					}
+
+					// if a subscription ID could be found, we'll issue a notification message
+					if (i < lines.Length)
+					{
+						foreach (Match match in Regex.Matches(lines[i], @"\d{1,}"))
+						{
+							Int64 id;
+							if (Int64.TryParse(match.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
+								ids.Add(id);
+						}
+						// a failing subscriber may end neither the process nor the listening
+						try
+						{
+							OnUdpPacketReceived(new SubscriptionNotificationEventArgs(ids.AsReadOnly()));
+						}
+						catch (Exception)
+						{
+						}
+					}
+				}
 			}
 			_Socket.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, Socket_EndReceive, buffer);
 		}
