@@ -39,12 +39,12 @@ namespace SolbeNex.Data
 
         public void SetChanged()
         {
-            _HasChanged = Convert.ToBoolean(true);
+            _HasChanged = true;
         }
 
         public void ResetChanged()
         {
-            _HasChanged = Convert.ToBoolean(false);
+            _HasChanged = false;
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace SolbeNex.Data
         /// </summary>
         public virtual bool PropertyValueIsNull
         {
-            get { return Convert.ToBoolean(false); }
+            get { return false; }
         }
 
         #region IPropertyDefinition Members

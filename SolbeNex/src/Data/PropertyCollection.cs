@@ -74,7 +74,7 @@ namespace SolbeNex.Data
             int index = FindIndex(propertyDefinition);
             if (index < 0)
             {
-                return Convert.ToBoolean(false);
+                return false;
             }
             // A stored property with status NotFound is reported as absent, while other non-Ok
             // statuses still count as contained.
@@ -128,18 +128,18 @@ namespace SolbeNex.Data
             property = null;
             if (!Contains(propertyDefinition))
             {
-                return Convert.ToBoolean(false);
+                return false;
             }
             Property tmp = this[FindIndex(propertyDefinition)];
             // Unlike the indexer, a non-Ok status returns false instead of throwing; a type
             // mismatch still throws on the cast below.
             if (tmp.Status != PropertyStatus.Ok)
             {
-                return Convert.ToBoolean(false);
+                return false;
             }
             
             property = ParseProperty<T>(tmp);
-            return Convert.ToBoolean(true);
+            return true;
         }
 
         public Boolean TryGetMultiValuedProperty<T>(PropertyDefinition<T> propertyDefinition, out MultiValuedProperty<T> property)
@@ -147,16 +147,16 @@ namespace SolbeNex.Data
             property = null;
             if (!Contains(propertyDefinition))
             {
-                return Convert.ToBoolean(false);
+                return false;
             }
             Property tmp = this[FindIndex(propertyDefinition)];
             if (tmp.Status != PropertyStatus.Ok)
             {
-                return Convert.ToBoolean(false);
+                return false;
             }
 
             property = ParseMultiValuedProperty<T>(tmp);
-            return Convert.ToBoolean(true);
+            return true;
         }
 
         /// <summary>
@@ -234,10 +234,10 @@ namespace SolbeNex.Data
             if (index < 0)
             {
                 _RemovedProperties.Add(propertyDefinition);
-                return Convert.ToBoolean(false);
+                return false;
             }
             RemoveAt(index);
-            return Convert.ToBoolean(true);
+            return true;
         }
 
         /// <summary>
