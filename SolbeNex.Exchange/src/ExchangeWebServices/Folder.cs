@@ -128,12 +128,12 @@ namespace SolbeNex.Exchange.ExchangeWebServices
         {
             get
             {
-                Microsoft.Exchange.WebServices.FolderType asEws1 = _FolderProperties as Microsoft.Exchange.WebServices.FolderType;
-                if (asEws1 == null || !asEws1.UnreadCountSpecified)
+                Microsoft.Exchange.WebServices.FolderType ewsFolder = _FolderProperties as Microsoft.Exchange.WebServices.FolderType;
+                if (ewsFolder == null || !ewsFolder.UnreadCountSpecified)
                 {
                     return null;
                 }
-                return asEws1.UnreadCount;
+                return ewsFolder.UnreadCount;
             }
         }
 
