@@ -808,10 +808,10 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
           return new Item(id, conn);
         };
       }
-      Item inboxItem = strategy(item.ItemId, connection);
-      inboxItem.SetPropertyBag(item);
-      inboxItem.PostRefresh();
-      return inboxItem;
+      Item createdItem = strategy(item.ItemId, connection);
+      createdItem.SetPropertyBag(item);
+      createdItem.PostRefresh();
+      return createdItem;
     }
 
     public static T CreateItem<T>(Folder parentFolder) where T: Item {
