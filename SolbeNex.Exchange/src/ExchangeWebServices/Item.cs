@@ -406,7 +406,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
     public Boolean? IsDraft {
       get {
         if ((this._MessageFlagsSpecified & MessageFlags.IsDraft) == MessageFlags.IsDraft) {
-          return PropertyHelper.CheckFlagValue(this.Properties.GetPropertyValue(WellknownProperties.Item.MessageFlags), 8);
+          return PropertyHelper.CheckFlagValue(this.Properties.GetPropertyValue(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsDraft);
         }
         if (!this.ItemProperties.IsDraftSpecified) {
           return null;
@@ -415,7 +415,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       }
       set {
         this._MessageFlagsSpecified |= MessageFlags.IsDraft;
-        PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 8, value.GetValueOrDefault(), this.Properties);
+        PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsDraft, value.GetValueOrDefault(), this.Properties);
       }
     }
 
@@ -450,7 +450,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
     public Boolean? IsUnmodified {
       get {
         if ((this._MessageFlagsSpecified & MessageFlags.IsUnmodified) == MessageFlags.IsUnmodified) {
-          return PropertyHelper.CheckFlagValue(this.Properties.GetPropertyValue(WellknownProperties.Item.MessageFlags), 2);
+          return PropertyHelper.CheckFlagValue(this.Properties.GetPropertyValue(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsUnmodified);
         }
         if (!this.ItemProperties.IsUnmodifiedSpecified) {
           return null;
@@ -459,7 +459,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices {
       }
       set {
         this._MessageFlagsSpecified |= MessageFlags.IsUnmodified;
-        PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 2, value.GetValueOrDefault(), this.Properties);
+        PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsUnmodified, value.GetValueOrDefault(), this.Properties);
       }
     }
 
