@@ -289,7 +289,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 		}
 		IEnumerator<Attachment> IEnumerable<Attachment>.GetEnumerator()
 		{
-			return (IEnumerator<Attachment>)_Attachments.GetEnumerator();
+			return _Attachments.GetEnumerator();
 		}
 		#endregion Remove method
 

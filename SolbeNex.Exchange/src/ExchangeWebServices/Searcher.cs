@@ -259,7 +259,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		public void FindAllAsync()
 		{
-			AsyncOperation operation = (AsyncOperation)GetFindAllOperation();
+			AsyncOperation operation = GetFindAllOperation();
 			operation.Completed += (sender, e) => OnFindCompleted(e);
 			operation.Run();
 		}
@@ -275,7 +275,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 
 		public void FindPageAsync()
 		{
-			AsyncOperation operation = (AsyncOperation)GetFindPageOperation();
+			AsyncOperation operation = GetFindPageOperation();
 			operation.Completed += (sender, e) => OnFindCompleted(e);
 			operation.Run();
 		}

@@ -46,7 +46,7 @@ namespace SolbeNex.Exchange.ExchangeWebServices
 			}
 
 			binding.Url = connection.Environment.WebServicesUrl.ToString();
-			binding.Credentials = (ICredentials)connection.Credential;
+			binding.Credentials = connection.Credential;
 			return binding;
 		}
 
