@@ -74,7 +74,7 @@ namespace SolbeNex.Exchange
             WindowsAddressBookEntryType entryType = (WindowsAddressBookEntryType)reader.ReadByte();
             // Only the low four bits choose the case; for contact entries, the full byte with its
             // upper bits is what ExchangeStoreReference receives.
-            switch ((WindowsAddressBookEntryType)((byte)entryType & 0x0F))
+            switch (entryType & WindowsAddressBookEntryType.ObjectTypeMask)
             {
                 case WindowsAddressBookEntryType.None:
                 case WindowsAddressBookEntryType.DirectoryPerson:

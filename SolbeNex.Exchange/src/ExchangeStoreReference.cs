@@ -24,7 +24,7 @@ namespace SolbeNex.Exchange {
         }
         
         public ExchangeStoreReference(byte[] buffer) : 
-                this(new BinaryReader(new MemoryStream(buffer)), (WindowsAddressBookEntryType)0, System.Guid.Empty, null) {
+                this(new BinaryReader(new MemoryStream(buffer)), WindowsAddressBookEntryType.None, System.Guid.Empty, null) {
         }
         
         public ExchangeStoreReference(BinaryReader reader, System.Guid localStoreId, string url) {
@@ -49,7 +49,7 @@ namespace SolbeNex.Exchange {
         
         public ExchangeStoreReference(BinaryReader reader, WindowsAddressBookEntryType entryType, 
                     System.Guid localStoreId, string url) {
-            switch ((WindowsAddressBookEntryType)((byte)(((byte)entryType) & 112))) {
+            switch (entryType & WindowsAddressBookEntryType.EmailIndexMask) {
                 case WindowsAddressBookEntryType.EmailIndex1:
                     _EmailIdentifier = EmailAddressIdentifier.EmailAddress1;
                     break;
@@ -63,7 +63,7 @@ namespace SolbeNex.Exchange {
                     _EmailIdentifier = EmailAddressIdentifier.None;
                     break;
             }
-            _IsDistributionList = ((byte)(((byte)entryType) & 4)) == 4;
+            _IsDistributionList = (entryType & WindowsAddressBookEntryType.ContactDL) == WindowsAddressBookEntryType.ContactDL;
             ReadItemLocation(reader, url);
             _IsLocalStore = (_StoreId == localStoreId);
         }
@@ -96,32 +96,29 @@ namespace SolbeNex.Exchange {
         }
 
         private static System.Guid ReadGuid(BinaryReader reader) {
-            int swapInt = SwapInt(reader.ReadUInt32());
-            short swapShort = SwapShort(reader.ReadUInt16());
-            short swapShort2 = SwapShort(reader.ReadUInt16());
-            return new System.Guid(swapInt, swapShort, swapShort2, reader.ReadBytes(8));
+            int data1 = SwapInt(reader.ReadUInt32());
+            short data2 = SwapShort(reader.ReadUInt16());
+            short data3 = SwapShort(reader.ReadUInt16());
+            return new System.Guid(data1, data2, data3, reader.ReadBytes(8));
         }
 
         private static short SwapShort(ushort value) {
-            ushort num = (ushort)((((ushort)(value & 65280)) >> 8) | (((ushort)(value & 255)) << 8));
-            return (short)num;
+            return (short)(((value & 0xFF00) >> 8) | ((value & 0x00FF) << 8));
         }
 
         private static int SwapInt(uint value) {
-            uint num = ((((uint)(value & 4278190080U)) >> 24) | (((uint)(value & 16711680)) >> 8)) 
-                    | (((value & 255U)) << 24) | (((uint)(value & 65280)) << 8);
-            return (int)num;
+            return (int)(((value & 0xFF000000) >> 24) | ((value & 0x00FF0000) >> 8)
+                    | ((value & 0x000000FF) << 24) | ((value & 0x0000FF00) << 8));
         }
 
         private static ulong SwapUInt64(ulong value) {
-            uint num = (uint)(value & uint.MaxValue);
-            uint num2 = (uint)(value >> 32) & uint.MaxValue;
-            num = ((((num & 4278190080U) >> 24) | ((num & 16711680) >> 8)) 
-                        | ((num & 65280) << 8)) | (((uint)(num & 255)) << 24);
-            num2 = ((((num2 & 4278190080U) >> 24) | ((num2 & 16711680) >> 8)) 
-                        | ((num2 & 65280) << 8)) | (((uint)(num2 & 255)) << 24);
-            ulong num3 = (((ulong)(num)) << 32) | ((ulong)(num2));
-            return num3;
+            uint low = (uint)(value & uint.MaxValue);
+            uint high = (uint)(value >> 32);
+            low = ((low & 0xFF000000) >> 24) | ((low & 0x00FF0000) >> 8)
+                        | ((low & 0x0000FF00) << 8) | ((low & 0x000000FF) << 24);
+            high = ((high & 0xFF000000) >> 24) | ((high & 0x00FF0000) >> 8)
+                        | ((high & 0x0000FF00) << 8) | ((high & 0x000000FF) << 24);
+            return ((ulong)low << 32) | high;
         }
         
         protected override IEnumerable<OperationAction> ResolveInternal(Connection connection) {
