@@ -35,11 +35,11 @@ namespace SolbeNex.Exchange
          _AddressIdentifier = addressIdentifier;
       }
 
-      internal ContactEmailAddress(EmailAddressIdentifier addressType, Item item)
+      internal ContactEmailAddress(EmailAddressIdentifier addressIdentifier, Item item)
          : base(null, null)
       {
          _Item = item;
-         _AddressIdentifier = addressType;
+         _AddressIdentifier = addressIdentifier;
          switch (AddressIdentifier)
          {
             case EmailAddressIdentifier.EmailAddress1:
