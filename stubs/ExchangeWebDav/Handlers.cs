@@ -1,6 +1,6 @@
 // Stand-in for an Exchange server's WebDAV interface: answers the verbs the client sends (PROPFIND, PROPPATCH, MKCOL,
 // DELETE, COPY, MOVE with mail submission, PUT, GET, X-MS-ENUMATTS, SEARCH, SUBSCRIBE, UNSUBSCRIBE, POLL) behind
-// Basic authentication, from and into the in-memory store. Multistatus bodies follow notes/webdav.md §2c-2d.
+// Basic authentication, from and into the in-memory store.
 namespace ExchangeWebDav
 {
     using System;
