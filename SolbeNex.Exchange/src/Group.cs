@@ -154,7 +154,7 @@ namespace SolbeNex.Exchange
 		/// <summary>
 		/// Gets whether this is a user or a group item.
 		/// </summary>
-        public PrincipalType? PrincipalNameType
+        public PrincipalType? PrincipalType
         {
             get { return _Implementation.PrincipalType; }
         }
