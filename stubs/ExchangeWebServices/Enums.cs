@@ -1,8 +1,7 @@
 // Stand-in for the enumerations of the generated SOAP proxy of Exchange Web Services
 // (namespace Microsoft.Exchange.WebServices), which cannot be had here. The first block is the
-// wsdl-generated fragment that stood at the end of EntityInterfaces/Exchange3.cs, moved here so each
-// enum is declared once (its *CompletedEventHandler delegates, which named types nothing has, are
-// dropped). The second block holds the further enums and values the project's code uses.
+// wsdl-generated fragment of the proxy's enums; the second block holds the further enums and values
+// the project's code uses.
 
 namespace Microsoft.Exchange.WebServices
 {

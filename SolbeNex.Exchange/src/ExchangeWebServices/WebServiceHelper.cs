@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using System.Net;
 using System.Text;
 using System.Web.Services.Protocols;
 using System.Xml;
