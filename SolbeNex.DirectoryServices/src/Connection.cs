@@ -205,7 +205,7 @@ namespace SolbeNex.DirectoryServices
 				return true;
 			}
 
-			private static System.Collections.Generic.IEnumerable<string> ParseSubjectAlternativeNames(X509Certificate2 cert)
+			private static IEnumerable<string> ParseSubjectAlternativeNames(X509Certificate2 cert)
 			{
 				return from ext in cert.Extensions.Cast<X509Extension>()
 					   where ext.Oid.FriendlyName.Equals("Subject Alternative Name", StringComparison.Ordinal)
@@ -360,7 +360,7 @@ namespace SolbeNex.DirectoryServices
 						TPartialResult convertedResult = item as TPartialResult;
 						if (convertedResult is null == true)
 						{
-							throw new System.InvalidOperationException("The partial result item cannot be cast to type " + typeof(TPartialResult).Name + " and no converter was provided");
+							throw new InvalidOperationException("The partial result item cannot be cast to type " + typeof(TPartialResult).Name + " and no converter was provided");
 						}
 						results.Add(convertedResult);
 					}
@@ -418,7 +418,7 @@ namespace SolbeNex.DirectoryServices
 				LdapConnection connection = Interlocked.Exchange(ref this._Connection, null);
 				lock (this.NativeConnectionLock)
 				{
-					directoryConnection = System.Threading.Interlocked.Exchange(ref this._DirectoryConnection, null);
+					directoryConnection = Interlocked.Exchange(ref this._DirectoryConnection, null);
 				}
 
 				directoryConnection?.Dispose();

@@ -39,7 +39,7 @@ namespace SolbeNex.DirectoryServices
 			SafeNativeMethods.DsUnBind(ref handle);
 			handle = IntPtr.Zero;
 
-			var authenticationHandle = System.Threading.Interlocked.Exchange(ref this._AuthenticationHandle, null);
+			var authenticationHandle = Interlocked.Exchange(ref this._AuthenticationHandle, null);
 			if (authenticationHandle is null == false)
 			{
 				authenticationHandle.Dispose();

@@ -183,7 +183,7 @@ namespace SolbeNex.DirectoryServices
                 _ = msg.AppendFormat("Error message: {0}\r\n", response.ErrorMessage);
 
                 msg.AppendLine("Referrals:");
-                foreach (System.Uri uri in response.Referral)
+                foreach (Uri uri in response.Referral)
                 {
                     _ = msg.AppendFormat("\t{0}", uri);
                 }
@@ -191,7 +191,7 @@ namespace SolbeNex.DirectoryServices
                 msg.AppendLine("References:");
                 foreach (SearchResultReference reference in response.References)
                 {
-                    foreach (System.Uri uri in reference.Reference)
+                    foreach (Uri uri in reference.Reference)
                     {
                         _ = msg.AppendFormat("\t{0}", uri);
                     }

@@ -298,7 +298,7 @@ namespace SolbeNex.DirectoryServices
                 // if deleted items should be included i the search
                 if (this.IncludeDeletedItems && !this.SearchToken.IsValid())
                 {
-                    request.Controls.Add(new System.DirectoryServices.Protocols.ShowDeletedControl());
+                    request.Controls.Add(new ShowDeletedControl());
                 }
 
                 // if a size limit is specified
