@@ -271,7 +271,7 @@ namespace SolbeNex.DirectoryServices
             ModifyRequest modifyRequest =
                 new ModifyRequest(DistinguishedName, Array.Empty<DirectoryAttributeModification>());
 
-            foreach (SolbeNex.Data.Property property in this._Properties)
+            foreach (Property property in this._Properties)
             {
                 if (property.HasChanged)
                 {

@@ -13,7 +13,7 @@ namespace SolbeNex.DirectoryServices
         private readonly DirectoryAttribute _Attribute;
 
         internal RawProperty(DirectoryAttribute attribute) :
-            base(new SolbeNex.Data.PropertyDefinition<object>(attribute.Name, false))
+            base(new PropertyDefinition<object>(attribute.Name, false))
         {
             _Attribute = attribute;
         }
@@ -22,24 +22,24 @@ namespace SolbeNex.DirectoryServices
         /// <summary>
         /// Gets a copy of this property as a single-valued property.
         /// </summary>
-        public SolbeNex.Data.Property<T> ParseProperty<T>()
+        public Property<T> ParseProperty<T>()
         {
-            SolbeNex.Data.PropertyDefinition<T> definition = new SolbeNex.Data.PropertyDefinition<T>(_Attribute.Name, false);
+            PropertyDefinition<T> definition = new PropertyDefinition<T>(_Attribute.Name, false);
 
             if (_Attribute.Count == 0)
             {
                 // if no value exists we return the property with it's value set to it's default value (empty).
-                return new SolbeNex.Data.Property<T>(definition);
+                return new Property<T>(definition);
             }
             else if (typeof(T) == typeof(byte[]))
             {
                 // if the propertytype is supposed to be byte[] (not encoded with base64 like string)
-                return new SolbeNex.Data.Property<T>(definition, (T)(object)_Attribute.GetValues(typeof(byte[]))[0]);
+                return new Property<T>(definition, (T)(object)_Attribute.GetValues(typeof(byte[]))[0]);
             }
             else if (typeof(T) == typeof(Guid))
             {
                 Guid value = new Guid((byte[])_Attribute.GetValues(typeof(byte[]))[0]);
-                return (SolbeNex.Data.Property<T>)(object)new SolbeNex.Data.Property<Guid>(new SolbeNex.Data.PropertyDefinition<Guid>(_Attribute.Name, false), value);
+                return (Property<T>)(object)new Property<Guid>(new PropertyDefinition<Guid>(_Attribute.Name, false), value);
             }
             else
             {
@@ -48,12 +48,12 @@ namespace SolbeNex.DirectoryServices
                 if (typeof(T) == typeof(string))
                 {
                     // If the property-type is equal to string, just return it
-                    return new SolbeNex.Data.Property<T>(definition, (T)(object)value);
+                    return new Property<T>(definition, (T)(object)value);
                 }
                 else
                 {
                     // Otherwise, convert the attribute-value into objecttype T.
-                    return new SolbeNex.Data.Property<T>(definition, (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(value));
+                    return new Property<T>(definition, (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromString(value));
                 }
             }
         }
@@ -63,22 +63,22 @@ namespace SolbeNex.DirectoryServices
         /// </summary>
         public MultiValuedProperty<T> ParseMultiValuedProperty<T>()
         {
-            SolbeNex.Data.PropertyDefinition<T> definition = new SolbeNex.Data.PropertyDefinition<T>(_Attribute.Name, true);
+            PropertyDefinition<T> definition = new PropertyDefinition<T>(_Attribute.Name, true);
 
             if (_Attribute.Count == 0)
             {
                 // if no value exists we return the property with it's value set to it's default value (empty).
-                return new SolbeNex.Data.MultiValuedProperty<T>(definition);
+                return new MultiValuedProperty<T>(definition);
             }
             else if (typeof(T) == typeof(byte[]))
             {
                 // if the propertytype is supposed to be byte[] (not base64 encoded like strings).
-                return new SolbeNex.Data.MultiValuedProperty<T>(definition, (T[])(object)_Attribute.GetValues(typeof(byte[])));
+                return new MultiValuedProperty<T>(definition, (T[])(object)_Attribute.GetValues(typeof(byte[])));
             }
             else if (typeof(T) == typeof(Guid))
             {
                 // binary identifiers are read from their bytes, like the single-valued property
-                return new SolbeNex.Data.MultiValuedProperty<T>(definition, (T[])(object)Array.ConvertAll((byte[][])_Attribute.GetValues(typeof(byte[])), value => new Guid(value)));
+                return new MultiValuedProperty<T>(definition, (T[])(object)Array.ConvertAll((byte[][])_Attribute.GetValues(typeof(byte[])), value => new Guid(value)));
             }
             else
             {
@@ -88,14 +88,14 @@ namespace SolbeNex.DirectoryServices
                 if (typeof(T) == typeof(string))
                 {
                     // If the property-type is equal to string, just return it
-                    return new SolbeNex.Data.MultiValuedProperty<T>(definition, (T[])(object)values);
+                    return new MultiValuedProperty<T>(definition, (T[])(object)values);
                 }
                 else
                 {
                     // Otherwise, convert the attribute-values into objecttype T's.
                     T[] converted = Array.ConvertAll(
                         values, input => (T)converter.ConvertFromString(input));
-                    return new SolbeNex.Data.MultiValuedProperty<T>(definition, converted);
+                    return new MultiValuedProperty<T>(definition, converted);
                 }
             }
         }
