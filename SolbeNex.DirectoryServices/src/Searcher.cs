@@ -237,8 +237,8 @@ namespace SolbeNex.DirectoryServices
                         rootDse.PropertiesToLoad.Add(Constants.RootDse.RootNamingContext);
                     }
 
-                    AsyncOperation step1 = rootDse.GetRefreshOperation();
-                    yield return new NestedOperation(step1);
+                    AsyncOperation refreshOperation = rootDse.GetRefreshOperation();
+                    yield return new NestedOperation(refreshOperation);
 
                     if (this.SearchRoot == Searcher.DefaultDomain)
                     {
