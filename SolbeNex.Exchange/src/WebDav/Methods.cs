@@ -18,15 +18,15 @@ namespace SolbeNex.Exchange.WebDav
     {
         private static readonly Regex _TotalItemCountFinder = new Regex("total=(?<count>\\d*)", RegexOptions.ExplicitCapture | RegexOptions.Compiled | RegexOptions.Singleline);
         private readonly Connection _Connection;
-        private global::System.Uri _Address;
-        private global::System.Collections.Generic.IList<global::System.Uri> _AlternateAddresses;
+        private Uri _Address;
+        private IList<Uri> _AlternateAddresses;
 
         /// <summary>
         /// Creates a new <see cref="T:SolbeNex.Exchange.WebDav.Methods" /> instance.
         /// </summary>
         /// <param name="address">The initial address to work on.</param>
         /// <param name="connection">The connection to use for all operations.</param>
-        public Methods(global::System.Uri address, Connection connection)
+        public Methods(Uri address, Connection connection)
         {
             if (connection == null)
             {
@@ -42,7 +42,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         /// <value>The address to work on.</value>
         /// <remarks>The address is automatically updated after a WebDav operation.</remarks>
-        public global::System.Uri Address
+        public Uri Address
         {
             get
             {
@@ -58,7 +58,7 @@ namespace SolbeNex.Exchange.WebDav
         /// Gets the list of alernate addresses to try if the current address does not work.
         /// </summary>
         /// <value>The alernate addresses.</value>
-        public global::System.Collections.Generic.IList<global::System.Uri> AlternateAddresses
+        public IList<Uri> AlternateAddresses
         {
             get
             {
@@ -82,19 +82,19 @@ namespace SolbeNex.Exchange.WebDav
             }
         }
 
-        public global::SolbeNex.Threading.AsyncOperation<global::SolbeNex.Data.PropertyCollection> PropFind(global::System.Collections.Generic.IEnumerable<global::SolbeNex.Data.IPropertyDefinition> propertiesToLoad, object userState = null)
+        public AsyncOperation<PropertyCollection> PropFind(IEnumerable<IPropertyDefinition> propertiesToLoad, object userState = null)
         {
             return new AsyncOperation<PropertyCollection>(PropFindInternal(propertiesToLoad), userState);
         }
 
-        public AsyncOperation<global::SolbeNex.Exchange.WebDav.PropPatchResult> PropPatch(global::SolbeNex.Data.PropertyCollection properties, object userState = null)
+        public AsyncOperation<PropPatchResult> PropPatch(PropertyCollection properties, object userState = null)
         {
-            return new AsyncOperation<global::SolbeNex.Exchange.WebDav.PropPatchResult>(PropPatchInternal(properties), userState);
+            return new AsyncOperation<PropPatchResult>(PropPatchInternal(properties), userState);
         }
 
         private IEnumerable<OperationAction> PropPatchInternal(PropertyCollection properties)
         {
-            global::System.IO.Stream patch;
+            Stream patch;
             if (!TryPreparePropertyUpdate(properties, out patch, null))
             {
                 yield break;
@@ -119,7 +119,7 @@ namespace SolbeNex.Exchange.WebDav
 
         private IEnumerable<OperationAction> BatchPropPatchInternal(PropertyCollection properties, IEnumerable<string> targets)
         {
-            global::System.IO.Stream patch;
+            Stream patch;
             if (!TryPreparePropertyUpdate(properties, out patch, targets))
             {
                 yield break;
@@ -139,7 +139,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         /// <param name="userState">User state.</param>
         /// <returns>An aync operation handle.</returns>
-        public AsyncOperation Delete(global::System.Object userState = null)
+        public AsyncOperation Delete(object userState = null)
         {
             return new AsyncOperation(DeleteInternal(), userState);
         }
@@ -154,14 +154,14 @@ namespace SolbeNex.Exchange.WebDav
             Address = action.Result.Address;
         }
 
-        public AsyncOperation MKCol(global::SolbeNex.Data.PropertyCollection properties, object userState = null)
+        public AsyncOperation MKCol(PropertyCollection properties, object userState = null)
         {
             return new AsyncOperation(MKColInternal(properties), userState);
         }
 
         private IEnumerable<OperationAction> MKColInternal(PropertyCollection properties)
         {
-            global::System.IO.Stream requestStream;
+            Stream requestStream;
             if (properties.Count > 0)
             {
                 if (!TryPreparePropertyUpdate(properties, out requestStream, null))
@@ -723,7 +723,7 @@ namespace SolbeNex.Exchange.WebDav
         {
             if (depth == Depth.Deep || depth == Depth.DeepNoRoot || depth == Depth.OneLevelNoRoot)
             {
-                throw new ArgumentException(global::SolbeNex.Exchange.Properties.Resources.InvalidSubscriptionDepth, "depth");
+                throw new ArgumentException(Properties.Resources.InvalidSubscriptionDepth, "depth");
             }
 
             return new AsyncOperation<long>(SubscribeInternal(type, depth, callbackUrl, lifetime), userState);
