@@ -402,19 +402,19 @@ namespace SolbeNex.Exchange.WebDav
                     Address = action.Result.Address;
                 }
 
-                Response response1 = action.Result;
+                Response searchResponse = action.Result;
 
                 int? totalItemCount;
-                if (!String.IsNullOrEmpty(response1.Headers["Content-Range"]))
+                if (!String.IsNullOrEmpty(searchResponse.Headers["Content-Range"]))
                 {
-                    totalItemCount = Int32.Parse(_TotalItemCountFinder.Match(response1.Headers["Content-Range"]).Groups["count"].Value);
+                    totalItemCount = Int32.Parse(_TotalItemCountFinder.Match(searchResponse.Headers["Content-Range"]).Groups["count"].Value);
                 }
                 else
                 {
                     totalItemCount = null;
                 }
 
-                XPathNavigator navigator = response1.Content.CreateNavigator();
+                XPathNavigator navigator = searchResponse.Content.CreateNavigator();
                 XmlNamespaceManager davImp = new XmlNamespaceManager(navigator.NameTable);
                 davImp.AddNamespace("dav", "DAV:");
 
