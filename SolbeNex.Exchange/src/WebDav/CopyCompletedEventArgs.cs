@@ -16,7 +16,7 @@ namespace SolbeNex.Exchange.WebDav
             get { return this._NewItem; }
         }
 
-        public CopyCompletedEventArgs(Exception exception) : base(exception, Convert.ToBoolean(false), null) { }
+        public CopyCompletedEventArgs(Exception exception) : base(exception, false, null) { }
 
         public CopyCompletedEventArgs(ItemBase newItem) : this(false)
         {

@@ -255,7 +255,7 @@ namespace SolbeNex.Exchange.WebDav
 			{
 				using(BinaryWriter writer = new BinaryWriter(stream))
 				{
-					writer.Write((int)0); // clear flags
+					writer.Write(0); // clear flags
 					writer.Write(EntryIdReference.WindowsAddressBook.ToByteArray());
 					if(_IsDistributionList)
 					{

@@ -42,7 +42,7 @@ namespace SolbeNex.Exchange.WebDav
             }
         }
 
-        protected FolderBase(string path, Connection connection, params string[] propertiesToLoad) : this(path, connection, Convert.ToBoolean(false), propertiesToLoad) { }
+        protected FolderBase(string path, Connection connection, params string[] propertiesToLoad) : this(path, connection, false, propertiesToLoad) { }
 
         protected FolderBase(Uri url, Connection connection, IEnumerable<Property> properties)
             : base(url, connection, properties) { }
@@ -84,7 +84,7 @@ namespace SolbeNex.Exchange.WebDav
                 {
                     // Reached after the nested MKCOL finishes; on any other status the flag stays
                     // set and the next save tries to create the folder again.
-                    _FolderNeedsCreation = Convert.ToBoolean(false);
+                    _FolderNeedsCreation = false;
                 }
             }
         }

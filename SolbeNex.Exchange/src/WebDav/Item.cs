@@ -1685,7 +1685,7 @@ namespace SolbeNex.Exchange.WebDav
 			found = found ?? _DefaultStrategy;
 
 			// The strategy wraps the existing SimpleItem without loading it again.
-			Item result = (Item)found.CreateExistingItem(item);
+			Item result = found.CreateExistingItem(item);
 			// Fills the category list from the properties the SimpleItem has already loaded, as a
 			// refresh would.
 			result.PostRefresh();
@@ -1709,7 +1709,7 @@ namespace SolbeNex.Exchange.WebDav
 			// through to the exception below.
 			if (_ItemTypeMapping.ContainsKey(itemType))
 			{
-				return (Item)_ItemTypeMapping[itemType].CreateNewItem(parentFolder);
+				return _ItemTypeMapping[itemType].CreateNewItem(parentFolder);
 			}
 
 			throw new NotSupportedException(string.Format(Resources.NotSupportedException_InvalidTargetType, itemType.FullName));

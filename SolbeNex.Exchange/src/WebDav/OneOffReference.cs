@@ -67,7 +67,7 @@ namespace SolbeNex.Exchange.WebDav
 					Encoding encoding = ((_Flags & UnicodeEncoding) == UnicodeEncoding) ? Encoding.Unicode : Encoding.ASCII;
 					writer.Write((uint)0); // reserved, must be 0
 					writer.Write(OneOffEntryId.ToByteArray()); // ProviderUID, always A41F2B81-A3BE-1910-9D6E-00DD010F5402
-					writer.Write((uint)_Flags);
+					writer.Write(_Flags);
 					WriteString(_Address.DisplayName, encoding, writer);
 					WriteString(_Address.AddressType, encoding, writer);
 					WriteString(_Address.Address, encoding, writer);

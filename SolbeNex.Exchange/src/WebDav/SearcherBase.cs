@@ -310,7 +310,7 @@ namespace SolbeNex.Exchange.WebDav
 
         private void FindAsyncInternal(SearchMode searchMode)
         {
-            AsyncOperation op = searchMode == SearchMode.FindAll ? (AsyncOperation) GetFindAllOperation() : GetFindPageOperation();
+            AsyncOperation op = searchMode == SearchMode.FindAll ? GetFindAllOperation() : GetFindPageOperation();
 
             op.Completed += FindCompleted;
             op.ProgressChanged += FindAsyncProgressChanged;

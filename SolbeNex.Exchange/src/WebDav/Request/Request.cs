@@ -432,7 +432,7 @@ namespace SolbeNex.Exchange.WebDav.Request
                                 _Trace.Error(@"The request stream could not be retrieved. Exception: {0}", ex.Message);
                                 if (((ex.Status != WebExceptionStatus.ConnectFailure && ex.Status != WebExceptionStatus.SendFailure)
                                         || connection.ConnectionSecurity == ConnectionSecurity.RequireSecure
-                                        || (((int)connection.ConnectionSecurity == (int)ConnectionSecurity.None) && secureConnection == false)))
+                                        || ((connection.ConnectionSecurity == ConnectionSecurity.None) && secureConnection == false)))
                                 {
                                     _Trace.Error(@"The exception could not be handled. Rethrowing it.");
                                     EnrichException(connection, usedAddress, ex);
@@ -479,7 +479,7 @@ namespace SolbeNex.Exchange.WebDav.Request
 
                             if (ex.Status != WebExceptionStatus.ConnectFailure
                                 || connection.ConnectionSecurity == ConnectionSecurity.RequireSecure
-                                || ((int)connection.ConnectionSecurity == (int)ConnectionSecurity.None) && secureConnection == false)
+                                || (connection.ConnectionSecurity == ConnectionSecurity.None) && secureConnection == false)
                             {
                                 _Trace.Error(@"Cannot handle exception at this point. Rethrowing it.");
                                 EnrichException(connection, usedAddress, ex);
