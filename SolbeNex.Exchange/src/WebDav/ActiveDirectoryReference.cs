@@ -68,7 +68,7 @@ namespace SolbeNex.Exchange.WebDav
 			PrincipalResolver resolver = new PrincipalResolver("", connection.ActiveDirectoryConnection);
 			resolver.Filter = string.Format("{0}={1}", ActiveDirectory.WellknownProperties.User.LegacyExchangeDN, EscapeFilterValue(_LegacyExchangeDN));
 			resolver.FilterType = FilterType.SimpleLdapFilter;
-			resolver.ResolveTypes = SolbeNex.DirectoryServices.ResolveTypes.User | ResolveTypes.Group | ResolveTypes.Contacts;
+			resolver.ResolveTypes = ResolveTypes.User | ResolveTypes.Group | ResolveTypes.Contacts;
 			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.HomeMDB);
 			resolver.PropertiesToLoad.Add(ActiveDirectory.WellknownProperties.User.ProxyAddresses);
 			resolver.PropertiesToLoad.Add(Constants.Common.DisplayName);

@@ -67,7 +67,7 @@ namespace SolbeNex.Exchange.WebDav
 		/// </summary>
 		/// <param name="list">The list to reference.</param>
 		/// <returns>The resulting reference ID.</returns>
-		public static ExchangeStoreReference FromExchangeItem(SolbeNex.Exchange.WebDav.DistributionList list)
+		public static ExchangeStoreReference FromExchangeItem(DistributionList list)
 		{
 			ExchangeStoreReference reference = new ExchangeStoreReference()
 			{
@@ -228,7 +228,7 @@ namespace SolbeNex.Exchange.WebDav
 			else
 			{
 				WebException exception = operation.Error as WebException;
-				if(exception == null || (exception.Response is HttpWebResponse && ((HttpWebResponse)exception.Response).StatusCode == System.Net.HttpStatusCode.NotFound))
+				if(exception == null || (exception.Response is HttpWebResponse && ((HttpWebResponse)exception.Response).StatusCode == HttpStatusCode.NotFound))
 				{
 					yield return new OperationResult<IAddressListEntry>(null);
 				}

@@ -207,7 +207,7 @@ namespace SolbeNex.Exchange.WebDav
             // The item starts with no properties and with SecurityInformation as its default load
             // set. The extra definitions are then appended to PropertiesToLoad, and a null array
             // is skipped.
-            _BaseItem = new SimpleItem(address, connection, (IEnumerable<SolbeNex.Data.Property>) null);
+            _BaseItem = new SimpleItem(address, connection, (IEnumerable<Property>) null);
             _BaseItem.DefaultPropertiesToLoad = DefaultProperties.SecurityInformation;
             _Items = new ItemCollection(this);
             _Folders = new FolderCollection(this);
@@ -252,13 +252,13 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         public FolderSecurity GetSecurity()
         {
-            SolbeNex.Data.Property<byte[]> securityDescriptorProperty;
+            Property<byte[]> securityDescriptorProperty;
             if (this.Properties.TryGetProperty(WellknownProperties.Item.SecurityDescriptor, out securityDescriptorProperty))
             {
                 byte revisionHeader = securityDescriptorProperty.Value[0];
-                return new SolbeNex.Exchange.Security.FolderSecurity(securityDescriptorProperty.Value, revisionHeader, this.Connection);
+                return new FolderSecurity(securityDescriptorProperty.Value, revisionHeader, this.Connection);
             }
-            return new SolbeNex.Exchange.Security.FolderSecurity(this.Connection);
+            return new FolderSecurity(this.Connection);
         }
 
 
@@ -271,7 +271,7 @@ namespace SolbeNex.Exchange.WebDav
         /// </summary>
         public virtual void SetSecurity(FolderSecurity security)
         {
-            SolbeNex.Data.Property<byte[]> securityDescriptorProperty;
+            Property<byte[]> securityDescriptorProperty;
             if (this.Properties.TryGetProperty(WellknownProperties.Item.SecurityDescriptor, out securityDescriptorProperty))
             {
                 byte[] newSecurityDescriptor = new byte[8 + security.BinaryLength];

@@ -57,7 +57,7 @@ namespace SolbeNex.Exchange.WebDav
 				throw new DefaultExchangeServerNotSpecifiedException(string.Format(CultureInfo.CurrentCulture,
 					Resources.DefaultExchangeServerNotSpecifiedExceptionCannotConstructPath, path));
 			}
-			return new System.UriBuilder { Scheme = Uri.UriSchemeHttp, Host = connection.DefaultExchangeServerName, Path = path }.Uri;
+			return new UriBuilder { Scheme = Uri.UriSchemeHttp, Host = connection.DefaultExchangeServerName, Path = path }.Uri;
 		}
 
 		/// <summary>

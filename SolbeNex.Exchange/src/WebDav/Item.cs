@@ -36,7 +36,7 @@ namespace SolbeNex.Exchange.WebDav
 	/// no expression.
 	/// </summary>
 	[Schema("IPM.Note", "urn:content-classes:message", typeof(WellknownProperties.Item))]
-	public class Item : SolbeNex.Exchange.EntityInterfaces.IItem
+	public class Item : IItem
 	{
 		#region Private fields
 
@@ -67,7 +67,7 @@ namespace SolbeNex.Exchange.WebDav
 		/// ExplicitCapture keeps only the named groups, and IgnorePatternWhitespace allows the
 		/// inline # comments.
 		/// </summary>
-		private static readonly System.Text.RegularExpressions.Regex _EmailAddressParser = new System.Text.RegularExpressions.Regex(@"(\""
+		private static readonly Regex _EmailAddressParser = new Regex(@"(\""
 			(?<name>.*?)\"")?  # Parse the name, encapsulated in quotation marks
 			\s*?
 			(\<(?<address>.*?)\>) # Parse the email address", RegexOptions.IgnorePatternWhitespace | RegexOptions.CultureInvariant | RegexOptions.ExplicitCapture | RegexOptions.Compiled);
@@ -226,7 +226,7 @@ namespace SolbeNex.Exchange.WebDav
 			{
 				if (!(value is Mailbox))
 				{
-					throw new System.InvalidOperationException("The specified mailbox has an invalid type.");
+					throw new InvalidOperationException("The specified mailbox has an invalid type.");
 				}
 				_AssociatedMailbox = value as Mailbox;
 			}

@@ -450,7 +450,7 @@ namespace SolbeNex.Exchange.WebDav
             }
 
             // Start subscription
-            AsyncOperation<Subscription> operation = SolbeNex.Exchange.WebDav.SubscriptionManager.GetAddOperation(
+            AsyncOperation<Subscription> operation = SubscriptionManager.GetAddOperation(
                 Inbox.Address, SubscriptionType.NewMail, Depth.Shallow, false, Connection);
 
             yield return new NestedOperation(operation);

@@ -7,10 +7,10 @@ namespace SolbeNex.Exchange.WebDav
     using System.Collections.Generic;
     using System.ComponentModel;
 
-    public class SearchProgressChangedEventArgs<ItemType> : System.ComponentModel.CancelEventArgs where ItemType : Item
+    public class SearchProgressChangedEventArgs<ItemType> : CancelEventArgs where ItemType : Item
     {
-        System.Collections.Generic.IList<ItemType> _Items;
-        SolbeNex.Exchange.WebDav.Range _Range;
+        IList<ItemType> _Items;
+        Range _Range;
 
         public Range Range { get { return this._Range; } }
 

@@ -189,7 +189,7 @@ namespace SolbeNex.Exchange.WebDav
         /// otherwise an empty ItemSecurity for the connection is returned. No server request is
         /// made here.
         /// </summary>
-        public SolbeNex.Exchange.Security.ItemSecurity GetSecurity()
+        public ItemSecurity GetSecurity()
         {
             Property<byte[]> securityDescriptor = this.GetSecurityDescriptorProperty();
             if (securityDescriptor != null)
@@ -197,18 +197,18 @@ namespace SolbeNex.Exchange.WebDav
                 // The first byte of the stored value is passed as the descriptor version; a
                 // zero-length value makes this index throw IndexOutOfRangeException.
                 byte descriptorVersion = securityDescriptor.Value[0];
-                return new SolbeNex.Exchange.Security.ItemSecurity(securityDescriptor.Value, descriptorVersion, this.Connection);
+                return new ItemSecurity(securityDescriptor.Value, descriptorVersion, this.Connection);
             }
             else
             {
-                return new SolbeNex.Exchange.Security.ItemSecurity(this.Connection);
+                return new ItemSecurity(this.Connection);
             }
         }
 
         /// <summary>
         /// Only changes the local descriptor property; the server sees it after the next Save.
         /// </summary>
-        public void SetSecurity(SolbeNex.Exchange.Security.ItemSecurity security)
+        public void SetSecurity(ItemSecurity security)
         {
             this.SetSecurityInternal(security);
         }

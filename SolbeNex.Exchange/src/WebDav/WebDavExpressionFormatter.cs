@@ -71,10 +71,10 @@ namespace SolbeNex.Exchange.WebDav
 			if (FormatAs(expression as CompareExpression<byte[]>, sb))
 				return;
 
-			if (FormatAs(expression as CompareExpression<System.Guid>, sb))
+			if (FormatAs(expression as CompareExpression<Guid>, sb))
 				return;
 
-			if (FormatAs(expression as CompareExpression<System.Guid?>, sb))
+			if (FormatAs(expression as CompareExpression<Guid?>, sb))
 				return;
 
 			if (FormatAs(expression as CompareExpression<bool>, sb))
