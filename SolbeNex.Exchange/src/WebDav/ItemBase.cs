@@ -534,9 +534,7 @@ namespace SolbeNex.Exchange.WebDav
 
 		public Folder ToFolder()
 		{
-			Folder folder = new Folder(Url, Connection, Properties);
-
-			return folder;
+			return new Folder(Url, Connection, Properties);
 		}
 
 		public AsyncOperation<RequestStatus, SimpleItem> GetCopyOperation(string path, CopyOption option, Depth scope)

@@ -221,8 +221,7 @@ namespace SolbeNex.Exchange.WebDav
         {
             // Wraps the download with the tracker and carries userState into the wrapped
             // operation.
-            var operation = AsyncOperations.WrapOperation("GetContent", this.Methods.Get(outputStream, userState), OperationsTracker, true, userState);
-            return operation;
+            return AsyncOperations.WrapOperation("GetContent", this.Methods.Get(outputStream, userState), OperationsTracker, true, userState);
         }
 
         /// <summary>
