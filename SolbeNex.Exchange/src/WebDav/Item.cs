@@ -763,8 +763,8 @@ namespace SolbeNex.Exchange.WebDav
 		{
 			// Tests bit 32 of the MessageFlags value. The setter changes only that bit through
 			// PropertyHelper and treats null as false.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 32); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 32, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsFromMe); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsFromMe, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -774,8 +774,8 @@ namespace SolbeNex.Exchange.WebDav
 		public bool? IsResend
 		{
 			// Same pattern as IsFromMe, using bit 128 of MessageFlags.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 128); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 128, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsResend); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsResend, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -785,8 +785,8 @@ namespace SolbeNex.Exchange.WebDav
 		public bool? IsSubmitted
 		{
 			// Same pattern, using bit 4 of MessageFlags.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 4); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 4, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.HasBeenSubmitted); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.HasBeenSubmitted, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -796,8 +796,8 @@ namespace SolbeNex.Exchange.WebDav
 		public bool? IsDraft
 		{
 			// Same pattern, using bit 8 of MessageFlags.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 8); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 8, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsDraft); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsDraft, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -807,8 +807,8 @@ namespace SolbeNex.Exchange.WebDav
 		public bool? IsUnmodified
 		{
 			// Same pattern, using bit 2 of MessageFlags.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 2); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 2, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsUnmodified); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsUnmodified, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>

@@ -42,11 +42,11 @@ namespace SolbeNex.Exchange.WebDav
         {
             // Read state is bit 0x0001 of the integer MessageFlags property, and the getter tests
             // only that bit.
-            get { return PropertyHelper.CheckFlagValue( this.Properties.GetPropertyValue<int>( WellknownProperties.Item.MessageFlags ), 0x0001 ); }
+            get { return PropertyHelper.CheckFlagValue( this.Properties.GetPropertyValue<int>( WellknownProperties.Item.MessageFlags ), (int)MessageFlags.IsRead ); }
 
             // Assigning null clears the flag rather than leaving it unset, because
             // GetValueOrDefault turns null into false.
-            set { PropertyHelper.SetFlagValue( WellknownProperties.Item.MessageFlags, 0x0001, value.GetValueOrDefault(), this.Properties ); }
+            set { PropertyHelper.SetFlagValue( WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsRead, value.GetValueOrDefault(), this.Properties ); }
         }
 
         /// <summary>
