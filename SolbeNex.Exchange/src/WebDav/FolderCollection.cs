@@ -164,9 +164,9 @@ namespace SolbeNex.Exchange.WebDav
 
 		IEnumerator<IFolder> IEnumerable<IFolder>.GetEnumerator()
 		{
-			foreach(Folder task in _Folders)
+			foreach(Folder folder in _Folders)
 			{
-				yield return task;
+				yield return folder;
 			}
 		}
 		#endregion

@@ -157,9 +157,9 @@ namespace SolbeNex.Exchange.WebDav
 				return;
 			}
 
-			var test = PropertyEncoder.EncodeValueForExpression(value);
-			if (test != null)
-                sb.AppendFormat("\"{0}\" {1} CAST(\"{2}\" AS \"{3}\")", propertyDefinition.Name, GetOperator(compareType), test, PropertyEncoder.GetDataType<T>());
+			var encodedValue = PropertyEncoder.EncodeValueForExpression(value);
+			if (encodedValue != null)
+                sb.AppendFormat("\"{0}\" {1} CAST(\"{2}\" AS \"{3}\")", propertyDefinition.Name, GetOperator(compareType), encodedValue, PropertyEncoder.GetDataType<T>());
             else
 				AppendNullComparison(sb, compareType, propertyDefinition);
 		}
@@ -191,10 +191,10 @@ namespace SolbeNex.Exchange.WebDav
 		{
 			if (expression == null)
 				return false;
-			var test = PropertyEncoder.EncodeValueForExpression(expression.Value);
-			if (test == null)
+			var encodedValue = PropertyEncoder.EncodeValueForExpression(expression.Value);
+			if (encodedValue == null)
 				throw new InvalidOperationException("The LIKE comparison can not be used with the NULL value");
-			sb.AppendFormat("(\"{0}\" LIKE '{1}')", expression.PropertyDefinition.Name, test);
+			sb.AppendFormat("(\"{0}\" LIKE '{1}')", expression.PropertyDefinition.Name, encodedValue);
 			return true;
 		}
 
