@@ -153,7 +153,7 @@ namespace SolbeNex.Exchange.WebDav
 
         private static IEnumerable<OperationAction> RemoveAllInternal()
         {
-            var list = GroupSubscriptionIdsByUrl(_Subscriptions.Values);
+            var list = GroupSubscriptionsByUrl(_Subscriptions.Values);
             var operations = new List<NestedOperation>();
             foreach (var item in list)
             {
@@ -181,7 +181,7 @@ namespace SolbeNex.Exchange.WebDav
 
         private static IEnumerable<OperationAction> RefreshInternal(IEnumerable<Subscription> subscriptions, bool raiseEvents)
         {
-            var list = GroupSubscriptionIdsByUrl(subscriptions);
+            var list = GroupSubscriptionsByUrl(subscriptions);
             var operations = new List<NestedOperation>();
             foreach (var item in list)
             {
@@ -190,7 +190,7 @@ namespace SolbeNex.Exchange.WebDav
             }
             yield return new ParallelOperation(2, operations);
 
-            var subscriptionIdsTriggered = new List<Subscription>();
+            var subscriptionsTriggered = new List<Subscription>();
             foreach (var operation in operations)
             {
                 var internalOperation = (AsyncOperation<IList<long>>)operation.Operation;
@@ -199,7 +199,7 @@ namespace SolbeNex.Exchange.WebDav
                     if (_Subscriptions.ContainsKey(subscriptionId))
                     {
                         var subscription = _Subscriptions[subscriptionId];
-                        subscriptionIdsTriggered.Add(subscription);
+                        subscriptionsTriggered.Add(subscription);
                         if (raiseEvents)
                         {
                             internalOperation.SynchronizationContext.Send(delegate (object s) { ((Subscription)s).OnSubscriptionTriggered(EventArgs.Empty); }, subscription);
@@ -207,14 +207,14 @@ namespace SolbeNex.Exchange.WebDav
                     }
                 }
             }
-            yield return new OperationResult<IList<Subscription>>(subscriptionIdsTriggered);
+            yield return new OperationResult<IList<Subscription>>(subscriptionsTriggered);
         }
 
         #endregion
 
-        #region GroupSubscriptionIdsByUrl
+        #region GroupSubscriptionsByUrl
 
-        private static Dictionary<Uri, List<Subscription>> GroupSubscriptionIdsByUrl(IEnumerable<Subscription> subscriptions)
+        private static Dictionary<Uri, List<Subscription>> GroupSubscriptionsByUrl(IEnumerable<Subscription> subscriptions)
         {
             var list = new Dictionary<Uri, List<Subscription>>();
             foreach (Subscription subscription in subscriptions)
