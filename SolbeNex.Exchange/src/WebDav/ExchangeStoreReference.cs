@@ -53,13 +53,12 @@ namespace SolbeNex.Exchange.WebDav
 		/// <returns>The resulting reference ID.</returns>
 		public static ExchangeStoreReference FromExchangeItem(ContactItem item, EmailAddressIdentifier emailIndex)
 		{
-			ExchangeStoreReference reference = new ExchangeStoreReference()
+			return new ExchangeStoreReference()
 			{
 				_EntryId = item.Properties.GetProperty(WellknownProperties.Item.EntryId).Value,
 				_EmailIdentifier = emailIndex,
 				_IsDistributionList = false
 			};
-			return reference;
 		}
 
 		/// <summary>
@@ -69,13 +68,12 @@ namespace SolbeNex.Exchange.WebDav
 		/// <returns>The resulting reference ID.</returns>
 		public static ExchangeStoreReference FromExchangeItem(DistributionList list)
 		{
-			ExchangeStoreReference reference = new ExchangeStoreReference()
+			return new ExchangeStoreReference()
 			{
 				_EntryId = list.Properties.GetProperty(WellknownProperties.Item.EntryId).Value,
 				_EmailIdentifier = EmailAddressIdentifier.None,
 				_IsDistributionList = true
 			};
-			return reference;
 		}
 
 		/// <summary>

@@ -436,13 +436,11 @@ namespace SolbeNex.Exchange.WebDav
             XmlNamespaceManager xmlns = new XmlNamespaceManager(node.NameTable);
             xmlns.AddNamespace("dav", "DAV:");
 
-            PropertyContainer result = new PropertyContainer()
+            return new PropertyContainer()
             {
                 Address = new Uri(node.SelectSingleNode("dav:href", xmlns).Value),
                 Properties = DecodeSingleResponse(node.SelectSingleNode("dav:propstat", xmlns))
             };
-
-            return result;
         }
 
         private static Stream PrepareSearchRequest(Uri address, SearchSettings settings)
