@@ -200,7 +200,7 @@ namespace SolbeNex.Exchange.WebDav
 
         void IItemCollection.AddItemClass(Type itemType)
         {
-            ((EntityInterfaces.ISearcher)_Searcher).AddItemClass(itemType);
+            _Searcher.AddItemClass(itemType);
             var attributes = SchemaAttribute.GetAttributes(itemType, true);
             _MessageClasses.Add(attributes[0].OutlookMessageClass);
         }
