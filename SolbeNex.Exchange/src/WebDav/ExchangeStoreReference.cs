@@ -53,13 +53,12 @@ namespace SolbeNex.Exchange.WebDav
 		/// <returns>The resulting reference ID.</returns>
 		public static ExchangeStoreReference FromExchangeItem(ContactItem item, EmailAddressIdentifier emailIndex)
 		{
-			ExchangeStoreReference reference = new ExchangeStoreReference()
+			return new ExchangeStoreReference()
 			{
 				_EntryId = item.Properties.GetProperty(WellknownProperties.Item.EntryId).Value,
 				_EmailIdentifier = emailIndex,
 				_IsDistributionList = false
 			};
-			return reference;
 		}
 
 		/// <summary>
@@ -67,15 +66,14 @@ namespace SolbeNex.Exchange.WebDav
 		/// </summary>
 		/// <param name="list">The list to reference.</param>
 		/// <returns>The resulting reference ID.</returns>
-		public static ExchangeStoreReference FromExchangeItem(SolbeNex.Exchange.WebDav.DistributionList list)
+		public static ExchangeStoreReference FromExchangeItem(DistributionList list)
 		{
-			ExchangeStoreReference reference = new ExchangeStoreReference()
+			return new ExchangeStoreReference()
 			{
 				_EntryId = list.Properties.GetProperty(WellknownProperties.Item.EntryId).Value,
 				_EmailIdentifier = EmailAddressIdentifier.None,
 				_IsDistributionList = true
 			};
-			return reference;
 		}
 
 		/// <summary>
@@ -228,7 +226,7 @@ namespace SolbeNex.Exchange.WebDav
 			else
 			{
 				WebException exception = operation.Error as WebException;
-				if(exception == null || (exception.Response is HttpWebResponse && ((HttpWebResponse)exception.Response).StatusCode == System.Net.HttpStatusCode.NotFound))
+				if(exception == null || (exception.Response is HttpWebResponse && ((HttpWebResponse)exception.Response).StatusCode == HttpStatusCode.NotFound))
 				{
 					yield return new OperationResult<IAddressListEntry>(null);
 				}
@@ -255,7 +253,7 @@ namespace SolbeNex.Exchange.WebDav
 			{
 				using(BinaryWriter writer = new BinaryWriter(stream))
 				{
-					writer.Write((int)0); // clear flags
+					writer.Write(0); // clear flags
 					writer.Write(EntryIdReference.WindowsAddressBook.ToByteArray());
 					if(_IsDistributionList)
 					{

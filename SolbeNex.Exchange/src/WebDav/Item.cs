@@ -36,7 +36,7 @@ namespace SolbeNex.Exchange.WebDav
 	/// no expression.
 	/// </summary>
 	[Schema("IPM.Note", "urn:content-classes:message", typeof(WellknownProperties.Item))]
-	public class Item : SolbeNex.Exchange.EntityInterfaces.IItem
+	public class Item : IItem
 	{
 		#region Private fields
 
@@ -67,7 +67,7 @@ namespace SolbeNex.Exchange.WebDav
 		/// ExplicitCapture keeps only the named groups, and IgnorePatternWhitespace allows the
 		/// inline # comments.
 		/// </summary>
-		private static readonly System.Text.RegularExpressions.Regex _EmailAddressParser = new System.Text.RegularExpressions.Regex(@"(\""
+		private static readonly Regex _EmailAddressParser = new Regex(@"(\""
 			(?<name>.*?)\"")?  # Parse the name, encapsulated in quotation marks
 			\s*?
 			(\<(?<address>.*?)\>) # Parse the email address", RegexOptions.IgnorePatternWhitespace | RegexOptions.CultureInvariant | RegexOptions.ExplicitCapture | RegexOptions.Compiled);
@@ -226,7 +226,7 @@ namespace SolbeNex.Exchange.WebDav
 			{
 				if (!(value is Mailbox))
 				{
-					throw new System.InvalidOperationException("The specified mailbox has an invalid type.");
+					throw new InvalidOperationException("The specified mailbox has an invalid type.");
 				}
 				_AssociatedMailbox = value as Mailbox;
 			}
@@ -763,8 +763,8 @@ namespace SolbeNex.Exchange.WebDav
 		{
 			// Tests bit 32 of the MessageFlags value. The setter changes only that bit through
 			// PropertyHelper and treats null as false.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 32); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 32, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsFromMe); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsFromMe, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -774,8 +774,8 @@ namespace SolbeNex.Exchange.WebDav
 		public bool? IsResend
 		{
 			// Same pattern as IsFromMe, using bit 128 of MessageFlags.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 128); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 128, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsResend); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsResend, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -785,8 +785,8 @@ namespace SolbeNex.Exchange.WebDav
 		public bool? IsSubmitted
 		{
 			// Same pattern, using bit 4 of MessageFlags.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 4); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 4, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.HasBeenSubmitted); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.HasBeenSubmitted, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -796,8 +796,8 @@ namespace SolbeNex.Exchange.WebDav
 		public bool? IsDraft
 		{
 			// Same pattern, using bit 8 of MessageFlags.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 8); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 8, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsDraft); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsDraft, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -807,8 +807,8 @@ namespace SolbeNex.Exchange.WebDav
 		public bool? IsUnmodified
 		{
 			// Same pattern, using bit 2 of MessageFlags.
-			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), 2); }
-			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, 2, value.GetValueOrDefault(), Properties); }
+			get { return PropertyHelper.CheckFlagValue(Properties.GetPropertyValue<int>(WellknownProperties.Item.MessageFlags), (int)MessageFlags.IsUnmodified); }
+			set { PropertyHelper.SetFlagValue(WellknownProperties.Item.MessageFlags, (int)MessageFlags.IsUnmodified, value.GetValueOrDefault(), Properties); }
 		}
 
 		/// <summary>
@@ -1685,7 +1685,7 @@ namespace SolbeNex.Exchange.WebDav
 			found = found ?? _DefaultStrategy;
 
 			// The strategy wraps the existing SimpleItem without loading it again.
-			Item result = (Item)found.CreateExistingItem(item);
+			Item result = found.CreateExistingItem(item);
 			// Fills the category list from the properties the SimpleItem has already loaded, as a
 			// refresh would.
 			result.PostRefresh();
@@ -1709,7 +1709,7 @@ namespace SolbeNex.Exchange.WebDav
 			// through to the exception below.
 			if (_ItemTypeMapping.ContainsKey(itemType))
 			{
-				return (Item)_ItemTypeMapping[itemType].CreateNewItem(parentFolder);
+				return _ItemTypeMapping[itemType].CreateNewItem(parentFolder);
 			}
 
 			throw new NotSupportedException(string.Format(Resources.NotSupportedException_InvalidTargetType, itemType.FullName));
