@@ -101,7 +101,7 @@ namespace SolbeNex.Exchange
 
             /// <summary>The short filename of the attachment.</summary>
             [SuppressMessage("Style", "IDE1006:Benennungsstile", Justification = "Not useful.")]
-            public static readonly ExchangePropertyDefinition<string> Filename2 = new ExchangePropertyDefinition<string>(
+            public static readonly ExchangePropertyDefinition<string> ShortFilename = new ExchangePropertyDefinition<string>(
                 tag: PropertyTags.PR_ATTACH_FILENAME,
                 isMultiValued: false);
 

@@ -39,7 +39,7 @@ namespace SolbeNex.Exchange.WebDav
 
 			if (this.Properties.TryGetProperty(WellknownProperties.Attachment.Filename, out stringProperty))
 				_Name = stringProperty.Value;
-			else if (this.Properties.TryGetProperty(WellknownProperties.Attachment.Filename2, out stringProperty))
+			else if (this.Properties.TryGetProperty(WellknownProperties.Attachment.ShortFilename, out stringProperty))
 				_Name = stringProperty.Value;
 			else
 				_Name = "<unknown name>";
